@@ -1,0 +1,70 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using PritaRel.Domain.Interfaces;
+using Microsoft.Extensions.Logging;
+using Newtonsoft.Json;
+
+namespace PritaRel.Application.BackgroundJobs
+{
+    /// <summary>
+    /// Once a minute this broadcasts the application's title and IPv4 address as UDP JSON on port
+    /// 9091. The address it announces uses port 9090.
+    /// </summary>
+    internal class BroadcastApplicationInfoJob : IRecurringJob
+    {
+        private const int Port = 9090;
+        private const int BroadcastPort = 9091;
+        private readonly ICronHelper _cronHelper;
+        private readonly ILogger<BroadcastApplicationInfoJob> _logger;
+
+        public BroadcastApplicationInfoJob(ICronHelper cronHelper,
+            ILogger<BroadcastApplicationInfoJob> logger)
+        {
+            _cronHelper = cronHelper;
+            _logger = logger;
+        }
+
+        public Task ExecuteAsync(object payload)
+        {
+            try
+            {
+                // The client is never disposed, and a send that fails after this method returns is
+                // not logged.
+                var udpClient = new UdpClient();
+                var ip = new IPEndPoint(IPAddress.Broadcast, BroadcastPort);
+                var bArr = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new
+                {
+                    title = "PritaRel 2",
+                    address = GetCurrentAddress()
+                }));
+                return udpClient.SendAsync(bArr, bArr.Length, ip);
+            }
+            catch (Exception exception)
+            {
+                _logger.LogError(exception.ToString());
+            }
+
+            return Task.CompletedTask;
+        }
+
+        public string GetCronExpression() => _cronHelper.MinuteInterval(1);
+
+        /// <summary>
+        /// Returns the first IPv4 address of this host, or null when there is none. On machines
+        /// with several network interfaces, the address chosen depends on the order DNS returns
+        /// them.
+        /// </summary>
+        private string GetCurrentAddress()
+        {
+            foreach (var IPA in Dns.GetHostAddresses(Dns.GetHostName()))
+            {
+                if (IPA.AddressFamily == AddressFamily.InterNetwork) return $"{IPA}:{Port}";
+            }
+
+            return null;
+        }
+    }
+}

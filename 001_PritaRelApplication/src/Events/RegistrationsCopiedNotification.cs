@@ -1,0 +1,24 @@
+using MediatR;
+using System.Collections.Generic;
+
+namespace PritaRel.Application.Events
+{
+    /// <summary>
+    /// Published after registrations are copied; the ids are kept as given, not copied.
+    /// </summary>
+    public class RegistrationsCopiedNotification : INotification
+    {
+        public IEnumerable<int> RegistrationIds { get; }
+
+        public IEnumerable<int> SourceDisciplineIds { get; }
+
+        public int TargetDisciplineId { get; }
+
+        public RegistrationsCopiedNotification(IEnumerable<int> registrationIds, IEnumerable<int> sourceDisciplineIds, int targetDisciplineId)
+        {
+            RegistrationIds = registrationIds;
+            SourceDisciplineIds = sourceDisciplineIds;
+            TargetDisciplineId = targetDisciplineId;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+#region Using directives
+
+using PritaRel.Domain.Entities.User;
+
+#endregion
+
+namespace PritaRel.Domain.Interfaces
+{
+}

@@ -1,0 +1,3 @@
+namespace PritaRel.Domain.Interfaces.Services.ApplicationServices
+{
+}

@@ -1,0 +1,725 @@
+using PritaRel.Infrastructure.Database.User.Context;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using System;
+
+namespace PritaRel.Infrastructure.Database.User.Migrations
+{
+    [DbContext(typeof(UserDatabaseContext))]
+    [Migration("20171205152653_ApplicationSettings_AllowSortOutOfCompetition")]
+    public class ApplicationSettings_AllowSortOutOfCompetition : Migration
+    {
+        /// <summary>
+        /// Dropping the SqlCe:ValueGeneration annotation from ResultType while keeping the default
+        /// of 0 only changes metadata. The column stays non-nullable, and existing rows keep their
+        /// values.
+        /// </summary>
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+            migrationBuilder.AlterColumn<int>(
+                name: "ResultType",
+                table: "Results",
+                nullable: false,
+                defaultValue: 0,
+                oldClrType: typeof(int),
+                oldDefaultValue: 0)
+                .OldAnnotation("SqlCe:ValueGeneration", "True");
+
+            // Existing ApplicationSettings rows are filled with false. A non-nullable column added
+            // to a table that already has rows needs this default, or the ALTER fails.
+            migrationBuilder.AddColumn<bool>(
+                name: "AllowSortOutOfCompetition",
+                table: "ApplicationSettings",
+                nullable: false,
+                defaultValue: false);
+        }
+
+        /// <summary>
+        /// Down reverses Up in the opposite order. The new column is dropped first, then ResultType
+        /// gets back the annotation that Up removed.
+        /// </summary>
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {
+            migrationBuilder.DropColumn(
+                name: "AllowSortOutOfCompetition",
+                table: "ApplicationSettings");
+
+            // Restores the SqlCe:ValueGeneration annotation, so rolling back leaves the column
+            // metadata as it was before this migration.
+            migrationBuilder.AlterColumn<int>(
+                name: "ResultType",
+                table: "Results",
+                nullable: false,
+                defaultValue: 0,
+                oldClrType: typeof(int),
+                oldDefaultValue: 0)
+                .Annotation("SqlCe:ValueGeneration", "True");
+        }
+
+        /// <summary>
+        /// This snapshot is the model as it stands after Up. The next migration is diffed against
+        /// it, so it must match the entity configuration exactly. Changing it by hand makes later
+        /// migrations add or drop the wrong columns.
+        /// </summary>
+        protected override void BuildTargetModel(ModelBuilder modelBuilder)
+        {
+            modelBuilder
+                .HasAnnotation("ProductVersion", "2.0.1-rtm-125");
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.ApplicationSettings", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    // The property on this entity matches the column added in Up. Any rename must
+                    // change both places together.
+                    b.Property<bool>("AllowSortOutOfCompetition");
+
+                    b.Property<int>("CameraType");
+
+                    b.Property<int>("Season");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("ApplicationSettings");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Athlete", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("Address")
+                        .HasMaxLength(30);
+
+                    b.Property<DateTime?>("BirthDate");
+
+                    b.Property<string>("City")
+                        .HasMaxLength(20);
+
+                    b.Property<int>("ClubId");
+
+                    b.Property<int>("ClubNumber");
+
+                    b.Property<int?>("ClubNumberHost");
+
+                    b.Property<int>("ClubSeason");
+
+                    b.Property<long>("Ean");
+
+                    b.Property<int?>("ExternalDatabaseId");
+
+                    b.Property<string>("FirstName")
+                        .IsRequired()
+                        .HasMaxLength(15);
+
+                    b.Property<string>("LastName")
+                        .IsRequired()
+                        .HasMaxLength(20);
+
+                    b.Property<byte>("Sex");
+
+                    b.Property<string>("ZipCode")
+                        .HasMaxLength(6);
+
+                    b.HasKey("Id");
+
+                    // This index covers the same three columns, in the same order, as the
+                    // composite foreign key to Club declared below.
+                    b.HasIndex("ClubId", "ClubSeason", "ClubNumber");
+
+                    b.ToTable("Athlete");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.CategoryClass", b =>
+                {
+                    // No ValueGeneratedOnAdd here, so the Id is never generated by the database.
+                    // Every insert must supply it explicitly.
+                    b.Property<int>("Id");
+
+                    b.Property<string>("Description");
+
+                    b.Property<string>("DescriptionEn");
+
+                    b.Property<byte>("Sex");
+
+                    b.Property<string>("ShortDescription");
+
+                    b.Property<string>("ShortDescriptionEn");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("CategoryClass");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Club", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("Abbreviation")
+                        .IsRequired()
+                        .HasMaxLength(6);
+
+                    b.Property<int?>("ExternalDatabaseId");
+
+                    b.Property<int>("Number");
+
+                    b.Property<int>("Season");
+
+                    b.Property<string>("Title")
+                        .IsRequired()
+                        .HasMaxLength(40);
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Club");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Discipline", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<int?>("CameraId");
+
+                    b.Property<int>("CategoryClassId");
+
+                    b.Property<int>("Day");
+
+                    b.Property<int>("DisciplineClassId");
+
+                    // This is nullable, so a discipline with no master is a top-level discipline.
+                    // The self-reference to Discipline is configured below.
+                    b.Property<int?>("MasterDisciplineId");
+
+                    b.Property<string>("Note")
+                        .HasMaxLength(512);
+
+                    b.Property<string>("NoteResult")
+                        .HasMaxLength(512);
+
+                    b.Property<int>("PhaseClassId");
+
+                    b.Property<string>("PhaseOrder")
+                        .HasMaxLength(2);
+
+                    b.Property<int>("RaceId");
+
+                    b.Property<bool>("RegistrationsPrintTag");
+
+                    b.Property<bool>("ResultsPrintTag");
+
+                    b.Property<DateTime>("Start");
+
+                    b.Property<decimal?>("Wind");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("CategoryClassId");
+
+                    b.HasIndex("DisciplineClassId");
+
+                    b.HasIndex("MasterDisciplineId");
+
+                    b.HasIndex("PhaseClassId");
+
+                    b.HasIndex("RaceId");
+
+                    b.ToTable("Disciplines");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.DisciplineClass", b =>
+                {
+                    // The Id is supplied by the caller, not generated, just like CategoryClass and
+                    // PhaseClass.
+                    b.Property<int>("Id");
+
+                    b.Property<string>("Description");
+
+                    b.Property<string>("DescriptionEn");
+
+                    b.Property<byte>("DisciplineType");
+
+                    b.Property<int?>("LapsCount");
+
+                    b.Property<string>("Mask");
+
+                    b.Property<string>("MaskWithoutCamera");
+
+                    b.Property<string>("ShortDescription");
+
+                    b.Property<string>("ShortDescriptionEn");
+
+                    b.Property<int>("Sort");
+
+                    b.Property<int?>("TrackLength");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("DisciplineClass");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Hurdle", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<int>("CategoryClassId");
+
+                    b.Property<int>("DisciplineClassId");
+
+                    b.Property<int>("Height");
+
+                    b.Property<int>("SeasonType");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Hurdle");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Participant", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("Address")
+                        .HasMaxLength(30);
+
+                    b.Property<int>("Bib");
+
+                    b.Property<DateTime?>("BirthDate");
+
+                    b.Property<string>("City")
+                        .HasMaxLength(20);
+
+                    b.Property<string>("ClubAbbreviation")
+                        .IsRequired()
+                        .HasMaxLength(6);
+
+                    b.Property<string>("ClubTitle")
+                        .IsRequired()
+                        .HasMaxLength(40);
+
+                    b.Property<long>("Ean");
+
+                    b.Property<int?>("ExternalDatabaseId");
+
+                    b.Property<string>("FirstName")
+                        .IsRequired()
+                        .HasMaxLength(15);
+
+                    b.Property<bool>("IsHost");
+
+                    b.Property<string>("LastName")
+                        .IsRequired()
+                        .HasMaxLength(20);
+
+                    b.Property<byte>("Sex");
+
+                    b.Property<string>("ZipCode")
+                        .HasMaxLength(6);
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Participants");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.PhaseClass", b =>
+                {
+                    // The Id is supplied by the caller. Disciplines point at these rows through
+                    // PhaseClassId.
+                    b.Property<int>("Id");
+
+                    b.Property<string>("Description");
+
+                    b.Property<string>("DescriptionEn");
+
+                    b.Property<string>("Qualify");
+
+                    b.Property<string>("QualifyEn");
+
+                    b.Property<string>("QualifyFrom");
+
+                    b.Property<string>("QualifyFromEn");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("PhaseClass");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.PoleVaultDeclaration", b =>
+                {
+                    // The Id is not generated because it is also the foreign key to Discipline. It
+                    // is a shared primary key, giving at most one declaration per discipline.
+                    b.Property<int>("Id");
+
+                    // Height1 to Height20 are listed in string order (1, 10, 11 and so on), not
+                    // numeric order. All twenty are non-nullable decimals.
+                    b.Property<decimal>("Height1");
+
+                    b.Property<decimal>("Height10");
+
+                    b.Property<decimal>("Height11");
+
+                    b.Property<decimal>("Height12");
+
+                    b.Property<decimal>("Height13");
+
+                    b.Property<decimal>("Height14");
+
+                    b.Property<decimal>("Height15");
+
+                    b.Property<decimal>("Height16");
+
+                    b.Property<decimal>("Height17");
+
+                    b.Property<decimal>("Height18");
+
+                    b.Property<decimal>("Height19");
+
+                    b.Property<decimal>("Height2");
+
+                    b.Property<decimal>("Height20");
+
+                    b.Property<decimal>("Height3");
+
+                    b.Property<decimal>("Height4");
+
+                    b.Property<decimal>("Height5");
+
+                    b.Property<decimal>("Height6");
+
+                    b.Property<decimal>("Height7");
+
+                    b.Property<decimal>("Height8");
+
+                    b.Property<decimal>("Height9");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("PoleVaultDeclaration");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Race", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("ChiefReferee")
+                        .HasMaxLength(256);
+
+                    b.Property<DateTime?>("CloseDate");
+
+                    b.Property<int?>("ExternalDatabaseId");
+
+                    b.Property<bool>("IsActive");
+
+                    // ValueGeneratedOnAdd plus a default of false means that when the CLR value is
+                    // false, EF leaves the column out of the INSERT and the database default
+                    // applies instead.
+                    b.Property<bool>("IsDeleted")
+                        .ValueGeneratedOnAdd()
+                        .HasDefaultValue(false);
+
+                    b.Property<bool>("IsStatistic")
+                        .ValueGeneratedOnAdd()
+                        .HasDefaultValue(false);
+
+                    b.Property<string>("Note")
+                        .HasMaxLength(1000);
+
+                    b.Property<DateTime>("OpenDate");
+
+                    b.Property<string>("Organiser")
+                        .HasMaxLength(150);
+
+                    b.Property<string>("RaceDirector")
+                        .HasMaxLength(256);
+
+                    b.Property<DateTime?>("RegistrationCloseDate");
+
+                    b.Property<DateTime?>("RegistrationOpenDate");
+
+                    b.Property<string>("ResultsProcessedBy")
+                        .HasMaxLength(50);
+
+                    b.Property<string>("ResultsProcessedByPhoneNumber")
+                        .HasMaxLength(16);
+
+                    b.Property<int>("Season");
+
+                    b.Property<int>("SeasonType");
+
+                    b.Property<string>("TechnicalDelegate")
+                        .HasMaxLength(256);
+
+                    b.Property<string>("Title")
+                        .IsRequired()
+                        .HasMaxLength(150);
+
+                    b.Property<string>("Venue")
+                        .IsRequired()
+                        .HasMaxLength(100);
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Races");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.RaceSetting", b =>
+                {
+                    // The key doubles as the foreign key to Race, so a race has at most one
+                    // RaceSetting row.
+                    b.Property<int>("Id");
+
+                    b.Property<int>("RaceType");
+
+                    b.Property<string>("ScoreConfiguration")
+                        .HasMaxLength(128);
+
+                    b.HasKey("Id");
+
+                    b.ToTable("RaceSettings");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Registration", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<int>("DisciplineId");
+
+                    // This is the per-entry flag. The AllowSortOutOfCompetition setting added in
+                    // this migration decides whether such entries may be sorted.
+                    b.Property<bool>("OutOfCompetition");
+
+                    b.Property<string>("RelayTeamLabel")
+                        .HasMaxLength(1);
+
+                    b.Property<string>("SeasonBest");
+
+                    b.Property<string>("Team")
+                        .HasMaxLength(1);
+
+                    b.Property<int>("Track");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("DisciplineId");
+
+                    b.ToTable("Registrations");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.RegistrationParticipant", b =>
+                {
+                    // RegistrationId and ParticipantId together form the key, so the same
+                    // participant can appear only once in a registration. Order holds their
+                    // position within it.
+                    b.Property<int>("RegistrationId");
+
+                    b.Property<int>("ParticipantId");
+
+                    b.Property<int>("Order");
+
+                    b.HasKey("RegistrationId", "ParticipantId");
+
+                    b.HasIndex("ParticipantId");
+
+                    b.ToTable("RegistrationParticipant");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Result", b =>
+                {
+                    // The Id is not generated because it is also the foreign key to Registration.
+                    // There is one Result per Registration, and it shares that Registration's key.
+                    b.Property<int>("Id");
+
+                    b.Property<decimal?>("BestResult");
+
+                    b.Property<decimal?>("BestWind");
+
+                    b.Property<int?>("Order");
+
+                    b.Property<int?>("OrderHelp");
+
+                    b.Property<int?>("OrderInternal");
+
+                    b.Property<string>("Record");
+
+                    // Same pattern as Race.IsDeleted. An unset ResultType of 0 is left out of the
+                    // INSERT and the database default of 0 is stored.
+                    b.Property<int>("ResultType")
+                        .ValueGeneratedOnAdd()
+                        .HasDefaultValue(0);
+
+                    b.Property<decimal?>("Score");
+
+                    b.Property<bool>("WithCamera");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Results");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Track", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<int>("ApplicationSettingsId");
+
+                    b.Property<int>("Order");
+
+                    b.Property<int>("TrackNumber");
+
+                    b.Property<int>("TrackType");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("ApplicationSettingsId");
+
+                    b.ToTable("Track");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Trial", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<int>("Number");
+
+                    // Required. Every trial belongs to exactly one Result, and trials are removed
+                    // with it.
+                    b.Property<int>("ResultId");
+
+                    b.Property<string>("Value")
+                        .HasMaxLength(256);
+
+                    b.Property<decimal?>("Wind");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("ResultId");
+
+                    b.ToTable("Trial");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Athlete", b =>
+                {
+                    // The composite foreign key targets the alternate key (Id, Season, Number) on
+                    // Club, not its primary key alone. Both column lists must stay the same length
+                    // and in matching order. Deleting a club deletes its athletes.
+                    b.HasOne("PritaRel.Domain.Entities.User.Club", "Club")
+                        .WithMany("Athletes")
+                        .HasForeignKey("ClubId", "ClubSeason", "ClubNumber")
+                        .HasPrincipalKey("Id", "Season", "Number")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Discipline", b =>
+                {
+                    b.HasOne("PritaRel.Domain.Entities.User.CategoryClass", "CategoryClass")
+                        .WithMany("Disciplines")
+                        .HasForeignKey("CategoryClassId")
+                        .OnDelete(DeleteBehavior.Cascade);
+
+                    b.HasOne("PritaRel.Domain.Entities.User.DisciplineClass", "DisciplineClass")
+                        .WithMany("Disciplines")
+                        .HasForeignKey("DisciplineClassId")
+                        .OnDelete(DeleteBehavior.Cascade);
+
+                    // No OnDelete is declared for this optional self-reference, so deleting a
+                    // master discipline does not cascade to its child disciplines in the database.
+                    b.HasOne("PritaRel.Domain.Entities.User.Discipline", "MasterDiscipline")
+                        .WithMany("ChildDisciplines")
+                        .HasForeignKey("MasterDisciplineId");
+
+                    b.HasOne("PritaRel.Domain.Entities.User.PhaseClass", "PhaseClass")
+                        .WithMany("Disciplines")
+                        .HasForeignKey("PhaseClassId")
+                        .OnDelete(DeleteBehavior.Cascade);
+
+                    // Deleting a race cascades to its disciplines. From there it reaches
+                    // registrations, their results and the results' trials, plus the race's pole
+                    // vault declarations.
+                    b.HasOne("PritaRel.Domain.Entities.User.Race", "Race")
+                        .WithMany("Disciplines")
+                        .HasForeignKey("RaceId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.PoleVaultDeclaration", b =>
+                {
+                    // This is a one-to-one link through the shared Id. The dependent is named
+                    // explicitly, because either side of a one-to-one could otherwise hold the
+                    // key.
+                    b.HasOne("PritaRel.Domain.Entities.User.Discipline", "Discipline")
+                        .WithOne("PoleVaultDeclaration")
+                        .HasForeignKey("PritaRel.Domain.Entities.User.PoleVaultDeclaration", "Id")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.RaceSetting", b =>
+                {
+                    // This is a one-to-one link on Id. Deleting the race removes its settings row.
+                    b.HasOne("PritaRel.Domain.Entities.User.Race", "Race")
+                        .WithOne("RaceSetting")
+                        .HasForeignKey("PritaRel.Domain.Entities.User.RaceSetting", "Id")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Registration", b =>
+                {
+                    b.HasOne("PritaRel.Domain.Entities.User.Discipline", "Discipline")
+                        .WithMany("Registrations")
+                        .HasForeignKey("DisciplineId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.RegistrationParticipant", b =>
+                {
+                    // Deleting either a participant or a registration removes the join rows that
+                    // link them.
+                    b.HasOne("PritaRel.Domain.Entities.User.Participant", "Participant")
+                        .WithMany("RegistrationParticipants")
+                        .HasForeignKey("ParticipantId")
+                        .OnDelete(DeleteBehavior.Cascade);
+
+                    b.HasOne("PritaRel.Domain.Entities.User.Registration", "Registration")
+                        .WithMany("RegistrationParticipants")
+                        .HasForeignKey("RegistrationId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Result", b =>
+                {
+                    // This is a one-to-one link on the shared Id, with Result as the dependent.
+                    // Deleting a registration removes its result and, through the cascade below,
+                    // its trials.
+                    b.HasOne("PritaRel.Domain.Entities.User.Registration", "Registration")
+                        .WithOne("Result")
+                        .HasForeignKey("PritaRel.Domain.Entities.User.Result", "Id")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Track", b =>
+                {
+                    // The tracks belong to the settings row and are deleted with it.
+                    b.HasOne("PritaRel.Domain.Entities.User.ApplicationSettings", "ApplicationSettings")
+                        .WithMany("Tracks")
+                        .HasForeignKey("ApplicationSettingsId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Trial", b =>
+                {
+                    b.HasOne("PritaRel.Domain.Entities.User.Result", "Result")
+                        .WithMany("Trials")
+                        .HasForeignKey("ResultId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+        }
+    }
+}

@@ -1,0 +1,775 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using System;
+using PritaRel.Infrastructure.Database.User.Context;
+
+namespace PritaRel.Infrastructure.Database.User.Migrations
+{
+    [DbContext(typeof(UserDatabaseContext))]
+    [Migration("20181129104812_Discipline_Guid")]
+    public class Discipline_Guid : Migration
+    {
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+            // The column is non-nullable, so every row already in Disciplines is filled with the
+            // default value given below when the column is added. All existing rows therefore
+            // share one value. Nothing in this model puts a unique index on Guid, so the database
+            // does not reject those duplicates.
+            migrationBuilder.AddColumn<Guid>(
+                name: "Guid",
+                table: "Disciplines",
+                nullable: false,
+                defaultValue: new Guid("00000000-0000-0000-0000-000000000000"));
+        }
+
+        /// <summary>
+        /// Rollback drops the column and every value stored in it. Running Up again cannot restore
+        /// them, because each row then gets the same default value again.
+        /// </summary>
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {
+            migrationBuilder.DropColumn(
+                name: "Guid",
+                table: "Disciplines");
+        }
+
+        /// <summary>
+        /// This is a snapshot of the whole model as it stands after this migration. EF Core
+        /// compares it with the next model change to work out which operations the next migration
+        /// needs. Edit it only together with the model itself, or the next generated migration will
+        /// add or drop the wrong things.
+        /// </summary>
+        protected override void BuildTargetModel(ModelBuilder modelBuilder)
+        {
+            // MaxIdentifierLength 128 is the limit on table, column and index names that EF Core
+            // uses when it generates names for this provider.
+            modelBuilder
+                .HasAnnotation("ProductVersion", "2.1.4-rtm-31024")
+                .HasAnnotation("Relational:MaxIdentifierLength", 128);
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.ApplicationSettings", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<bool>("AllowSortOutOfCompetition");
+
+                    b.Property<int>("CameraType");
+
+                    b.Property<bool>("DisplayResultReactionTime");
+
+                    b.Property<int>("Season");
+
+                    // Tracks reference this table through ApplicationSettingsId. Deleting a
+                    // settings row deletes its tracks.
+                    b.HasKey("Id");
+
+                    b.ToTable("ApplicationSettings");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Athlete", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("Address")
+                        .HasMaxLength(30);
+
+                    b.Property<DateTime?>("BirthDate");
+
+                    b.Property<string>("City")
+                        .HasMaxLength(20);
+
+                    b.Property<int>("ClubId");
+
+                    b.Property<int>("ClubNumber");
+
+                    b.Property<int?>("ClubNumberHost");
+
+                    b.Property<int>("ClubSeason");
+
+                    b.Property<string>("Country")
+                        .HasMaxLength(3);
+
+                    // Ean is a non-nullable long, so an athlete with no value stored gets 0 rather
+                    // than null.
+                    b.Property<long>("Ean");
+
+                    b.Property<int?>("ExternalDatabaseId");
+
+                    b.Property<string>("FirstName")
+                        .IsRequired()
+                        .HasMaxLength(15);
+
+                    b.Property<string>("LastName")
+                        .IsRequired()
+                        .HasMaxLength(20);
+
+                    // Sex is stored as a byte, and its meaning comes from the code that reads it.
+                    b.Property<byte>("Sex");
+
+                    b.Property<string>("ZipCode")
+                        .HasMaxLength(6);
+
+                    b.HasKey("Id");
+
+                    // This index covers the three-column foreign key to Club, in the same order as
+                    // the principal key (Id, Season, Number).
+                    b.HasIndex("ClubId", "ClubSeason", "ClubNumber");
+
+                    b.ToTable("Athlete");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.CategoryClass", b =>
+                {
+                    // Id is not generated by the database. Rows in this lookup table keep ids that
+                    // are assigned when they are inserted.
+                    b.Property<int>("Id");
+
+                    b.Property<string>("Description");
+
+                    b.Property<string>("DescriptionEn");
+
+                    b.Property<byte>("Sex");
+
+                    b.Property<string>("ShortDescription");
+
+                    b.Property<string>("ShortDescriptionEn");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("CategoryClass");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Club", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("Abbreviation")
+                        .IsRequired()
+                        .HasMaxLength(6);
+
+                    b.Property<int?>("ExternalDatabaseId");
+
+                    b.Property<int>("Number");
+
+                    b.Property<int>("Season");
+
+                    b.Property<string>("Title")
+                        .IsRequired()
+                        .HasMaxLength(40);
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Club");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Discipline", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<int?>("CameraId");
+
+                    b.Property<int>("CategoryClassId");
+
+                    b.Property<int>("Day");
+
+                    b.Property<int>("DisciplineClassId");
+
+                    // This is the property added by Up. Its presence here is what tells the next
+                    // migration that the column already exists.
+                    b.Property<Guid>("Guid");
+
+                    b.Property<bool>("IsOfficialRegistrations");
+
+                    b.Property<bool>("IsOfficialResults");
+
+                    b.Property<int?>("MasterDisciplineId");
+
+                    b.Property<string>("Note")
+                        .HasMaxLength(512);
+
+                    b.Property<string>("NoteResult")
+                        .HasMaxLength(512);
+
+                    b.Property<int>("PhaseClassId");
+
+                    // PhaseOrder is limited to two characters.
+                    b.Property<string>("PhaseOrder")
+                        .HasMaxLength(2);
+
+                    b.Property<int>("RaceId");
+
+                    b.Property<bool>("RegistrationsPrintTag");
+
+                    b.Property<bool>("ResultsPrintTag");
+
+                    b.Property<DateTime>("Start");
+
+                    b.Property<decimal?>("Wind");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("CategoryClassId");
+
+                    b.HasIndex("DisciplineClassId");
+
+                    b.HasIndex("MasterDisciplineId");
+
+                    b.HasIndex("PhaseClassId");
+
+                    b.HasIndex("RaceId");
+
+                    b.ToTable("Disciplines");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.DisciplineClass", b =>
+                {
+                    // Like the other lookup tables, this one takes its ids as given rather than
+                    // generating them.
+                    b.Property<int>("Id");
+
+                    b.Property<string>("Description");
+
+                    b.Property<string>("DescriptionEn");
+
+                    b.Property<byte>("DisciplineType");
+
+                    b.Property<int?>("LapsCount");
+
+                    b.Property<string>("Mask");
+
+                    b.Property<string>("MaskWithoutCamera");
+
+                    b.Property<string>("ShortDescription");
+
+                    b.Property<string>("ShortDescriptionEn");
+
+                    b.Property<int>("Sort");
+
+                    b.Property<int?>("TrackLength");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("DisciplineClass");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Hurdle", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<int>("CategoryClassId");
+
+                    b.Property<int>("DisciplineClassId");
+
+                    b.Property<int>("Height");
+
+                    b.Property<int>("SeasonType");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Hurdle");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Participant", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("Address")
+                        .HasMaxLength(30);
+
+                    b.Property<int>("Bib");
+
+                    b.Property<DateTime?>("BirthDate");
+
+                    b.Property<string>("City")
+                        .HasMaxLength(20);
+
+                    // The club's abbreviation and title are copied onto the participant as
+                    // required text. They are not a foreign key, so later edits to a Club row do
+                    // not change existing participants.
+                    b.Property<string>("ClubAbbreviation")
+                        .IsRequired()
+                        .HasMaxLength(6);
+
+                    b.Property<string>("ClubTitle")
+                        .IsRequired()
+                        .HasMaxLength(40);
+
+                    b.Property<string>("Country")
+                        .HasMaxLength(3);
+
+                    b.Property<long>("Ean");
+
+                    b.Property<int?>("ExternalDatabaseId");
+
+                    b.Property<string>("FirstName")
+                        .IsRequired()
+                        .HasMaxLength(15);
+
+                    b.Property<bool>("IsHost");
+
+                    b.Property<string>("LastName")
+                        .IsRequired()
+                        .HasMaxLength(20);
+
+                    b.Property<byte>("Sex");
+
+                    b.Property<string>("ZipCode")
+                        .HasMaxLength(6);
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Participants");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.PhaseClass", b =>
+                {
+                    b.Property<int>("Id");
+
+                    b.Property<string>("Description");
+
+                    b.Property<string>("DescriptionEn");
+
+                    b.Property<string>("Qualify");
+
+                    b.Property<string>("QualifyEn");
+
+                    b.Property<string>("QualifyFrom");
+
+                    b.Property<string>("QualifyFromEn");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("PhaseClass");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.PoleVaultDeclaration", b =>
+                {
+                    // Id is not generated by the database, because it must equal the owning
+                    // Discipline's Id.
+                    b.Property<int>("Id");
+
+                    // The twenty height columns are listed in string sort order (1, 10 to 19, 2,
+                    // 20, 3 to 9), not in numeric order. The order here has no effect on which
+                    // column holds which height.
+                    b.Property<decimal>("Height1");
+
+                    b.Property<decimal>("Height10");
+
+                    b.Property<decimal>("Height11");
+
+                    b.Property<decimal>("Height12");
+
+                    b.Property<decimal>("Height13");
+
+                    b.Property<decimal>("Height14");
+
+                    b.Property<decimal>("Height15");
+
+                    b.Property<decimal>("Height16");
+
+                    b.Property<decimal>("Height17");
+
+                    b.Property<decimal>("Height18");
+
+                    b.Property<decimal>("Height19");
+
+                    b.Property<decimal>("Height2");
+
+                    b.Property<decimal>("Height20");
+
+                    b.Property<decimal>("Height3");
+
+                    b.Property<decimal>("Height4");
+
+                    b.Property<decimal>("Height5");
+
+                    b.Property<decimal>("Height6");
+
+                    b.Property<decimal>("Height7");
+
+                    b.Property<decimal>("Height8");
+
+                    b.Property<decimal>("Height9");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("PoleVaultDeclaration");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Race", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<int?>("CertifiedCamera");
+
+                    b.Property<int?>("CertifiedWindspeedJumps");
+
+                    b.Property<int?>("CertifiedWindspeedRuns");
+
+                    b.Property<string>("ChiefReferee")
+                        .HasMaxLength(256);
+
+                    b.Property<DateTime?>("CloseDate");
+
+                    b.Property<int?>("ExternalDatabaseId");
+
+                    b.Property<bool>("IsActive");
+
+                    // With a database default of false, rows inserted without this value start out
+                    // not deleted. ValueGeneratedOnAdd makes EF Core leave the column out of the
+                    // insert when the property still holds the CLR default.
+                    b.Property<bool>("IsDeleted")
+                        .ValueGeneratedOnAdd()
+                        .HasDefaultValue(false);
+
+                    b.Property<bool>("IsStatistic")
+                        .ValueGeneratedOnAdd()
+                        .HasDefaultValue(false);
+
+                    b.Property<string>("Note")
+                        .HasMaxLength(1000);
+
+                    b.Property<DateTime>("OpenDate");
+
+                    b.Property<string>("Organiser")
+                        .HasMaxLength(150);
+
+                    b.Property<string>("RaceDirector")
+                        .HasMaxLength(256);
+
+                    b.Property<int?>("RaceType");
+
+                    b.Property<string>("RaceTypeDescription")
+                        .HasMaxLength(50);
+
+                    b.Property<DateTime?>("RegistrationCloseDate");
+
+                    b.Property<DateTime?>("RegistrationOpenDate");
+
+                    b.Property<string>("ResultsProcessedBy")
+                        .HasMaxLength(50);
+
+                    b.Property<string>("ResultsProcessedByPhoneNumber")
+                        .HasMaxLength(16);
+
+                    b.Property<int>("Season");
+
+                    b.Property<int>("SeasonType");
+
+                    b.Property<string>("TechnicalDelegate")
+                        .HasMaxLength(256);
+
+                    b.Property<string>("Title")
+                        .IsRequired()
+                        .HasMaxLength(150);
+
+                    b.Property<string>("Venue")
+                        .IsRequired()
+                        .HasMaxLength(100);
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Races");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.RaceSetting", b =>
+                {
+                    // Id is not generated here, because it is copied from the owning Race.
+                    b.Property<int>("Id");
+
+                    b.Property<int>("RaceType");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("RaceSettings");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Registration", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<int>("DisciplineId");
+
+                    b.Property<bool>("OutOfCompetition");
+
+                    // This field allows at most one character.
+                    b.Property<string>("RelayTeamLabel")
+                        .HasMaxLength(1);
+
+                    b.Property<string>("SeasonBest");
+
+                    b.Property<string>("Team")
+                        .HasMaxLength(1);
+
+                    b.Property<int>("Track");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("DisciplineId");
+
+                    b.ToTable("Registrations");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.RegistrationParticipant", b =>
+                {
+                    b.Property<int>("RegistrationId");
+
+                    b.Property<int>("ParticipantId");
+
+                    b.Property<int>("Order");
+
+                    // The key's leading column is RegistrationId, so a separate index is only
+                    // needed for ParticipantId.
+                    b.HasKey("RegistrationId", "ParticipantId");
+
+                    b.HasIndex("ParticipantId");
+
+                    b.ToTable("RegistrationParticipant");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Result", b =>
+                {
+                    // Id is not generated here, because it is the Id of the owning Registration.
+                    b.Property<int>("Id");
+
+                    b.Property<decimal?>("BestResult");
+
+                    b.Property<decimal?>("BestWind");
+
+                    b.Property<int?>("Order");
+
+                    b.Property<int?>("OrderAdvance");
+
+                    b.Property<int?>("OrderHelp");
+
+                    b.Property<int?>("OrderInternal");
+
+                    // This column uses an explicit decimal(18, 3) type, keeping three decimal
+                    // places. The other decimal properties use the provider's default decimal
+                    // mapping.
+                    b.Property<decimal?>("ReactionTime")
+                        .HasColumnType("decimal(18, 3)");
+
+                    b.Property<string>("Record");
+
+                    // The database default is 0. Because that equals the CLR default for int, an
+                    // explicit 0 and an unset value cannot be told apart on insert, and both end
+                    // up stored as 0.
+                    b.Property<int>("ResultType")
+                        .ValueGeneratedOnAdd()
+                        .HasDefaultValue(0);
+
+                    b.Property<decimal?>("Score");
+
+                    b.Property<bool>("WithCamera");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Results");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.ScoreConfiguration", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<int>("CategoryClassId");
+
+                    b.Property<int>("RaceId");
+
+                    b.Property<string>("Value")
+                        .HasMaxLength(128);
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("RaceId");
+
+                    b.ToTable("ScoreConfiguration");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Track", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<int>("ApplicationSettingsId");
+
+                    b.Property<int>("Order");
+
+                    b.Property<int>("TrackNumber");
+
+                    b.Property<int>("TrackType");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("ApplicationSettingsId");
+
+                    b.ToTable("Track");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Trial", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<bool>("IsCurrent");
+
+                    b.Property<int>("Number");
+
+                    b.Property<int>("ResultId");
+
+                    b.Property<string>("Value")
+                        .HasMaxLength(256);
+
+                    b.Property<decimal?>("Wind");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("ResultId");
+
+                    b.ToTable("Trial");
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Athlete", b =>
+                {
+                    // This is a composite foreign key (ClubId, ClubSeason, ClubNumber) that points
+                    // at Club's (Id, Season, Number) rather than at Club's primary key. EF Core
+                    // treats those three columns together as an alternate key on Club. A Club
+                    // row's Season and Number therefore cannot change while athletes still point
+                    // at it.
+                    b.HasOne("PritaRel.Domain.Entities.User.Club", "Club")
+                        .WithMany("Athletes")
+                        .HasForeignKey("ClubId", "ClubSeason", "ClubNumber")
+                        .HasPrincipalKey("Id", "Season", "Number")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Discipline", b =>
+                {
+                    // Deleting a category, discipline class or phase class cascades to every
+                    // discipline that uses it, along with their registrations and results.
+                    b.HasOne("PritaRel.Domain.Entities.User.CategoryClass", "CategoryClass")
+                        .WithMany("Disciplines")
+                        .HasForeignKey("CategoryClassId")
+                        .OnDelete(DeleteBehavior.Cascade);
+
+                    b.HasOne("PritaRel.Domain.Entities.User.DisciplineClass", "DisciplineClass")
+                        .WithMany("Disciplines")
+                        .HasForeignKey("DisciplineClassId")
+                        .OnDelete(DeleteBehavior.Cascade);
+
+                    // This self-reference is the only relationship here with no delete behavior
+                    // set, and MasterDisciplineId is nullable, so the relationship is optional. A
+                    // discipline that still has child disciplines is not removed by a cascade
+                    // through this link.
+                    b.HasOne("PritaRel.Domain.Entities.User.Discipline", "MasterDiscipline")
+                        .WithMany("ChildDisciplines")
+                        .HasForeignKey("MasterDisciplineId");
+
+                    b.HasOne("PritaRel.Domain.Entities.User.PhaseClass", "PhaseClass")
+                        .WithMany("Disciplines")
+                        .HasForeignKey("PhaseClassId")
+                        .OnDelete(DeleteBehavior.Cascade);
+
+                    // Deleting a race cascades to its disciplines, and from there to
+                    // registrations, participant links, results and trials.
+                    b.HasOne("PritaRel.Domain.Entities.User.Race", "Race")
+                        .WithMany("Disciplines")
+                        .HasForeignKey("RaceId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.PoleVaultDeclaration", b =>
+                {
+                    // This is a shared-primary-key one-to-one. The declaration's Id is also its
+                    // foreign key to Discipline, so each discipline has at most one declaration.
+                    // The declaration is deleted together with its discipline.
+                    b.HasOne("PritaRel.Domain.Entities.User.Discipline", "Discipline")
+                        .WithOne("PoleVaultDeclaration")
+                        .HasForeignKey("PritaRel.Domain.Entities.User.PoleVaultDeclaration", "Id")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.RaceSetting", b =>
+                {
+                    // RaceSetting reuses Race's Id as its own key and foreign key, so a race has
+                    // at most one setting. The setting is removed along with the race.
+                    b.HasOne("PritaRel.Domain.Entities.User.Race", "Race")
+                        .WithOne("RaceSetting")
+                        .HasForeignKey("PritaRel.Domain.Entities.User.RaceSetting", "Id")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Registration", b =>
+                {
+                    b.HasOne("PritaRel.Domain.Entities.User.Discipline", "Discipline")
+                        .WithMany("Registrations")
+                        .HasForeignKey("DisciplineId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            // This is a many-to-many join between Registration and Participant. The composite key
+            // (RegistrationId, ParticipantId) allows a participant to appear only once per
+            // registration. Removing either side removes the join row.
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.RegistrationParticipant", b =>
+                {
+                    b.HasOne("PritaRel.Domain.Entities.User.Participant", "Participant")
+                        .WithMany("RegistrationParticipants")
+                        .HasForeignKey("ParticipantId")
+                        .OnDelete(DeleteBehavior.Cascade);
+
+                    b.HasOne("PritaRel.Domain.Entities.User.Registration", "Registration")
+                        .WithMany("RegistrationParticipants")
+                        .HasForeignKey("RegistrationId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Result", b =>
+                {
+                    // A Result shares its key with its Registration, so there is at most one
+                    // result per registration. Deleting the registration deletes the result, and
+                    // through the Trial relationship, its trials too.
+                    b.HasOne("PritaRel.Domain.Entities.User.Registration", "Registration")
+                        .WithOne("Result")
+                        .HasForeignKey("PritaRel.Domain.Entities.User.Result", "Id")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.ScoreConfiguration", b =>
+                {
+                    b.HasOne("PritaRel.Domain.Entities.User.Race", "Race")
+                        .WithMany("ScoreConfigurations")
+                        .HasForeignKey("RaceId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Track", b =>
+                {
+                    // Tracks belong to a settings row and are ordered by Order within it.
+                    b.HasOne("PritaRel.Domain.Entities.User.ApplicationSettings", "ApplicationSettings")
+                        .WithMany("Tracks")
+                        .HasForeignKey("ApplicationSettingsId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("PritaRel.Domain.Entities.User.Trial", b =>
+                {
+                    // Trials belong to a result and go with it when the result is deleted.
+                    b.HasOne("PritaRel.Domain.Entities.User.Result", "Result")
+                        .WithMany("Trials")
+                        .HasForeignKey("ResultId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+#pragma warning restore 612, 618
+        }
+    }
+}
