@@ -38,6 +38,7 @@ using Microsoft.Extensions.FileProviders;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.PlatformAbstractions;
+using Microsoft.OpenApi.Models;
 using Newtonsoft.Json;
 using Swashbuckle.AspNetCore.Swagger;
 
@@ -87,7 +88,7 @@ namespace PritaRel.Backend
                     var basePath = PlatformServices.Default.Application.ApplicationBasePath;
                     var XmlDocPath = Path.Combine(basePath, "api.xml");
                     c.IncludeXmlComments(XmlDocPath);
-                    c.SwaggerDoc("v1", new Info { Version = "v1", Title = "PritaRel API" });
+                    c.SwaggerDoc("v1", new OpenApiInfo { Version = "v1", Title = "PritaRel API" });
                     c.DescribeAllEnumsAsStrings();
                 });
 #endif

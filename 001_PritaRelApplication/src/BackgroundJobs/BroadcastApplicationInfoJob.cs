@@ -3,15 +3,18 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
+using PritaRel.Domain.Application.Options;
 using PritaRel.Domain.Interfaces;
 using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 
 namespace PritaRel.Application.BackgroundJobs
 {
     /// <summary>
-    /// Once a minute this broadcasts the application's title and IPv4 address as UDP JSON on port
-    /// 9091. The address it announces uses port 9090.
+    /// Once a minute this sends the application's title and IPv4 address as UDP JSON on port 9091
+    /// to the address set in ApplicationOptions.BroadcastAddress (the LAN broadcast address, or
+    /// 127.0.0.1). The address it announces uses port 9090.
     /// </summary>
     internal class BroadcastApplicationInfoJob : IRecurringJob
     {
@@ -19,12 +22,14 @@ namespace PritaRel.Application.BackgroundJobs
         private const int BroadcastPort = 9091;
         private readonly ICronHelper _cronHelper;
         private readonly ILogger<BroadcastApplicationInfoJob> _logger;
+        private readonly ApplicationOptions _applicationOptions;
 
         public BroadcastApplicationInfoJob(ICronHelper cronHelper,
-            ILogger<BroadcastApplicationInfoJob> logger)
+            ILogger<BroadcastApplicationInfoJob> logger, IOptions<ApplicationOptions> applicationOptions)
         {
             _cronHelper = cronHelper;
             _logger = logger;
+            _applicationOptions = applicationOptions.Value;
         }
 
         public Task ExecuteAsync(object payload)
@@ -34,7 +39,7 @@ namespace PritaRel.Application.BackgroundJobs
                 // The client is never disposed, and a send that fails after this method returns is
                 // not logged.
                 var udpClient = new UdpClient();
-                var ip = new IPEndPoint(IPAddress.Broadcast, BroadcastPort);
+                var ip = new IPEndPoint(IPAddress.Parse(_applicationOptions.BroadcastAddress), BroadcastPort);
                 var bArr = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new
                 {
                     title = "PritaRel 2",

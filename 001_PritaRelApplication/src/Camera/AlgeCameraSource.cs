@@ -216,7 +216,7 @@ namespace PritaRel.Application.Camera
                 if (match.Success)
                 {
                     TimeSpan? resultTime = null;
-                    ResultType resultType = ResultType.Regular;
+                    ResultType resultType = ResultType.Ok;
 
                     string trimmedBestResult = match.Groups["BestResult"].Value.Trim();
                     string trimmedBestResultMilliseconds = match.Groups["BestResultMilliseconds"].Value.Trim();
@@ -224,15 +224,15 @@ namespace PritaRel.Application.Camera
                     // null.
                     if (string.Compare(trimmedBestResult, "did not finish", StringComparison.InvariantCultureIgnoreCase) == 0)
                     {
-                        resultType = ResultType.DNF;
+                        resultType = ResultType.DidNotFinish;
                     }
                     else if (string.Compare(trimmedBestResult, "did not start", StringComparison.InvariantCultureIgnoreCase) == 0)
                     {
-                        resultType = ResultType.DNS;
+                        resultType = ResultType.DidNotStart;
                     }
                     else if (string.Compare(trimmedBestResult, "disqualified", StringComparison.InvariantCultureIgnoreCase) == 0)
                     {
-                        resultType = ResultType.DSQ;
+                        resultType = ResultType.Disqualified;
                     }
                     else
                     {

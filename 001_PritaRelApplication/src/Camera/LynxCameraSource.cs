@@ -143,13 +143,13 @@ namespace PritaRel.Application.Camera
                 var m = Regex.Match(line, @"^(?'Order'\d*),(?'Bib'\d*),(?'Track'\d*),[^,]*,[^,]*,[^,]*,(?'BestResult'(?:[0-9\:\.]+|DNS|DNF|DQ))");
                 if (m.Success)
                 {
-                    ResultType resultType = ResultType.Valid;
+                    ResultType resultType = ResultType.Ok;
                     string bestResult = m.Groups[nameof(CameraResultImport.BestResult)].Value;
                     // The status texts are compared ignoring case. Any time value leaves the
                     // result Valid.
-                    if (string.Compare(bestResult, "DNS", StringComparison.InvariantCultureIgnoreCase) == 0) resultType = ResultType.DNS;
-                    else if (string.Compare(bestResult, "DNF", StringComparison.InvariantCultureIgnoreCase) == 0) resultType = ResultType.DNF;
-                    else if (string.Compare(bestResult, "DQ", StringComparison.InvariantCultureIgnoreCase) == 0) resultType = ResultType.DQ;
+                    if (string.Compare(bestResult, "DNS", StringComparison.InvariantCultureIgnoreCase) == 0) resultType = ResultType.DidNotStart;
+                    else if (string.Compare(bestResult, "DNF", StringComparison.InvariantCultureIgnoreCase) == 0) resultType = ResultType.DidNotFinish;
+                    else if (string.Compare(bestResult, "DQ", StringComparison.InvariantCultureIgnoreCase) == 0) resultType = ResultType.Disqualified;
 
                     list.Add(new CameraResultImport()
                     {

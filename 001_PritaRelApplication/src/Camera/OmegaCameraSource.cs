@@ -109,10 +109,10 @@ namespace PritaRel.Application.Camera
         {
             switch (idStatus)
             {
-                case 2: return ResultType.DNS;
-                case 3: return ResultType.DNF;
-                case 4: return ResultType.DQ;
-                default: return ResultType.Valid;
+                case 2: return ResultType.DidNotStart;
+                case 3: return ResultType.DidNotFinish;
+                case 4: return ResultType.Disqualified;
+                default: return ResultType.Ok;
             }
         }
 

@@ -123,10 +123,10 @@ namespace PritaRel.Application.Camera
 
         private ResultType DetermineResultType(string bestResultText)
         {
-            if (string.Compare(bestResultText, "DNS", StringComparison.InvariantCultureIgnoreCase) == 0) return ResultType.DNS;
-            else if (string.Compare(bestResultText, "DNF", StringComparison.InvariantCultureIgnoreCase) == 0) return ResultType.DNF;
-            else if (string.Compare(bestResultText, "DQ", StringComparison.InvariantCultureIgnoreCase) == 0) return ResultType.DQ;
-            else return ResultType.Valid;
+            if (string.Compare(bestResultText, "DNS", StringComparison.InvariantCultureIgnoreCase) == 0) return ResultType.DidNotStart;
+            else if (string.Compare(bestResultText, "DNF", StringComparison.InvariantCultureIgnoreCase) == 0) return ResultType.DidNotFinish;
+            else if (string.Compare(bestResultText, "DQ", StringComparison.InvariantCultureIgnoreCase) == 0) return ResultType.Disqualified;
+            else return ResultType.Ok;
         }
 
         /// <summary>

@@ -33,6 +33,8 @@ namespace PritaRel.Application.Localization
         public static String RaceImportServiceCreatingRegistrations = "RACE_IMPORT_SERVICE_CREATING_REGISTRATIONS";
         public static String RaceImportServiceCreatingUnregisteredClubs = "RACE_IMPORT_SERVICE_CREATING_UNREGISTERED_CLUBS";
         public static String RaceImportServiceCreatingRegistrationsUnregistered = "RACE_IMPORT_SERVICE_CREATING_REGISTRATIONS_UNREGISTERED";
+        public static String RaceImportServiceRelayRegistrationInNonRelayDiscipline = "RACE_IMPORT_SERVICE_RELAY_REGISTRATION_IN_NON_RELAY_DISCIPLINE";
+        public static String RaceImportServiceRegisteredAthleteNotFound = "RACE_IMPORT_SERVICE_REGISTERED_ATHLETE_NOT_FOUND";
 
         /// <summary>
         /// Statistic results share the import data service prefix even though they sit after the

@@ -3,7 +3,7 @@ using System.Linq;
 using PritaRel.Domain.Entities;
 using PritaRel.Domain.Entities.User;
 using PritaRel.Domain.Models;
-using PritaRel.Domain.Options;
+using PritaRel.Domain.Application.Options;
 using PritaRel.Domain.Utils;
 using PritaRel.Domain.Values;
 using AutoMapper;

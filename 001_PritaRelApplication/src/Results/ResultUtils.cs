@@ -12,13 +12,13 @@ namespace PritaRel.Application.Results
     internal static class ResultUtils
     {
         public static decimal? GetResultMilliseconds(
-            string bestResult,
+            this string bestResult,
             Domain.Entities.User.ResultType resultType,
             Domain.Entities.User.DisciplineClass disciplineClass,
             bool withCamera)
         {
-            // Only time results have a millisecond value, so distances and heights give null here.
-            if (resultType != Domain.Entities.User.ResultType.Time)
+            // Only Ok results have a value; status results such as DidNotStart give null here.
+            if (resultType != Domain.Entities.User.ResultType.Ok)
             {
                 return null;
             }
@@ -27,12 +27,12 @@ namespace PritaRel.Application.Results
         }
 
         public static decimal? GetNetResultMilliseconds(
-            decimal? bestResult,
+            this decimal? bestResult,
             string handicap,
             Domain.Entities.User.ResultType resultType)
         {
-            // Results that are not times, have no value, or carry no handicap come back unchanged.
-            if ((resultType != Domain.Entities.User.ResultType.Time) || !bestResult.HasValue || string.IsNullOrWhiteSpace(handicap))
+            // Results that are not Ok, have no value, or carry no handicap come back unchanged.
+            if ((resultType != Domain.Entities.User.ResultType.Ok) || !bestResult.HasValue || string.IsNullOrWhiteSpace(handicap))
             {
                 return bestResult;
             }

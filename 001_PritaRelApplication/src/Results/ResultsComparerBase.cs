@@ -33,7 +33,7 @@ namespace PritaRel.Application.Results
         {
             // Any non-normal result type decides the order by enum value before the score is
             // looked at.
-            if (x.ResultType != ResultType.Normal || y.ResultType != ResultType.Normal)
+            if (x.ResultType != ResultType.Ok || y.ResultType != ResultType.Ok)
             {
                 return CompareByResultType(x.ResultType, y.ResultType);
             }

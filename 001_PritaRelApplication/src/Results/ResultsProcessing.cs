@@ -123,9 +123,9 @@ namespace PritaRel.Application.Results
                     result.OrderInternal += 1;
                 }
 
-                // A non-None ResultType moves the result out of its tied group, and FindOrder
+                // A non-Ok ResultType moves the result out of its tied group, and FindOrder
                 // later leaves it unranked.
-                if (result.Result.ResultType != ResultType.None)
+                if (result.Result.ResultType != ResultType.Ok)
                 {
                     result.OrderInternal += 100 + (int)result.Result.ResultType;
                 }
@@ -137,7 +137,7 @@ namespace PritaRel.Application.Results
         internal static void FindEqualOrderHelp(OrderedResult[] orderedResults)
         {
             // Rezultati sa vazecim rezultatom za koje se moze odrediti drugi nivo redosleda
-            var resultsForRankSecond = orderedResults.Where(x => x.Result.BestResult.HasValue && x.Result.ResultType == ResultType.None && x.OrderInternal.HasValue).ToArray();
+            var resultsForRankSecond = orderedResults.Where(x => x.Result.BestResult.HasValue && x.Result.ResultType == ResultType.Ok && x.OrderInternal.HasValue).ToArray();
 
             // OrderHelp already set on a Result has priority. The numbering below only fills
             // groups where no member has one.
@@ -152,7 +152,7 @@ namespace PritaRel.Application.Results
         }
 
         /// <summary>
-        /// Only results with a value and ResultType None get Order. Others keep their previous
+        /// Only results with a value and ResultType Ok get Order. Others keep their previous
         /// Order. Within one OrderInternal, OrderHelp groups take consecutive places, and a group
         /// of size n advances the counter by n.
         /// </summary>
@@ -161,7 +161,7 @@ namespace PritaRel.Application.Results
             var order = 1;
 
             orderedResults
-                .Where(x => x.Result.BestResult.HasValue && x.Result.ResultType == ResultType.None)
+                .Where(x => x.Result.BestResult.HasValue && x.Result.ResultType == ResultType.Ok)
                 .GroupBy(x => x.OrderInternal)
                 .OrderBy(groupOrderInternal => groupOrderInternal.Key)
                 .ForEach(groupOrderInternal =>

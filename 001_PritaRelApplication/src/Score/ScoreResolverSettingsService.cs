@@ -59,10 +59,10 @@ namespace PritaRel.Application.Score
             // resolver index or the lookup fails.
             var types = new[]
             {
-                ScoreResolverType.IaafTables,
-                ScoreResolverType.IaafCombinedEvents,
-                ScoreResolverType.Json,
-                ScoreResolverType.CSharp,
+                ScoreResolverType.CombinedEvents,
+                ScoreResolverType.SlovakChildCompetitions,
+                ScoreResolverType.ParticipantCountsAscending,
+                ScoreResolverType.ParticipantCountsDescending,
             };
             return types.Select(type => new ScoreResolverInfo
             {

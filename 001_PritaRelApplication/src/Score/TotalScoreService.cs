@@ -68,7 +68,7 @@ namespace PritaRel.Application.Score
                     DisciplineType = discipline.DisciplineClass.DisciplineType,
                     Sex = discipline.CategoryClass.Sex,
                     Results = discipline.Registrations
-                        .Where(x => x.Result.BestResult.HasValue && x.Result.ResultType == ResultType.Success)
+                        .Where(x => x.Result.BestResult.HasValue && x.Result.ResultType == ResultType.Ok)
                         .Select(registration => new TotalScoreResolverResult
                         {
                             BestResult = registration.Result.BestResult.GetValueOrDefault(),

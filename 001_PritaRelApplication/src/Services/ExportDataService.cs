@@ -140,7 +140,7 @@ namespace PritaRel.Application.Services
                     {
                         if (x.Count() > 1)
                         {
-                            x.Where(y => y.Result.ResultType == ResultType.Declared && y.Result.BestResult != null).ForEach(y =>
+                            x.Where(y => y.Result.ResultType == ResultType.Ok && y.Result.BestResult != null).ForEach(y =>
                             {
                                 y.Result.OrderHelpEquality = true;
                             });

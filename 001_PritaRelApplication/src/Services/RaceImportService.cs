@@ -61,11 +61,11 @@ namespace PritaRel.Application.Services
         /// get summed totals.
         /// </summary>
         public async Task ImportAsync(
-            RaceImport raceImport, RaceImportRemoveDataBehavior removeDataBehavior = RaceImportRemoveDataBehavior.RemoveAll, RaceImportResult raceImportResult = null)
+            RaceImport raceImport, RaceImportRemoveDataBehavior removeDataBehavior = RaceImportRemoveDataBehavior.RemoveAllData, RaceImportResult raceImportResult = null)
         {
             await UpdateRaceAsync(raceImport);
             
-            if (removeDataBehavior != RaceImportRemoveDataBehavior.Preserve)
+            if (removeDataBehavior != RaceImportRemoveDataBehavior.PreserveAll)
             {
                 await Mediator.Publish(new ProgressNotification(new ProgressPayload
                 {
@@ -73,19 +73,19 @@ namespace PritaRel.Application.Services
                 }));
             }
             
-            // RemoveAll drops disciplines, which is assumed to take their registrations with them.
-            // Update keeps disciplines and drops only registrations.
+            // RemoveAllData drops disciplines, which is assumed to take their registrations with them.
+            // RemoveOnlyRegistrations keeps disciplines and drops only registrations.
             switch (removeDataBehavior)
             {
-                case RaceImportRemoveDataBehavior.RemoveAll:
+                case RaceImportRemoveDataBehavior.RemoveAllData:
                     Logger.LogInformation("Removing all data from an active race");
                     await _disciplineService.RemoveAllDisciplinesAsync();
                     break;
-                case RaceImportRemoveDataBehavior.Update:
+                case RaceImportRemoveDataBehavior.RemoveOnlyRegistrations:
                     Logger.LogInformation("Removing all registrations from an active race");
                     await _registrationService.RemoveAllRegistrationsAsync();
                     break;
-                case RaceImportRemoveDataBehavior.Preserve:
+                case RaceImportRemoveDataBehavior.PreserveAll:
                     Logger.LogInformation("Preserving all data in an active race (nothing removed)");
                     break;
             }
@@ -175,13 +175,13 @@ namespace PritaRel.Application.Services
                 
                 Logger.LogInformation("Creating new disciplines");
 
-                // Master/child disciplines are always created fresh, even in Update/Preserve mode.
+                // Master/child disciplines are always created fresh, even in RemoveOnlyRegistrations/PreserveAll mode.
                 // Only regular disciplines are checked against existing ones.
-                if (removeDataBehavior == RaceImportRemoveDataBehavior.Update || removeDataBehavior == RaceImportRemoveDataBehavior.Preserve)
+                if (removeDataBehavior == RaceImportRemoveDataBehavior.RemoveOnlyRegistrations || removeDataBehavior == RaceImportRemoveDataBehavior.PreserveAll)
                 {
                     var currentDisciplines = (await _disciplineDomainService.GetDisciplinesAsync()).ToArray();
                     
-                    // In Update/Preserve mode, disciplines stay in the race, so a regular
+                    // In RemoveOnlyRegistrations/PreserveAll mode, disciplines stay in the race, so a regular
                     // discipline is created only when no current discipline has the same
                     // DisciplineClassId and CategoryClassId. For example, 5 imported where 3
                     // already match gives 2 creations, and DisciplinesCount grows by 2.
@@ -192,7 +192,7 @@ namespace PritaRel.Application.Services
                     
                     if (regularDisciplinesToCreate.Any())
                     {
-                        var newDisciplines = await _disciplineService.CreateDisciplinesAsync(regularDisciplinesToCreate.Select(x => x.Discipline));
+                        var newDisciplines = await _disciplineService.CreateDisciplinesAsync(regularDisciplinesToCreate.Select(x => x.Discipline), null);
 
                         if (raceImportResult != null)
                         {
@@ -214,7 +214,7 @@ namespace PritaRel.Application.Services
                 }
                 else
                 {
-                    var newDisciplines = await _disciplineService.CreateDisciplinesAsync(regularDisciplines.Select(x => x.Discipline));
+                    var newDisciplines = await _disciplineService.CreateDisciplinesAsync(regularDisciplines.Select(x => x.Discipline), null);
                 
                     if (raceImportResult != null)
                     {
@@ -248,7 +248,7 @@ namespace PritaRel.Application.Services
             var disciplineIndex = 0;
             // Every discipline pair must have CreatedDiscipline set by this point, or this
             // projection throws. The master/child and plain creation paths above are expected to
-            // fill it in. In Update/Preserve mode the fallback loop fills it for disciplines that
+            // fill it in. In RemoveOnlyRegistrations/PreserveAll mode the fallback loop fills it for disciplines that
             // already existed.
             foreach (var discipline in sourceDisciplinePairs
                 .Select(x => new
@@ -325,7 +325,7 @@ namespace PritaRel.Application.Services
                     // being set for every pair.
                     var disciplineImport = sourceDisciplinePairs.First(x => x.Discipline.CreatedDiscipline.Id == discipline.Id);
                     throw new DomainException($"Cannot import a relay registration into non relay discipline! DisciplineClassId: {disciplineImport.Discipline.DisciplineClassId}, CategoryClassId: {disciplineImport.Discipline.CategoryClassId}",
-                        localizedMessage: GetLocalizedString(LocalizationStrings.RaceImportServiceRelayRegistrationInNonRelayDiscipline));
+                        userMessage: GetLocalizedString(LocalizationStrings.RaceImportServiceRelayRegistrationInNonRelayDiscipline));
                 }
 
                 disciplineIndex++;
@@ -400,7 +400,7 @@ namespace PritaRel.Application.Services
             {
                 return athletesCache.FirstOrDefault(x => x.ExternalDatabaseId == participantImport.ExternalDatabaseId) ??
                        throw new DomainException($"Cannot find a registered athlete by external database ID! ({participantImport.ExternalDatabaseId})",
-                           localizedMessage: GetLocalizedString(LocalizationStrings.RaceImportServiceRegisteredAthleteNotFound));
+                           userMessage: GetLocalizedString(LocalizationStrings.RaceImportServiceRegisteredAthleteNotFound));
             }
 
             // LastName and FirstName must be non-null here, or Trim throws.
@@ -463,7 +463,7 @@ namespace PritaRel.Application.Services
                 // Participants appearing in several registrations are reduced to one athlete per
                 // name and birth date within the club. This comparison is case- and
                 // whitespace-sensitive, unlike the existence check below.
-                clubAthletesTuples.Add(new Tuple<Club, IEnumerable<Athlete>>(club, group.DistinctBy(x => new { x.LastName, x.FirstName, x.BirthDate }).Select(x => _mapper.Map<Athlete>(x))));
+                clubAthletesTuples.Add(new Tuple<Club, IEnumerable<Athlete>>(club, MoreEnumerable.DistinctBy(group, x => new { x.LastName, x.FirstName, x.BirthDate }).Select(x => _mapper.Map<Athlete>(x))));
             }
             
             // Club Ids are read from these objects afterwards, so CreateClubsAsync is expected to

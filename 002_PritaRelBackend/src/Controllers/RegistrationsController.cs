@@ -126,8 +126,8 @@ namespace PritaRel.Backend.Controllers
                 result = result.OrderBy(x => x.LastName);
             }
 
-            // Sex.None means no filter on sex.
-            if (sex != Sex.None)
+            // Sex.Unknown means no filter on sex.
+            if (sex != Sex.Unknown)
             {
                 result = result.Where(x => x.Sex == sex);
             }

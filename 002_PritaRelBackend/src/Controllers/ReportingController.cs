@@ -55,9 +55,9 @@ namespace PritaRel.Backend.Controllers
             _applicationSettingsService = applicationSettingsService;
             _mapper = mapper;
 
-            // Report definitions are resolved from Content\Reports under the application
+            // Report definitions are resolved from Content/Reports under the application
             // directory, so deployments must ship that folder beside the binaries.
-            var reportsPath = System.IO.Path.Combine(Paths.ApplicationDirectory, @"Content\Reports");
+            var reportsPath = System.IO.Path.Combine(Paths.ApplicationDirectory, "Content/Reports");
             var reportResolver = new LocalizableReportResolver(reportsPath, loggerFactory);
             // HostAppId and FileStorage together decide where the Telerik service keeps its file
             // cache; changing HostAppId moves that location.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using PritaRel.Domain.Entities.User;
+using PritaRel.Domain.Models;
 
 namespace PritaRel.Domain.Entities
 {
@@ -41,6 +42,14 @@ namespace PritaRel.Domain.Entities
             // Empty or unparsable values return 0, so callers cannot tell a missing value from a
             // real zero.
             return 0.0M; // No Value != Error -> Therefore 0.0M, not -1.0M !!!    
+        }
+
+        /// <summary>
+        /// Reads the value of a trial DTO the same way as that of a Trial.
+        /// </summary>
+        public static decimal GetValueAsDecimal(this TrialDto trial)
+        {
+            return new Trial { Value = trial.Value }.GetValueAsDecimal();
         }
     }
 }

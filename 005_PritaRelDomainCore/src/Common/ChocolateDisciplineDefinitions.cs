@@ -25,7 +25,7 @@ namespace PritaRel.Domain.Core.Common
 
         private async Task LoadAsync()
         {
-            string filePath = Path.Combine(Paths.ApplicationDirectory, @"Content\ChocolateDisciplineDefinitions.json");
+            string filePath = Path.Combine(Paths.ApplicationDirectory, "Content", "ChocolateDisciplineDefinitions.json");
             using (StreamReader reader = File.OpenText(filePath))
             {
                 // The result is null if the file holds only the JSON null, and then the file is

@@ -71,7 +71,7 @@ namespace PritaRel.Domain.Core.Common
             var cultureName = _localizationService.GetBuildCultureName();
             // The file name carries the build culture, so each culture needs its own file under
             // Content; a missing file or malformed JSON throws here.
-            var result = JsonConvert.DeserializeObject<IEnumerable<CombinedEventsDefinition>>(File.ReadAllText(Path.Combine(Paths.ApplicationDirectory, $"Content\\CombinedEventsDefinition.{cultureName}.json")));
+            var result = JsonConvert.DeserializeObject<IEnumerable<CombinedEventsDefinition>>(File.ReadAllText(Path.Combine(Paths.ApplicationDirectory, "Content", $"CombinedEventsDefinition.{cultureName}.json")));
 
             // Assigned only after deserialization succeeds, so a failed read leaves the empty list
             // in place and the next access tries again.
@@ -81,7 +81,7 @@ namespace PritaRel.Domain.Core.Common
         private void LoadCombinedEventsConstants()
         {
             var cultureName = _localizationService.GetBuildCultureName();
-            var result = JsonConvert.DeserializeObject<IEnumerable<CombinedEventsConstants>>(File.ReadAllText(Path.Combine(Paths.ApplicationDirectory, $"Content\\CombinedEventsConstants.{cultureName}.json")));
+            var result = JsonConvert.DeserializeObject<IEnumerable<CombinedEventsConstants>>(File.ReadAllText(Path.Combine(Paths.ApplicationDirectory, "Content", $"CombinedEventsConstants.{cultureName}.json")));
 
             _combinedEventsConstants = result;
         }

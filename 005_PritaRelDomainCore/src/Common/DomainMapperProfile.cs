@@ -1,6 +1,7 @@
 using PritaRel.Domain.Entities.User;
 using PritaRel.Domain.Models;
-using PritaRel.Domain.ViewModels;
+using PritaRel.Domain.Interfaces.Services.ApplicationServices.ActiveRaceService.Models;
+using PritaRel.Domain.Interfaces.Services.ApplicationServices.AthleteService.Models;
 using AutoMapper;
 
 namespace PritaRel.Domain.Core.Common
@@ -26,14 +27,14 @@ namespace PritaRel.Domain.Core.Common
             CreateMap<Club, Club>()
                 .ForMember(x => x.Athletes, opt => opt.Ignore());
 
-            CreateMap<ClubViewModel, ClubViewModel>();
-            // Id, Season and Number are kept from the target entity, so editing through the view
-            // model cannot change its identity or numbering.
-            CreateMap<ClubViewModel, Club>()
+            CreateMap<ClubDto, ClubDto>();
+            // Id, Season and Number are kept from the target entity, so editing through the DTO
+            // cannot change its identity or numbering.
+            CreateMap<ClubDto, Club>()
                 .ForMember(x => x.Id, opt => opt.Ignore())
                 .ForMember(x => x.Season, opt => opt.Ignore())
                 .ForMember(x => x.Number, opt => opt.Ignore());
-            CreateMap<Club, ClubViewModel>();
+            CreateMap<Club, ClubDto>();
         }
 
         private void ConfigureAthlete()
@@ -53,10 +54,10 @@ namespace PritaRel.Domain.Core.Common
         {
             CreateMap<RaceSetting, RaceSetting>();
 
-            CreateMap<RaceSettingViewModel, RaceSettingViewModel>();
-            CreateMap<RaceSetting, RaceSettingViewModel>();
-            // The target keeps its own Id when settings are written back from the view model.
-            CreateMap<RaceSettingViewModel, RaceSetting>()
+            CreateMap<RaceSettingDto, RaceSettingDto>();
+            CreateMap<RaceSetting, RaceSettingDto>();
+            // The target keeps its own Id when settings are written back from the DTO.
+            CreateMap<RaceSettingDto, RaceSetting>()
                 .ForMember(x => x.Id, opt => opt.Ignore());
         }
 
@@ -72,16 +73,12 @@ namespace PritaRel.Domain.Core.Common
         {
             CreateMap<DisciplineClass, DisciplineClass>()
                 .ForMember(x => x.Disciplines, opt => opt.Ignore());
-
-            CreateMap<DisciplineClass, DisciplineClassViewModel>();
         }
 
         private void ConfigurePhaseClass()
         {
             CreateMap<PhaseClass, PhaseClass>()
                 .ForMember(x => x.Disciplines, opt => opt.Ignore());
-
-            CreateMap<PhaseClass, PhaseClassViewModel>();
         }
     }
 }

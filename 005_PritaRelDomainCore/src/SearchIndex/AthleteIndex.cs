@@ -34,7 +34,7 @@ namespace PritaRel.Domain.Core.SearchIndex
         /// </summary>
         static readonly IDictionary<string, Analyzer> FieldAnalyzers = new Dictionary<string, Analyzer>
         {
-            { nameof(Athlete.FirstName), Analyzer.NewAnonymous((fieldName, reader) =>
+            { nameof(Athlete.FirstName), Lucene.Net.Analysis.Analyzer.NewAnonymous((fieldName, reader) =>
                 {
                     StandardTokenizer standardTokenizer = new StandardTokenizer(MatchVersion, reader);
                     // Folding before lower-casing turns a token such as "Šťastný" into "stastny",
@@ -44,7 +44,7 @@ namespace PritaRel.Domain.Core.SearchIndex
                     return new TokenStreamComponents(standardTokenizer, stream);
                 })
             },
-            { nameof(Athlete.LastName), Analyzer.NewAnonymous((fieldName, reader) =>
+            { nameof(Athlete.LastName), Lucene.Net.Analysis.Analyzer.NewAnonymous((fieldName, reader) =>
                 {
                     StandardTokenizer standardTokenizer = new StandardTokenizer(MatchVersion, reader);
                     TokenStream stream = new ASCIIFoldingFilter(standardTokenizer);
@@ -56,7 +56,7 @@ namespace PritaRel.Domain.Core.SearchIndex
 
         readonly ILogger<AthleteIndex> _logger;
         public AthleteIndex(ILogger<AthleteIndex> logger)
-            :base(System.IO.Path.Combine(new string[] { Paths.ApplicationDataDirectory + @"\Index\Athletes" }), FieldAnalyzers, logger)
+            :base(System.IO.Path.Combine(new string[] { Paths.ApplicationDataDirectory, "Index", "Athletes" }), FieldAnalyzers, logger)
         {
             _logger = logger;
         }
@@ -126,10 +126,10 @@ namespace PritaRel.Domain.Core.SearchIndex
                         ClubId = int.TryParse(doc.GetField(nameof(Athlete.ClubId))?.GetStringValue(), out int clubId) ? clubId : 0,
                         ClubTitle = doc.GetField(nameof(AthleteSearchResult.ClubTitle))?.GetStringValue(),
                         ClubAbbreviation = doc.GetField(nameof(AthleteSearchResult.ClubAbbreviation))?.GetStringValue(),
-                        BirthDate = DateTime.FromBinary((long)(doc.GetField(nameof(Athlete.BirthDate))?.GetNumericValue() ?? 0)),
-                        Sex = (Sex)(byte)(int)(doc.GetField(nameof(Athlete.Sex))?.GetNumericValue() ?? 0),
-                        IsRegistered = Convert.ToBoolean(doc.GetField(nameof(AthleteSearchResult.IsRegistered))?.GetNumericValue()),
-                        TransferDeleted = Convert.ToBoolean(doc.GetField(nameof(Athlete.TransferDeleted))?.GetNumericValue())
+                        BirthDate = DateTime.FromBinary(doc.GetField(nameof(Athlete.BirthDate))?.GetInt64Value() ?? 0),
+                        Sex = (Sex)(byte)(doc.GetField(nameof(Athlete.Sex))?.GetInt32Value() ?? 0),
+                        IsRegistered = Convert.ToBoolean(doc.GetField(nameof(AthleteSearchResult.IsRegistered))?.GetInt32Value()),
+                        TransferDeleted = Convert.ToBoolean(doc.GetField(nameof(Athlete.TransferDeleted))?.GetInt32Value())
                     });
                 }
                 return results;

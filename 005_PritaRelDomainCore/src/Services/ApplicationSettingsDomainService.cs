@@ -43,7 +43,7 @@ namespace PritaRel.Domain.Core.Services
             var applicationSettings = new ApplicationSettings()
             {
                 Season = DateTime.Now.Year,
-                CameraType = CameraType.KeepTimeOverAll,
+                CameraType = CameraType.None,
                 AllowSortOutOfCompetition = true
             };
             await _userEntityRepository.CreateAsync(applicationSettings);

@@ -91,7 +91,7 @@ namespace PritaRel.Domain.Core.Services {
         ) {
             // Duplicate athletes collapse to the first input for each Athlete.Id, so one athlete
             // is never registered twice in the same call.
-            createRegistrationInputs = createRegistrationInputs.AsEnumerable().DistinctBy(x => x.Athlete.Id).ToArray();
+            createRegistrationInputs = MoreEnumerable.DistinctBy(createRegistrationInputs.AsEnumerable(), x => x.Athlete.Id).ToArray();
             // Unknown sex means the discipline is open to everyone; any other value drops athletes
             // whose sex differs, which can leave the list empty.
             if (discipline.CategoryClass.Sex != Enums.Sex.Unknown) { // filter athletes by the sex
@@ -166,9 +166,9 @@ namespace PritaRel.Domain.Core.Services {
             // Each input is tagged with the zero-based position of its relay. Deduplication runs
             // across all relays, so an athlete listed in two relays stays only in the first one.
             // For example, relays [A,B] and [B,C] become [A,B] and [C].
-            var list = relays.Index()
-                .SelectMany(x => x.Value.Select(y => new Tuple<int, CreateRegistrationFastInput>(x.Key, y)))
-                .DistinctBy(x=> x.Item2.Athlete.Id)
+            var list = MoreEnumerable.DistinctBy(MoreEnumerable.Index(relays)
+                .SelectMany(x => x.Value.Select(y => new Tuple<int, CreateRegistrationFastInput>(x.Key, y))),
+                x=> x.Item2.Athlete.Id)
                 .ToArray();
             if (discipline.CategoryClass.Sex != Enums.Sex.Unknown) { // filter athletes by the sex
                 list = list.Where(x => x.Item2.Athlete.Sex == discipline.CategoryClass.Sex).ToArray();
@@ -218,7 +218,7 @@ namespace PritaRel.Domain.Core.Services {
         ) {
             // Athletes already registered in this discipline get no participant in
             // CreateParticipantsFastAsync and are skipped silently.
-            athletes = athletes.DistinctBy(x => x.Id);
+            athletes = MoreEnumerable.DistinctBy(athletes, x => x.Id);
             var createParticipantInputOutputs = athletes
                 .Select(athlete => new CreateParticipantInputOutput {Input = new CreateRegistrationFastInput {Athlete = athlete}})
                 .ToArray();

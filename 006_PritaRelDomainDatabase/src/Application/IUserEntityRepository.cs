@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using PritaRel.Domain.Entities.User;
 using PritaRel.Domain.Database.Repository;
+using PritaRel.Domain.Interfaces.Database;
 using System.Linq.Expressions;
 using System;
 
@@ -31,5 +32,11 @@ namespace PritaRel.Domain.Database.Application
         /// order or duplicate handling.
         /// </summary>
         Task<string[]> GetClubAbbreviationsAsync(IEnumerable<int> clubIds);
+
+        /// <summary>
+        /// The query of the repository's base, for domain services that go on composing it; it runs
+        /// only when enumerated.
+        /// </summary>
+        IQueryable<TEntity> GetQueryable<TEntity>(Expression<Func<TEntity, bool>> filter = null, Func<IQueryable<TEntity>, IQueryable<TEntity>> includes = null, Func<IQueryable<TEntity>, IOrderedQueryable<TEntity>> orderBy = null) where TEntity : class, IEntity;
     }
 }

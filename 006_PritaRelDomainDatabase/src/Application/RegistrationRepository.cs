@@ -94,7 +94,7 @@ namespace PritaRel.Domain.Database.Application
                 Registration = registration,
                 Participant = participant,
                 Order = order
-            });
+            }).AsTask();
         }
 
         /// <summary>

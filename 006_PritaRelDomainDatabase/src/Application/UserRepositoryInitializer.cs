@@ -45,13 +45,13 @@ namespace PritaRel.Domain.Database.Application
             var cultureName = _localizationService.GetBuildCultureName();
 
             _logger.LogInformation($"Updating category classes ({cultureName})...");
-            UpdateLookupTable<CategoryClass>(Path.Combine(Paths.ApplicationDirectory, $"Content\\CategoryClasses.{cultureName}.json"));
+            UpdateLookupTable<CategoryClass>(Path.Combine(Paths.ApplicationDirectory, "Content", $"CategoryClasses.{cultureName}.json"));
 
             _logger.LogInformation($"Updating discipline classes ({cultureName})...");
-            UpdateLookupTable<DisciplineClass>(Path.Combine(Paths.ApplicationDirectory, $"Content\\DisciplineClasses.{cultureName}.json"));
+            UpdateLookupTable<DisciplineClass>(Path.Combine(Paths.ApplicationDirectory, "Content", $"DisciplineClasses.{cultureName}.json"));
 
             _logger.LogInformation($"Updating phase classes ({cultureName})...");
-            UpdateLookupTable<PhaseClass>(Path.Combine(Paths.ApplicationDirectory, $"Content\\PhaseClasses.{cultureName}.json"));
+            UpdateLookupTable<PhaseClass>(Path.Combine(Paths.ApplicationDirectory, "Content", $"PhaseClasses.{cultureName}.json"));
         }
 
         private void UpdateLookupTable<TEntity>(string sourceJsonPath) where TEntity : class, IEntity

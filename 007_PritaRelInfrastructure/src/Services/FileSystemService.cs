@@ -22,11 +22,12 @@ namespace PritaRel.Infrastructure.Services
 
         /// <summary>
         /// A rooted argument makes Path.Combine ignore the data folder and return that path
-        /// unchanged.
+        /// unchanged. Callers write relative paths with backslashes; they become the separator of
+        /// this system.
         /// </summary>
         private static string MakeAbsolutePath(string relative)
         {
-            return Path.Combine(Paths.ApplicationDataDirectory, relative);
+            return Path.Combine(Paths.ApplicationDataDirectory, relative?.Replace('\\', Path.DirectorySeparatorChar));
         }
 
         /// <summary>
@@ -61,10 +62,11 @@ namespace PritaRel.Infrastructure.Services
         public IEnumerable<string> FindByRegex(string relativeDirectory, Regex regex)
         {
             // The regex is tested against each file's full path, not just its name, and subfolders
-            // are not searched.
+            // are not searched. Callers' patterns take the backslash as the separator, so the path
+            // is tested written with backslashes.
             var absolute = MakeAbsolutePath(relativeDirectory);
             return Directory.EnumerateFiles(absolute)
-                .Where(x => regex.IsMatch(x));
+                .Where(x => regex.IsMatch(x.Replace(Path.DirectorySeparatorChar, '\\')));
         }
 
         public async Task WriteFileAsync(string content, string relativePath, Encoding encoding)

@@ -37,6 +37,12 @@ namespace PritaRel.Infrastructure.Database.User.Mssql.Migrations
                 table: "Races",
                 nullable: true);
 
+            // The target model below has this column; existing settings get NULL (no import yet).
+            migrationBuilder.AddColumn<DateTime>(
+                name: "LastAthletesImport",
+                table: "ApplicationSettings",
+                nullable: true);
+
             // Each group belongs to exactly one race. The cascade delete means that deleting a
             // race deletes its groups, and through the link table also their category memberships.
             migrationBuilder.CreateTable(
@@ -162,6 +168,10 @@ namespace PritaRel.Infrastructure.Database.User.Mssql.Migrations
             migrationBuilder.DropColumn(
                 name: "ChiefRefereeId",
                 table: "Races");
+
+            migrationBuilder.DropColumn(
+                name: "LastAthletesImport",
+                table: "ApplicationSettings");
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace PritaRel.Infrastructure.Reporting.DataSource
 
             return rest.Get<List<ReportDiplomaDto>>("api/reporting-data/diplomas", new[]
             {
-                new Parameter {Name = "disciplineIds", Value = disciplineIds, Type = ParameterType.QueryString }
+                new Parameter("disciplineIds", disciplineIds, ParameterType.QueryString)
             });
         }
     }

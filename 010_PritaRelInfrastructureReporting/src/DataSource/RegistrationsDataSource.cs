@@ -27,7 +27,7 @@ namespace PritaRel.Infrastructure.Reporting.DataSource
             return rest
                 .Get<List<ReportRegistrationDto>>("api/reporting/registrations-in-discipline",
                                                   new[] {
-                                                      new Parameter {Name = "disciplineId", Value = disciplineId, Type = ParameterType.QueryString }
+                                                      new Parameter("disciplineId", disciplineId, ParameterType.QueryString)
                                                   });
         }
 
@@ -41,7 +41,7 @@ namespace PritaRel.Infrastructure.Reporting.DataSource
             return rest
                 .Get<List<ReportRegistrationDto>>("api/reporting/registrations-in-disciplines",
                                                   new[] {
-                                                      new Parameter {Name = "disciplineIds", Value = disciplineIds, Type = ParameterType.QueryString }
+                                                      new Parameter("disciplineIds", disciplineIds, ParameterType.QueryString)
                                                   });
         }
 
@@ -55,7 +55,7 @@ namespace PritaRel.Infrastructure.Reporting.DataSource
             return rest
                 .Get<List<ReportRegistrationDto>>("api/reporting-data/registrations-clubs-in-disciplines",
                                                   new[] {
-                                                      new Parameter {Name = "clubIds", Value = clubIds, Type = ParameterType.QueryString }
+                                                      new Parameter("clubIds", clubIds, ParameterType.QueryString)
                                                   });
         }
     }

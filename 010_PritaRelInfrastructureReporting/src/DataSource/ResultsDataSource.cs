@@ -46,7 +46,7 @@ namespace PritaRel.Infrastructure.Reporting.DataSource
             return rest
                 .Get<List<ReportResultDto>>("api/reporting/results-in-discipline",
                                             new[] {
-                                                      new Parameter {Name = "disciplineId", Value = disciplineId, Type = ParameterType.QueryString }
+                                                      new Parameter("disciplineId", disciplineId, ParameterType.QueryString)
                                             });
         }
 
@@ -61,7 +61,7 @@ namespace PritaRel.Infrastructure.Reporting.DataSource
             return rest
                 .Get<List<ReportResultDto>>("api/reporting/results-in-disciplines",
                                             new[] {
-                                                      new Parameter {Name = "disciplineIds", Value = disciplineIds, Type = ParameterType.QueryString }
+                                                      new Parameter("disciplineIds", disciplineIds, ParameterType.QueryString)
                                             });
         }
         
@@ -76,7 +76,7 @@ namespace PritaRel.Infrastructure.Reporting.DataSource
             return rest
                 .Get<List<ReportResultDto>>("api/reporting-data/overall-phase-results",
                                             new[] {
-                                                      new Parameter {Name = "disciplineIds", Value = disciplineIds, Type = ParameterType.QueryString }
+                                                      new Parameter("disciplineIds", disciplineIds, ParameterType.QueryString)
                                             });
         }
         
@@ -87,7 +87,7 @@ namespace PritaRel.Infrastructure.Reporting.DataSource
             return rest
                 .Get<List<TotalScore>>("api/reporting/total-score-status-in-discipline",
                                        new[] {
-                                                      new Parameter {Name = "disciplineId", Value = disciplineId, Type = ParameterType.QueryString }
+                                                      new Parameter("disciplineId", disciplineId, ParameterType.QueryString)
                                              });
         }
 
@@ -106,7 +106,7 @@ namespace PritaRel.Infrastructure.Reporting.DataSource
             // maxOrder 3 asks for counts of places one to three only.
             var res = rest.Get<List<OrderCountsDto>>("api/results/order-counts", new[]
                                                                                  {
-                                                                                     new Parameter {Name = "maxOrder", Value = 3, Type = ParameterType.QueryString }
+                                                                                     new Parameter("maxOrder", 3, ParameterType.QueryString)
                                                                                  });
             // Assumes every club comes back with at least three counts; a shorter list throws. A
             // null response throws as well.

@@ -146,7 +146,7 @@ namespace PritaRel.Infrastructure.Reporting.Designer
         {
             var service = new RestInternal();
             return JsonConvert.DeserializeObject<IEnumerable<decimal>>(service
-                .Get("api/reporting/pole-vault-heights", new[]{new Parameter {Value = disciplineId, Name = "disciplineId", Type = ParameterType.QueryString } }))
+                .Get("api/reporting/pole-vault-heights", new[]{new Parameter("disciplineId", disciplineId, ParameterType.QueryString) }))
                 .ToArray();
         }
 

@@ -1,13 +1,9 @@
 using System;
-using PritaRel.Application.Helpers;
 using PritaRel.Domain.Entities.User;
-using PritaRel.Domain.Helpers;
 using PritaRel.Domain.Interfaces;
 using PritaRel.Domain.Interfaces.Services.DomainServices;
 using PritaRel.Domain.Models;
-using PritaRel.Domain.Services.DomainServices;
 using PritaRel.Domain.Utils;
-using PritaRel.Shared.Services;
 using System.Threading.Tasks;
 using PritaRel.Application.Score.Models;
 
@@ -61,16 +57,16 @@ namespace PritaRel.Application.Score.Resolvers
         public async Task ComputeScoreAsync(ScoreResolverResultInput result, CombinedEventsConstants constants, DisciplineType disciplineType, int? trackLength)
         {
             decimal score;
-            if (disciplineType == DisciplineType.Track || DisciplineClass.IsDisciplineTypeRelay(disciplineType))
+            if (disciplineType == DisciplineType.Run || DisciplineClass.IsDisciplineTypeRelay(disciplineType))
             {
                 var applicationSettings = await _applicationSettingsDomainService.GetApplicationSettingsAsync();
-                var hasCamera = applicationSettings.CameraType != CameraType.None;
+                var hasCamera = applicationSettings.CameraType != Domain.Enums.CameraType.None;
                 // Times are rounded to hundredths before the formula, so a time of 10.234 s is
                 // scored as 10.23 s.
                 var bestResult = ResultConverter.RoundMillisecondsToHundredths(result.BestResult);
                 score = ComputeScoreRunRelay(bestResult, constants, hasCamera, trackLength.GetValueOrDefault());
             }
-            else if (disciplineType == DisciplineType.HighLongJump || disciplineType == DisciplineType.PoleVault)
+            else if (disciplineType == DisciplineType.LongJump || disciplineType == DisciplineType.PoleVault)
             {
                 score = ComputeScoreLongJumpPoleVault(result.BestResult, constants);
             }

@@ -56,10 +56,10 @@ namespace PritaRel.Application.Services.CameraService
             {
                 // Only running, relay, long jump and high jump disciplines are exported. Any other
                 // discipline type never reaches the camera.
-                var disciplines = (await _disciplineDomainService.GetDisciplinesAsync(x => x.DisciplineClass!.DisciplineType == DisciplineType.Running
-                                                                                                || x.DisciplineClass.DisciplineType == DisciplineType.RunningRelay
+                var disciplines = (await _disciplineDomainService.GetDisciplinesAsync(x => x.DisciplineClass!.DisciplineType == DisciplineType.Run
+                                                                                                || x.DisciplineClass.DisciplineType == DisciplineType.Relay
                                                                                                 || x.DisciplineClass.DisciplineType == DisciplineType.LongJump
-                                                                                                || x.DisciplineClass.DisciplineType == DisciplineType.HighJump)).ToArray();
+                                                                                                || x.DisciplineClass.DisciplineType == DisciplineType.PoleVault)).ToArray();
 
                 // Participants are loaded eagerly because the pairing step reads
                 // RegistrationParticipants and Participant for each registration.

@@ -25,7 +25,7 @@ namespace PritaRel.Application.Services.CertifiedDeviceService
 		{
 			var cameras = await _remoteDataService.GetCertifiedDevicesAsync();
 			// ValidTo is compared to today's date, so a certificate expiring today still counts.
-			return cameras.Where(x => x.ValidTo >= DateTime.Now.Date && x.DeviceType == CertifiedDeviceType.PhotoFinishDevice)
+			return cameras.Where(x => x.ValidTo >= DateTime.Now.Date && x.DeviceType == CertifiedDeviceType.Camera)
 				.OrderBy(x => x.Owner);
 		}
 
@@ -35,7 +35,7 @@ namespace PritaRel.Application.Services.CertifiedDeviceService
 		public async Task<IEnumerable<CertifiedDevice>> GetWindspeedCertifiedDevicesAsync()
 		{
 			var windspeedDevices = await _remoteDataService.GetCertifiedDevicesAsync();
-			return windspeedDevices.Where(x => x.ValidTo >= DateTime.Now.Date && x.DeviceType == CertifiedDeviceType.WindTrailAltitudeMeter)
+			return windspeedDevices.Where(x => x.ValidTo >= DateTime.Now.Date && x.DeviceType == CertifiedDeviceType.Windspeed)
 				.OrderBy(x => x.Owner);
 		}
 	}

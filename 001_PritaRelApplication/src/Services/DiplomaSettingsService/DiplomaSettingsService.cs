@@ -42,7 +42,7 @@ namespace PritaRel.Application.Services.DiplomaSettingsService
         {
             if (IsDiplomaNameExists(name))
             {
-                throw new DomainException("Diploma with same name already exists!", null);
+                throw new DomainException("Diploma with same name already exists!", (string)null);
             }
 
             var content = await GetNewDiplomaTemplateStringAsync();
@@ -120,7 +120,7 @@ namespace PritaRel.Application.Services.DiplomaSettingsService
         {
             if (!IsDiplomaNameExists(name))
             {
-                throw new DomainException($"Diploma file does not exists! '{name}'", null);
+                throw new DomainException($"Diploma file does not exists! '{name}'", (string)null);
             }
 
             return WriteActiveDiplomaNameAsync(name);
@@ -135,7 +135,7 @@ namespace PritaRel.Application.Services.DiplomaSettingsService
             return EnumerateDiplomasFiles().Any(x => x.Name == name);
         }
 
-        private Task<string> GetNewDiplomaTemplateStringAsync()
+        private async Task<string> GetNewDiplomaTemplateStringAsync()
         {
             var stream =
                 Assembly.GetExecutingAssembly().GetManifestResourceStream(
@@ -143,10 +143,9 @@ namespace PritaRel.Application.Services.DiplomaSettingsService
 
             if (stream != null)
             {
-                // The task is returned before it completes while the reader is disposed right
-                // away, so the read may run on a closed stream.
+                // The read is awaited before the reader is disposed.
                 using (var reader = new StreamReader(stream))
-                    return reader.ReadToEndAsync();
+                    return await reader.ReadToEndAsync();
             }
 
             return null;

@@ -191,10 +191,10 @@ namespace PritaRel.Application.Services.DisciplineService
         {
             var applicationSettings = await _applicationSettingsService.GetApplicationSettingsAsync();
 
-            // The mask depends on the configured camera. For CameraType.Gemgde the class's
+            // The mask depends on the configured camera. For CameraType.None the class's
             // MaskWithoutCamera is used, otherwise its Mask.
             var result = disciplines.Select(
-                discipline => (DisciplineDto)_mapper.Map<Discipline, DisciplineDto>(discipline, opt => opt.AfterMap((source, destination) => { destination.Mask = applicationSettings.CameraType == CameraType.Gemgde ? source.DisciplineClass.MaskWithoutCamera : source.DisciplineClass.Mask; }))).ToArray();
+                discipline => (DisciplineDto)_mapper.Map<Discipline, DisciplineDto>(discipline, opt => opt.AfterMap((source, destination) => { destination.Mask = applicationSettings.CameraType == CameraType.None ? source.DisciplineClass.MaskWithoutCamera : source.DisciplineClass.Mask; }))).ToArray();
 
             var activeRace = await _activeRaceService.GetActiveRaceAsync();
             var hurdles = (await _userEntityRepository.GetAllAsync<Hurdle>()).ToList();
@@ -781,7 +781,7 @@ namespace PritaRel.Application.Services.DisciplineService
             foreach (var discipline in disciplines)
             {
                 // Events that are not track-and-field or relay lose any earlier camera number.
-                if (discipline.DisciplineClass.DisciplineType == DisciplineType.TrackAndField || discipline.DisciplineClass.IsRelay())
+                if (discipline.DisciplineClass.DisciplineType == DisciplineType.Run || discipline.DisciplineClass.IsRelay())
                 {
                     discipline.CameraId = ++cameraId;
                 }
@@ -807,7 +807,7 @@ namespace PritaRel.Application.Services.DisciplineService
             // null, so numbers stay consecutive across the events that use the camera.
             foreach (var discipline in disciplines)
             {
-                if (discipline.DisciplineClass.DisciplineType == DisciplineType.TrackAndField || discipline.DisciplineClass.IsRelay())
+                if (discipline.DisciplineClass.DisciplineType == DisciplineType.Run || discipline.DisciplineClass.IsRelay())
                 {
                     discipline.CameraId = ++cameraId;
                 }

@@ -490,9 +490,9 @@ namespace PritaRel.Application.Services.ImportDataService
 			}));
 
 			// The listed registrations are imported first with full removal. The unlisted ones
-			// follow with ParticipantsOnly, so the second step does not wipe the disciplines and
+			// follow with PreserveAll, so the second step does not wipe the disciplines and
 			// registrations the first step created.
-			var importResult = await ImportRegistrationsAsync(RaceImportRemoveDataBehavior.All, true);
+			var importResult = await ImportRegistrationsAsync(RaceImportRemoveDataBehavior.RemoveAllData, true);
 
 			await Mediator.Publish(new ProgressNotification(new ProgressPayload()
 			{
@@ -500,7 +500,7 @@ namespace PritaRel.Application.Services.ImportDataService
 				Description = string.Empty
 			}));
 
-			var importUnlistedRegistrationsResult = await ImportUnlistedRegistrationsAsync(null, RaceImportRemoveDataBehavior.ParticipantsOnly);
+			var importUnlistedRegistrationsResult = await ImportUnlistedRegistrationsAsync(null, RaceImportRemoveDataBehavior.PreserveAll);
 
 			await Mediator.Publish(new EndProgressNotification());
 
@@ -515,7 +515,7 @@ namespace PritaRel.Application.Services.ImportDataService
 			return importResult;
 		}
 
-		private async Task<RaceImportResult> ImportRegistrationsAsync(RaceImportRemoveDataBehavior removeDataBehavior = RaceImportRemoveDataBehavior.All, bool updateTimeSchedule = false)
+		private async Task<RaceImportResult> ImportRegistrationsAsync(RaceImportRemoveDataBehavior removeDataBehavior = RaceImportRemoveDataBehavior.RemoveAllData, bool updateTimeSchedule = false)
 		{
 			var race = await _activeRaceService.GetActiveRaceAsync();
 			if (race.ExternalDatabaseId is null)
@@ -565,7 +565,7 @@ namespace PritaRel.Application.Services.ImportDataService
 			}));
 
 			// For cup imports the time schedule is applied only in a build whose culture is cs-CZ.
-			var result = await ImportUnlistedRegistrationsAsync(CupType.RadioCup, RaceImportRemoveDataBehavior.All, _localizationService.GetBuildCultureName() == "cs-CZ");
+			var result = await ImportUnlistedRegistrationsAsync(CupType.RadioCup, RaceImportRemoveDataBehavior.RemoveAllData, _localizationService.GetBuildCultureName() == "cs-CZ");
 
 			await UpdateRegistrationsSeasonBestsAsync();
 
@@ -580,14 +580,14 @@ namespace PritaRel.Application.Services.ImportDataService
 				Description = string.Empty
 			}));
 
-			var result = await ImportUnlistedRegistrationsAsync(CupType.IntermediateSchoolCup, RaceImportRemoveDataBehavior.All, _localizationService.GetBuildCultureName() == "cs-CZ");
+			var result = await ImportUnlistedRegistrationsAsync(CupType.IntermediateSchoolCup, RaceImportRemoveDataBehavior.RemoveAllData, _localizationService.GetBuildCultureName() == "cs-CZ");
 
 			await UpdateRegistrationsSeasonBestsAsync();
 
 			return result;
 		}
 
-		private async Task<RaceImportResult> ImportUnlistedRegistrationsAsync(CupType? cupType = null, RaceImportRemoveDataBehavior removeDataBehavior = RaceImportRemoveDataBehavior.All,
+		private async Task<RaceImportResult> ImportUnlistedRegistrationsAsync(CupType? cupType = null, RaceImportRemoveDataBehavior removeDataBehavior = RaceImportRemoveDataBehavior.RemoveAllData,
 			bool updateTimeSchedule = false)
 		{
 			var race = await _activeRaceService.GetActiveRaceAsync();
@@ -761,9 +761,8 @@ namespace PritaRel.Application.Services.ImportDataService
 						CategoryClassId = categoryClassId,
 						PhaseClassId = 0
 					};
-					// saveChanges is false, so the new discipline stays pending in the context and
-					// the whole batch is persisted together.
-					cupDisciplines.Add(await _disciplineService.CreateDisciplineAsync(createDisciplineInput, saveChanges: false));
+					// The discipline service saves the new discipline at once.
+					cupDisciplines.Add(await _disciplineService.CreateDisciplineAsync(createDisciplineInput));
 					count++;
 				}
 				else
@@ -772,12 +771,12 @@ namespace PritaRel.Application.Services.ImportDataService
 				}
 			}
 
-			// All newly created disciplines we need to decompose and save changes.
+			// All cup disciplines are decomposed; the combined events service saves the children.
 			foreach (var cupDiscipline in cupDisciplines)
 			{
 				// Existing cup disciplines are decomposed as well as new ones. The returned count
 				// is added to the created-discipline count.
-				count += await _combinedEventsService.DecomposeDisciplineAsync(cupDiscipline.Id, saveChanges: false);
+				count += await _combinedEventsService.DecomposeDisciplineAsync(cupDiscipline.Id, copyRegistrations: false);
 			}
 
 			// The total is the number of disciplines created plus the number returned by
@@ -956,7 +955,7 @@ namespace PritaRel.Application.Services.ImportDataService
 			var importRace = await _remoteDataService.GetStatisticResultsAsync(race.ExternalDatabaseId.Value);
 			if (importRace is null)
 			{
-				throw new DomainException("The request did not return any data!", invalidState: GetLocalizedString("IMPORT_DATA_SERVICE_STATISTIC_RESULTS_NO_DATA"));
+				throw new DomainException("The request did not return any data!", userMessage: GetLocalizedString("IMPORT_DATA_SERVICE_STATISTIC_RESULTS_NO_DATA"));
 			}
 
 			// The returned race must be the active one, so results are never imported into the
@@ -976,7 +975,7 @@ namespace PritaRel.Application.Services.ImportDataService
 			await _athleteService.RemoveUnregisteredAthletesAsync();
 
 			var result = new RaceImportResult();
-			await _raceImportService.ImportAsync(importRace, RaceImportRemoveDataBehavior.None, result);
+			await _raceImportService.ImportAsync(importRace, RaceImportRemoveDataBehavior.PreserveAll, result);
 
 			// Mark race as statistic.
 			race.IsStatistic = true;

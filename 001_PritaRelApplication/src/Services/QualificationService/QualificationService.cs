@@ -65,9 +65,9 @@ namespace PritaRel.Application.Services.QualificationService
             }
             switch (discipline.DisciplineClass.DisciplineType)
             {
-                case DisciplineType.TechnicalHorizontal:
-                case DisciplineType.TechnicalVertical:
-                case DisciplineType.TechnicalPole:
+                case DisciplineType.LongJump:
+                case DisciplineType.Throws:
+                case DisciplineType.PoleVault:
                     var definition = qualificationSettings.QualificationDefinitions.SingleOrDefault();
                     if (definition?.Performance == null)
                     {
@@ -77,12 +77,12 @@ namespace PritaRel.Application.Services.QualificationService
                         (decimal)definition.Performance,
                         definition.MaximumAthletes,
                         results.ToArray(),
-                        discipline.DisciplineClass.DisciplineType == DisciplineType.TechnicalPole
+                        discipline.DisciplineClass.DisciplineType == DisciplineType.PoleVault
                     );
                     await _userEntityRepository.SaveChangesAsync();
                     break;
 
-                case DisciplineType.Race:
+                case DisciplineType.Run:
                     var definitions = qualificationSettings.QualificationDefinitions.ToArray();
 
                     if (!definitions.Any())
@@ -111,7 +111,7 @@ namespace PritaRel.Application.Services.QualificationService
             // Only results with a best mark, a normal result type and inside the competition can
             // qualify.
             results = results
-                .Where(x => x.BestResult.HasValue && x.ResultType == ResultType.Normal && !x.Registration.OutOfCompetition)
+                .Where(x => x.BestResult.HasValue && x.ResultType == ResultType.Ok && !x.Registration.OutOfCompetition)
                 .ToArray();
 
             var beens = AssignTechnicalBigQ(results, performance);
@@ -181,7 +181,7 @@ namespace PritaRel.Application.Services.QualificationService
             results.ForEach(x => x.Qualify = null);
 
             results = results
-                .Where(x => x.BestResult.HasValue && x.ResultType == ResultType.Normal && !x.Registration.OutOfCompetition)
+                .Where(x => x.BestResult.HasValue && x.ResultType == ResultType.Ok && !x.Registration.OutOfCompetition)
                 .ToArray();
 
             var maximums = definitions.Select(x => x.MaximumAthletes).ToArray();

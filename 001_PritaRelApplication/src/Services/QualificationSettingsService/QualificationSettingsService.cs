@@ -42,7 +42,7 @@ namespace PritaRel.Application.Services.QualificationSettingsService
             var applicationSettings = await _applicationSettingsService.GetApplicationSettingsAsync();
             // Any camera type other than None changes how ResultConverter reads and writes the
             // mark, so the same flag must be used both ways.
-            var hasCamera = applicationSettings.CameraType != Domain.Interfaces.Types.Camera.CameraType.None;
+            var hasCamera = applicationSettings.CameraType != Domain.Enums.CameraType.None;
             // Converts after the map because the profile ignores Performance, and the discipline
             // is needed to read the text.
             definition.Performance = ResultConverter.ConvertTo(input.Performance, disciplineClass, hasCamera);
@@ -109,7 +109,7 @@ namespace PritaRel.Application.Services.QualificationSettingsService
             var disciplineClass = await _userEntityRepository.GetAsync<DisciplineClass>(setting.DisciplineClassId);
 
             var applicationSettings = await _applicationSettingsService.GetApplicationSettingsAsync();
-            var hasCamera = applicationSettings.CameraType != Domain.Interfaces.Types.Camera.CameraType.None;
+            var hasCamera = applicationSettings.CameraType != Domain.Enums.CameraType.None;
             return _mapper.Map<QualificationSettings, TechnicalQualificationSettingsDto>(setting, opt =>
                 opt.AfterMap((source, destination) =>
                 {
@@ -165,7 +165,7 @@ namespace PritaRel.Application.Services.QualificationSettingsService
             var disciplineClass = await _userEntityRepository.GetAsync<DisciplineClass>(definition.QualificationSettings.DisciplineClassId);
 
             var applicationSettings = await _applicationSettingsService.GetApplicationSettingsAsync();
-            var hasCamera = applicationSettings.CameraType != Domain.Interfaces.Types.Camera.CameraType.None;
+            var hasCamera = applicationSettings.CameraType != Domain.Enums.CameraType.None;
             // A null or empty mark string is passed to ResultConverter as is; what it stores for
             // it is decided there.
             definition.Performance = ResultConverter.ConvertTo(definitionDto.Performance, disciplineClass, hasCamera);

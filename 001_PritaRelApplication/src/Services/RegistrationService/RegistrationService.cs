@@ -75,6 +75,15 @@ namespace PritaRel.Application.Services.RegistrationService
    _mapper = mapper;
   }
 
+  public async Task<RegistrationDto> GetRegistrationAsync(int registrationId)
+  {
+   var registration = await _registrationDomainService.GetRegistrationByIdAsync(registrationId,
+    x => x.Include(i => i.Discipline).ThenInclude(i => i.ChildDisciplines)
+     .Include(i => i.RegistrationParticipants).ThenInclude(i => i.Participant));
+
+   return _mapper.Map<RegistrationDto>(registration);
+  }
+
   public async Task<IEnumerable<RegistrationDto>> GetRegistrationsAsync(int[] disciplineIds, RegistrationsFilter filter = null)
   {
    var registrations = (await _registrationDomainService.GetRegistrationsByDisciplineIdAsync(disciplineIds,
@@ -348,13 +357,13 @@ namespace PritaRel.Application.Services.RegistrationService
    if (!registrations.Any()) return Sex.Unknown;
 
    var sex = Sex.Unknown;
-   if (registrations.All(x => x.RegistrationParticipants.GetLastByOrder().Participant.Sex == Sex.Men))
+   if (registrations.All(x => x.RegistrationParticipants.GetLastByOrder().Participant.Sex == Sex.Male))
    {
-    sex = Sex.Men;
+    sex = Sex.Male;
    }
-   else if (registrations.All(x => x.RegistrationParticipants.GetLastByOrder().Participant.Sex == Sex.Women))
+   else if (registrations.All(x => x.RegistrationParticipants.GetLastByOrder().Participant.Sex == Sex.Female))
    {
-    sex = Sex.Women;
+    sex = Sex.Female;
    }
 
    return sex;

@@ -5,7 +5,6 @@ using PritaRel.Domain.Entities.User;
 using PritaRel.Domain.Exceptions;
 using PritaRel.Domain.Interfaces;
 using PritaRel.Domain.Interfaces.Services.DomainServices;
-using PritaRel.Domain.Interfaces.Services.DomainServices.Models;
 using AutoMapper;
 using Microsoft.EntityFrameworkCore;
 using MoreLinq.Extensions;
@@ -79,7 +78,7 @@ namespace PritaRel.Application.Services.RelayService
                 // Auto change detection is turned off for the bulk saves and always turned back on
                 // in the finally block, even when a save throws, so the shared context does not
                 // stay in this mode for later callers.
-                _userEntityRepository.GetContext().SetAutoDetectChangesEnabled(autoDetectChanges: false);
+                _userEntityRepository.GetContext().SetAutoDetectChangesEnabled(enabled: false);
                 // The relay registrations are saved before the master event entries are created,
                 // so a failure on the master side leaves the relays already stored.
                 await _userEntityRepository.SaveChangesAsync();
@@ -95,7 +94,7 @@ namespace PritaRel.Application.Services.RelayService
             }
             finally
             {
-                _userEntityRepository.GetContext().SetAutoDetectChangesEnabled(autoDetectChanges: true);
+                _userEntityRepository.GetContext().SetAutoDetectChangesEnabled(enabled: true);
             }
 
             return new CreateRelaysOutput

@@ -201,7 +201,7 @@ namespace PritaRel.Application.Services.Reporting
 
         /// <summary>
         /// Flags every row that shares its place with another row in the same discipline, so a
-        /// report can show the place as shared. Only rows with a real result (ResultType.Result and
+        /// report can show the place as shared. Only rows with a real result (ResultType.Ok and
         /// a non-null BestResult) are flagged; other statuses with the same Order stay unflagged.
         /// </summary>
         private IEnumerable<ReportResultDto> DetermineOrderHelpEquality(IEnumerable<ReportResultDto> results)
@@ -219,7 +219,7 @@ namespace PritaRel.Application.Services.Reporting
                     if (x.Count() > 1)
                     {
                         // Order Help Equality
-                        x.Where(y => y.ResultType == ResultType.Result && y.BestResult != null)
+                        x.Where(y => y.ResultType == ResultType.Ok && y.BestResult != null)
                             .ForEach(y =>
                             {
                                 y.OrderHelpEquality = true;

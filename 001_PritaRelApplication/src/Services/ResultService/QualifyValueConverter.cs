@@ -1,4 +1,3 @@
-using PritaRel.Application.Services.DelegateService.Models;
 using PritaRel.Domain.Entities;
 using PritaRel.Domain.Values;
 using AutoMapper;

@@ -203,7 +203,7 @@ namespace PritaRel.Application.Services.ResultService
                     // Groups of size one are not ties, so nothing is flagged for them.
                     if (x.Count() > 1)
                     {
-                        x.Where(y => y.ResultType == ResultType.Result && y.BestResult != null)
+                        x.Where(y => y.ResultType == ResultType.Ok && y.BestResult != null)
                             .ForEach(y => y.OrderHelpEquality = true);
                     }
                 });
@@ -242,7 +242,7 @@ namespace PritaRel.Application.Services.ResultService
 
                 // The camera setting affects how the text mark is converted to milliseconds, so it
                 // is stored with each result.
-                dbResult.WithCamera = !CameraControllerType.Off.Equals(applicationSettings.CameraType);
+                dbResult.WithCamera = !Domain.Enums.CameraType.None.Equals(applicationSettings.CameraType);
 
                 if (dbResult.Registration.Discipline.Handicap.GetValueOrDefault())
                 {
@@ -465,7 +465,7 @@ namespace PritaRel.Application.Services.ResultService
 
             // Track events and relays other than the sprint hurdles relay are ranked as runs,
             // where lower is better. All other events are ranked as technical events.
-            if (disciplineType == DisciplineType.Track ||
+            if (disciplineType == DisciplineType.Run ||
                 (DisciplineClass.IsDisciplineTypeRelay(disciplineType) && disciplineType != DisciplineType.SprintHurdlesRelay))
             {
                 ResultsProcessing
@@ -573,7 +573,7 @@ namespace PritaRel.Application.Services.ResultService
             {
                 // Unless the resolver wants invalid results, out-of-competition athletes, results
                 // without a mark and non-result types are left unscored.
-                results = results.Where(x => x.Registration.OutOfCompetition == false && x.BestResult.HasValue && x.ResultType == ResultType.Result).ToArray();
+                results = results.Where(x => x.Registration.OutOfCompetition == false && x.BestResult.HasValue && x.ResultType == ResultType.Ok).ToArray();
             }
 
             // Class, type, length, category and sex are taken from the first discipline. With the
@@ -613,16 +613,16 @@ namespace PritaRel.Application.Services.ResultService
             foreach (var registration in discipline.Registrations)
             {
                 registration.Result.Record = null;
-                var withCamera = !((await this._applicationSettingsService.GetApplicationSettingsAsync()).CameraType == CameraControllerType.Off);
+                var withCamera = !((await this._applicationSettingsService.GetApplicationSettingsAsync()).CameraType == Domain.Enums.CameraType.None);
 
-                if (registration.Result.ResultType == ResultType.Result && registration.Result.BestResult.HasValue && withCamera)
+                if (registration.Result.ResultType == ResultType.Ok && registration.Result.BestResult.HasValue && withCamera)
                 {
                     // A missing entered best converts to 0. In technical events any mark of at
                     // least 0 then counts as a PB.
                     var personalBest = ResultConverter.ConvertTo(registration.PersonalBest, discipline.DisciplineClass, withCamera).GetValueOrDefault();
                     var seasonalBest = ResultConverter.ConvertTo(registration.SeasonBest, discipline.DisciplineClass, withCamera).GetValueOrDefault();
 
-                    if (disciplineType == DisciplineType.Track || DisciplineClass.IsDisciplineTypeRelay(disciplineType))
+                    if (disciplineType == DisciplineType.Run || DisciplineClass.IsDisciplineTypeRelay(disciplineType))
                     {
                         if (discipline.Wind.HasValue && discipline.Wind > 2.0M)
                         {
@@ -642,7 +642,7 @@ namespace PritaRel.Application.Services.ResultService
                     }
                     else
                     {
-                        if (disciplineType == DisciplineType.JumpLength && registration.Result.BestWind.HasValue && registration.Result.BestWind > 2.0M)
+                        if (disciplineType == DisciplineType.LongJump && registration.Result.BestWind.HasValue && registration.Result.BestWind > 2.0M)
                         {
                             continue; //NOK
                         }
@@ -670,7 +670,7 @@ namespace PritaRel.Application.Services.ResultService
         /// </summary>
         private async Task AssignBestResultFromTrialsAsync(Discipline discipline)
         {
-            var useBestWind = discipline.DisciplineClass.DisciplineType == DisciplineType.JumpLength;
+            var useBestWind = discipline.DisciplineClass.DisciplineType == DisciplineType.LongJump;
             var isPoleVault = discipline.DisciplineClass.DisciplineType == DisciplineType.PoleVault;
             var heights = (await this._disciplineService.GetPoleVaultHeightsAsync(discipline.Id)).ToArray();
 
@@ -703,7 +703,7 @@ namespace PritaRel.Application.Services.ResultService
 
                 if (result.ResultType == ResultType.DidNotFinish)
                 {
-                    result.ResultType = ResultType.Result;
+                    result.ResultType = ResultType.Ok;
                 }
             }
         }
@@ -743,7 +743,7 @@ namespace PritaRel.Application.Services.ResultService
             //only for a kindf of trials
             var disciplineType = discipline.DisciplineClass.DisciplineType;
             if (disciplineType != DisciplineType.Throws &&
-                disciplineType != DisciplineType.JumpLength)
+                disciplineType != DisciplineType.LongJump)
             {
                 return;
             }

@@ -126,7 +126,7 @@ namespace PritaRel.Application.Services.ResultsImportService
                     // A default result with no time is reported as NoResultsDefined, and any
                     // previous time and place are cleared.
                     if (!resultImport.BestResult.HasValue 
-                        && resultImport.ResultType == ResultType.Default)
+                        && resultImport.ResultType == ResultType.Ok)
                     {
                         updateFromCameraResultsInfos.Last().ErrorCode =
                             ImportDisciplineResultsErrorCode.NoResultsDefined;
@@ -138,7 +138,7 @@ namespace PritaRel.Application.Services.ResultsImportService
                     {
                         // Special result types such as DNF carry no time, so BestResult is null
                         // for them.
-                        currentRegistration.Result.BestResult = resultImport.ResultType == ResultType.Default
+                        currentRegistration.Result.BestResult = resultImport.ResultType == ResultType.Ok
                             ? ResultConverter.FromTimeSpan(resultImport.BestResult ?? TimeSpan.Zero)
                             : (decimal?)null;
                         currentRegistration.Result.WithCamera = true;
@@ -172,7 +172,7 @@ namespace PritaRel.Application.Services.ResultsImportService
                     unknownReg.Result.Order = null;
                     unknownReg.Result.OrderHelp = null;
                     unknownReg.Result.BestResult = null;
-                    unknownReg.Result.ResultType = ResultType.Default;
+                    unknownReg.Result.ResultType = ResultType.Ok;
                 }
             }
 
@@ -229,7 +229,7 @@ namespace PritaRel.Application.Services.ResultsImportService
                 // with no time.
                 var bestResult = input.Result.ParseBestResult();
 
-                var resultType = ResultType.Default;
+                var resultType = ResultType.Ok;
 
                 if (!bestResult.HasValue)
                 {

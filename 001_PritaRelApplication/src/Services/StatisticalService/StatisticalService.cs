@@ -73,7 +73,7 @@ namespace PritaRel.Application.Services.StatisticalService
             var orders = allDisciplines
                 .Select(x => x
                     .SelectMany(d => d.Registrations)
-                    .Where(r => !r.OutOfCompetition && r.Result.ResultType == ResultType.Result)
+                    .Where(r => !r.OutOfCompetition && r.Result.ResultType == ResultType.Ok)
                     .Select(r => r.Result)
                     .OrderBy(r => r.OrderInternal)
                     .ToArray())
@@ -245,10 +245,10 @@ namespace PritaRel.Application.Services.StatisticalService
         {
             // A discipline is left out only when it both has child disciplines and is a combined
             // event, so a combined event counts through its component events and not a second time
-            // as a whole. Collation results are not starts.
+            // as a whole. DidNotStart results are not starts.
             var registrations = disciplines.Where(x => !x.ChildDisciplines.Any() || !x.DisciplineClass.IsCombinedEvent())
                 .SelectMany(x => x.Registrations)
-                .Where(a => a.Result.ResultType != ResultType.Collation)
+                .Where(a => a.Result.ResultType != ResultType.DidNotStart)
                 .ToArray();
 
             var result = new ParticipantsCount
@@ -266,7 +266,7 @@ namespace PritaRel.Application.Services.StatisticalService
             {
                 Males = disciplines.Count(x => x.CategoryClass.Sex == Sex.Male),
                 Females = disciplines.Count(x => x.CategoryClass.Sex == Sex.Female),
-                Mixed = disciplines.Count(x => x.CategoryClass.Sex == Sex.MaleAndFemale)
+                Mixed = disciplines.Count(x => x.CategoryClass.Sex == Sex.Unknown)
             };
 
             return result;
@@ -298,7 +298,7 @@ namespace PritaRel.Application.Services.StatisticalService
             var registrations = disciplines
                 .Where(x => !x.ChildDisciplines.Any() || !x.DisciplineClass.IsCombinedEvent())
                 .SelectMany(x => x.Registrations)
-                .Where(a => a.Result.ResultType != ResultType.Collation)
+                .Where(a => a.Result.ResultType != ResultType.DidNotStart)
                 .ToArray();
 
             var countParticipantsByCategories = registrations

@@ -43,7 +43,7 @@ namespace PritaRel.Application.Services.TrialService
                 x => x.Include(i => i.Result).ThenInclude(i => i.Trials)
                     .Include(i => i.RegistrationParticipants).ThenInclude(i => i.Participant))).ToList();
 
-            if (discipline.DisciplineClass.DisciplineType != DisciplineType.HighJump && discipline.DisciplineClass.DisciplineType != DisciplineType.LongJump && discipline.DisciplineClass.DisciplineType != DisciplineType.PoleVault)
+            if (discipline.DisciplineClass.DisciplineType != DisciplineType.Throws && discipline.DisciplineClass.DisciplineType != DisciplineType.LongJump && discipline.DisciplineClass.DisciplineType != DisciplineType.PoleVault)
             {
                 throw new DomainException("Invalid discipline type!");
             }
@@ -85,8 +85,8 @@ namespace PritaRel.Application.Services.TrialService
         {
             IEnumerable<Trial> trials;
 
-            // Both jump types get 6 slots numbered 1 to 6.
-            if (result.Registration.Discipline.DisciplineClass.DisciplineType == DisciplineType.HighJump || result.Registration.Discipline.DisciplineClass.DisciplineType == DisciplineType.LongJump)
+            // Long jump and throws get 6 slots numbered 1 to 6.
+            if (result.Registration.Discipline.DisciplineClass.DisciplineType == DisciplineType.Throws || result.Registration.Discipline.DisciplineClass.DisciplineType == DisciplineType.LongJump)
             {
                 trials = new[]
                 {
@@ -164,7 +164,7 @@ namespace PritaRel.Application.Services.TrialService
             // values for pole vault. Every slot Number must already exist, or First throws.
             string[] trialsArray = trials.Trials as string[] ?? trials.Trials.ToArray();
 
-            if (result.Registration.Discipline.DisciplineClass.DisciplineType == DisciplineType.HighJump)
+            if (result.Registration.Discipline.DisciplineClass.DisciplineType == DisciplineType.Throws)
             {
                 result.Trials.First(x => x.Number == 1).Value = trialsArray[0];
                 result.Trials.First(x => x.Number == 2).Value = trialsArray[1];
@@ -182,7 +182,7 @@ namespace PritaRel.Application.Services.TrialService
                 result.Trials.First(x => x.Number == 5).Value = trialsArray[4];
                 result.Trials.First(x => x.Number == 6).Value = trialsArray[5];
 
-                // Wind is stored only for long jump. High jump and pole vault keep their existing
+                // Wind is stored only for long jump. Throws and pole vault keep their existing
                 // winds.
                 var windsArray = (trials.Winds as decimal?[]) ?? trials.Winds.ToArray();
 
@@ -273,7 +273,7 @@ namespace PritaRel.Application.Services.TrialService
         /// </summary>
         public TrialDto FindBestTrial(Result result)
         {
-            if (result.Registration.Discipline.DisciplineClass.DisciplineType == DisciplineType.HighJump || result.Registration.Discipline.DisciplineClass.DisciplineType == DisciplineType.LongJump)
+            if (result.Registration.Discipline.DisciplineClass.DisciplineType == DisciplineType.Throws || result.Registration.Discipline.DisciplineClass.DisciplineType == DisciplineType.LongJump)
             {
                 // Only the first six attempts by Number are considered.
                 Trial[] trials = result.Trials.OrderBy(x => x.Number).Take(6).ToArray();
@@ -414,7 +414,7 @@ namespace PritaRel.Application.Services.TrialService
 
             _logger.LogDebug($"Selected {parser.Length} trialOrders.");
 
-            if (discipline.DisciplineClass.DisciplineType == DisciplineType.LongJump || discipline.DisciplineClass.DisciplineType == DisciplineType.HighJump)
+            if (discipline.DisciplineClass.DisciplineType == DisciplineType.LongJump || discipline.DisciplineClass.DisciplineType == DisciplineType.Throws)
             {
                 _logger.LogDebug("Determining TechnicalTrialsOrder order...");
                 var orderer = new TechnicalTrialsOrder(parser);

@@ -27,21 +27,21 @@ namespace PritaRel.Application.Services.ResultService.TotalScore
                 return;
             }
 
-            // This must run before the Any check below, because an all-NonShow group also matches
-            // that check and would become NonStart.
-            if (groupResults.All(e => e.ResultType == Domain.Entities.User.ResultType.NonShow))
+            // This must run before the Any check below, because an all-DidNotStart group also matches
+            // that check and would become DidNotFinish.
+            if (groupResults.All(e => e.ResultType == Domain.Entities.User.ResultType.DidNotStart))
             {
                 // DNS score back to master
                 registration.Result.BestResult = 0;
-                registration.Result.ResultType = Domain.Entities.User.ResultType.NonShow;
+                registration.Result.ResultType = Domain.Entities.User.ResultType.DidNotStart;
                 return;
             }
 
-            // A partial no-show marks the whole entry NonStart with zero points, not NonShow.
-            if (groupResults.Any(e => e.ResultType == Domain.Entities.User.ResultType.NonShow))
+            // A partial no-show marks the whole entry DidNotFinish with zero points, not DidNotStart.
+            if (groupResults.Any(e => e.ResultType == Domain.Entities.User.ResultType.DidNotStart))
             {
                 registration.Result.BestResult = 0;
-                registration.Result.ResultType = Domain.Entities.User.ResultType.NonStart;
+                registration.Result.ResultType = Domain.Entities.User.ResultType.DidNotFinish;
                 return;
             }
 

@@ -5,7 +5,7 @@ using System.Linq;
 namespace PritaRel.Application.Services.ResultService.TotalScore
 {
     /// <summary>
-    /// Sums every result of the lead participant without checking NonShow or NonStart.
+    /// Sums every result of the lead participant without checking DidNotStart or DidNotFinish.
     /// </summary>
     class UnconstrainedScoreCountingService : ApplicationServiceBase<UnconstrainedScoreCountingService>, IMasterDisciplineScoreService
     {

@@ -1,4 +1,4 @@
-using PritaRel.Application.Services.ParticipantService.Models;
+using PritaRel.Application.Services.ParticipantService.Model;
 using AutoMapper;
 
 namespace PritaRel.Application.Services.ResultsImportService.Models

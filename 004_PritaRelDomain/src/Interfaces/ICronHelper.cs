@@ -1,0 +1,13 @@
+namespace PritaRel.Domain.Interfaces
+{
+    /// <summary>
+    /// Builds cron expressions for recurring jobs.
+    /// </summary>
+    public interface ICronHelper
+    {
+        string MinuteInterval(int interval);
+        string HourInterval(int interval);
+        string DayInterval(int interval);
+        string MonthInterval(int interval);
+    }
+}

@@ -1,0 +1,10 @@
+namespace PritaRel.Domain.Interfaces.Services.ApplicationServices.FileUpload
+{
+    /// <summary>
+    /// File upload. The namespace is imported by the application; this documentation class is what makes it
+    /// exist in the assembly.
+    /// </summary>
+    internal static class NamespaceDoc
+    {
+    }
+}

@@ -1,0 +1,111 @@
+// Working replacement for Kendo.Mvc (Telerik UI for ASP.NET Core, not available here): the sort, filter,
+// group and aggregate descriptors that DataSourceRequest carries.
+using System.Collections.Generic;
+using System.ComponentModel;
+
+namespace Kendo.Mvc
+{
+	public class SortDescriptor
+	{
+		public SortDescriptor()
+		{
+		}
+
+		public SortDescriptor(string member, ListSortDirection sortDirection)
+		{
+			Member = member;
+			SortDirection = sortDirection;
+		}
+
+		public string Member { get; set; }
+
+		public ListSortDirection SortDirection { get; set; }
+	}
+
+	public class GroupDescriptor : SortDescriptor
+	{
+	}
+
+	public class AggregateDescriptor
+	{
+		public string Member { get; set; }
+
+		/// <summary>
+		/// count, sum, min, max or average.
+		/// </summary>
+		public string AggregateMethodName { get; set; }
+	}
+
+	public enum FilterOperator
+	{
+		IsEqualTo,
+		IsNotEqualTo,
+		IsLessThan,
+		IsLessThanOrEqualTo,
+		IsGreaterThan,
+		IsGreaterThanOrEqualTo,
+		Contains,
+		StartsWith,
+		EndsWith,
+		DoesNotContain,
+		IsNull,
+		IsNotNull,
+		IsEmpty,
+		IsNotEmpty
+	}
+
+	public enum FilterCompositionLogicalOperator
+	{
+		And,
+		Or
+	}
+
+	public interface IFilterDescriptor
+	{
+	}
+
+	/// <summary>
+	/// Member~operator~value. Value holds the parsed query token: a string (quoted text or a bare number),
+	/// a bool, a DateTime or null; it is converted to the member's type when filtering.
+	/// </summary>
+	public class FilterDescriptor : IFilterDescriptor
+	{
+		public string Member { get; set; }
+
+		public FilterOperator Operator { get; set; }
+
+		public object Value { get; set; }
+	}
+
+	public class CompositeFilterDescriptor : IFilterDescriptor
+	{
+		public FilterCompositionLogicalOperator LogicalOperator { get; set; }
+
+		public IList<IFilterDescriptor> FilterDescriptors { get; set; } = new List<IFilterDescriptor>();
+	}
+
+	public class AggregateResult
+	{
+		public string Member { get; set; }
+
+		public string AggregateMethodName { get; set; }
+
+		public object Value { get; set; }
+	}
+
+	/// <summary>
+	/// One group of a grouped result: the items (or subgroups) whose Member equals Value.
+	/// </summary>
+	public class DataSourceGroup
+	{
+		public string Member { get; set; }
+
+		public object Value { get; set; }
+
+		public System.Collections.IEnumerable Items { get; set; }
+
+		public bool HasSubgroups { get; set; }
+
+		public IEnumerable<AggregateResult> Aggregates { get; set; }
+	}
+}
