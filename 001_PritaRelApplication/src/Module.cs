@@ -1,4 +1,5 @@
 using System.Reflection;
+using System.Text;
 using Autofac;
 using PritaRel.Application.Camera;
 using PritaRel.Application.LicensingServer;
@@ -20,6 +21,9 @@ namespace PritaRel.Application
             builder.RegisterType<TelemetryService>().As<ITelemetryService>().InstancePerLifetimeScope();
             // Camera sources are keyed by camera type, so callers resolve the source for a given
             // type and each type maps to exactly one implementation.
+            // The Alge and Omega files are written in windows-1250, which .NET Core provides only
+            // through the code pages provider.
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             builder.RegisterType<TimetronicsCameraSource>().Keyed<ICameraSource>(CameraType.Timetronics)
                 .InstancePerLifetimeScope();
             builder.RegisterType<OmegaCameraSource>().Keyed<ICameraSource>(CameraType.Omega).InstancePerLifetimeScope();

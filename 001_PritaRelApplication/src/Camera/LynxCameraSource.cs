@@ -146,7 +146,7 @@ namespace PritaRel.Application.Camera
                     ResultType resultType = ResultType.Ok;
                     string bestResult = m.Groups[nameof(CameraResultImport.BestResult)].Value;
                     // The status texts are compared ignoring case. Any time value leaves the
-                    // result Valid.
+                    // result Ok.
                     if (string.Compare(bestResult, "DNS", StringComparison.InvariantCultureIgnoreCase) == 0) resultType = ResultType.DidNotStart;
                     else if (string.Compare(bestResult, "DNF", StringComparison.InvariantCultureIgnoreCase) == 0) resultType = ResultType.DidNotFinish;
                     else if (string.Compare(bestResult, "DQ", StringComparison.InvariantCultureIgnoreCase) == 0) resultType = ResultType.Disqualified;

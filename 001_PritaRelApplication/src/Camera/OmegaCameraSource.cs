@@ -103,7 +103,7 @@ namespace PritaRel.Application.Camera
 
         /// <summary>
         /// Status 2 is DNS, 3 is DNF and 4 is DQ. Every other code, including unknown ones, is
-        /// treated as Valid.
+        /// treated as Ok.
         /// </summary>
         private ResultType ConvertIdStatus(int idStatus)
         {

@@ -20,9 +20,9 @@ namespace PritaRel.Application.Csv
             Map(x => x.Bib).Index(1).TypeConverterOption.CultureInfo(CultureInfo.InvariantCulture).Default(null);
             Map(x => x.LastName).Index(2).Default(null);
             Map(x => x.FirstName).Index(3).Default(null);
-            // Has no Index, so this member is placed between its neighbours, which makes it column
-            // 4.
-            Map(x => x.BirthDate).TypeConverter(new BirthDateTypeConverter(stringLocalizer));
+            // Column 4, between its neighbours. Without an Index CsvHelper would look the column up
+            // by the header name "BirthDate".
+            Map(x => x.BirthDate).Index(4).TypeConverter(new BirthDateTypeConverter(stringLocalizer));
             Map(x => x.Sex).Index(5).TypeConverter(new SexTypeConverter(stringLocalizer));
             Map(x => x.Club).Index(6).Default(null);
             Map(x => x.SeasonBest).Index(7).Default(null);

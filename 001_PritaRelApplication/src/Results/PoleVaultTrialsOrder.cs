@@ -41,7 +41,7 @@ namespace PritaRel.Application.Results
                 }
 
                 var pc = 0;
-                var ys = trial.TrialValues.Index().Where(x => x.Key <= lastHeightIndex).Select(x => x.Value).ToArray();
+                var ys = MoreEnumerable.Index(trial.TrialValues).Where(x => x.Key <= lastHeightIndex).Select(x => x.Value).ToArray();
 
                 if (ys.Any())
                 {

@@ -144,10 +144,9 @@ namespace PritaRel.Application.Results
             orderedResults.ForEach(x => x.OrderHelp = x.Result.OrderHelp);
 
             // Grupe sa istim OrderInternal bez zadatog OrderHelp dobijaju redni broj grupe kao OrderHelp
-            resultsForRankSecond
+            MoreEnumerable.Index(resultsForRankSecond
                 .GroupBy(x => x.OrderInternal)
-                .Where(g => g.Count() > 1 && g.All(x => !x.OrderHelp.HasValue))
-                .Index()
+                .Where(g => g.Count() > 1 && g.All(x => !x.OrderHelp.HasValue)))
                 .ForEach(g => g.Value.ForEach(x => x.OrderHelp = g.Key + 1));
         }
 

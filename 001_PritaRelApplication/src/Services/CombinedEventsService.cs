@@ -49,7 +49,7 @@ namespace PritaRel.Application.Services
 
             // Candidates for reuse are limited to disciplines on the same day as the combined
             // event.
-            var existingChildDisciplines = (await _disciplineDomainService.GetDisciplinesByDayAsync(combinedEventDiscipline.Day)).ToArray();
+            var existingChildDisciplines = (await _disciplineDomainService.GetDisciplinesByDayAsync(new[] { combinedEventDiscipline.Day })).ToArray();
             // With reuseAllDisciplines, disciplines that have no master are also candidates, and
             // they are claimed below. Disciplines that belong to a different master are never
             // taken. For example, a same-day discipline with MasterDisciplineId 7 is skipped when

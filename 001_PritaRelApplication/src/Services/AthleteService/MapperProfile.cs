@@ -1,9 +1,9 @@
 using AutoMapper;
 using Domain = PritaRel.Domain;
-using Models = PritaRel.Domain.Interfaces.Services.ApplicationServices.AthleteService.Models;
 
 namespace PritaRel.Application.Services.AthleteService
 {
+    using Models = PritaRel.Domain.Interfaces.Services.ApplicationServices.AthleteService.Models;
     internal class MapperProfile : Profile
     {
         public MapperProfile ()

@@ -105,10 +105,9 @@ namespace PritaRel.Application.Services.DiplomaService
 		{
 			html = Regex.Replace(html, @"url\(\s*[\""\'](.*?)[\""\']\s*\)", match =>
 			{
-				var absoluteFilePath = Path.Combine(Path.GetDirectoryName(path.AbsoluteUri) ?? string.Empty, match.Groups[1].Value);
-				// Already absolute values survive Path.Combine unchanged, since a rooted second
-				// argument replaces the first.
-				absoluteFilePath = new Uri(absoluteFilePath).AbsoluteUri;
+				// Resolved against the template's URI (on any system); already absolute values
+				// stay as they are.
+				var absoluteFilePath = new Uri(path, match.Groups[1].Value).AbsoluteUri;
 
 				// Replaces the captured text only inside the matched fragment, leaving the rest of
 				// the page untouched.
@@ -116,14 +115,12 @@ namespace PritaRel.Application.Services.DiplomaService
 			});
 			html = Regex.Replace(html, @"href\s*=\s*[\""\'](.*?)[\""\']", match =>
 			{
-				var absoluteFilePath = Path.Combine(Path.GetDirectoryName(path.AbsoluteUri) ?? string.Empty, match.Groups[1].Value);
-				absoluteFilePath = new Uri(absoluteFilePath).AbsoluteUri;
+				var absoluteFilePath = new Uri(path, match.Groups[1].Value).AbsoluteUri;
 				return match.Value.Replace(match.Groups[1].Value, absoluteFilePath);
 			});
 			html = Regex.Replace(html, @"src\s*=\s*[\""\'](.*?)[\""\']", match =>
 			{
-				var absoluteFilePath = Path.Combine(Path.GetDirectoryName(path.AbsoluteUri) ?? string.Empty, match.Groups[1].Value);
-				absoluteFilePath = new Uri(absoluteFilePath).AbsoluteUri;
+				var absoluteFilePath = new Uri(path, match.Groups[1].Value).AbsoluteUri;
 				return match.Value.Replace(match.Groups[1].Value, absoluteFilePath);
 			});
 

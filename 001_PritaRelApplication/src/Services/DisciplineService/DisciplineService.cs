@@ -801,7 +801,7 @@ namespace PritaRel.Application.Services.DisciplineService
             // when there is none. The new events were saved with no CameraId, so they do not raise
             // this maximum. MaxBy from MoreLINQ returns a sequence, which is why FirstOrDefault is
             // needed.
-            var cameraId = (await _disciplineDomainService.GetDisciplinesAsync()).MaxBy(x => x.CameraId).FirstOrDefault()?.CameraId ?? 0;
+            var cameraId = MoreEnumerable.MaxBy(await _disciplineDomainService.GetDisciplinesAsync(), x => x.CameraId).FirstOrDefault()?.CameraId ?? 0;
 
             // Only track-and-field and relay events get a camera number. All others are set to
             // null, so numbers stay consecutive across the events that use the camera.

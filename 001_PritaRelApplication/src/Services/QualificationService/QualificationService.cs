@@ -309,12 +309,12 @@ namespace PritaRel.Application.Services.QualificationService
             );
             var qualificationSettings = await _qualificationSettingsCoreService.GetSingleQualificationSettingsByDisciplineAsync(discipline.DisciplineClassId, discipline.CategoryClassId, discipline.PhaseClassId);
             var definitions = qualificationSettings.QualificationDefinitions.ToArray();
+            // The mark test runs in memory: the database query cannot call IsNullOrEmpty.
             var registrations = (await _userEntityRepository.QueryAsync<Registration>(x =>
-                x.DisciplineId == disciplineId &&
-                !QualifyValueObject.IsNullOrEmpty(x.Result.Qualify),
+                x.DisciplineId == disciplineId,
                 x => x
                     .Include(i => i.Result)
-                )).ToArray();
+                )).Where(x => !QualifyValueObject.IsNullOrEmpty(x.Result.Qualify)).ToArray();
 
             if (!registrations.Any())
             {

@@ -386,7 +386,7 @@ namespace PritaRel.Application.Services.RegistrationService
 
    // Duplicate registrations for the same first participant, by order, are collapsed so each
    // athlete is copied at most once.
-   sourceRegistrations = sourceRegistrations.DistinctBy(x => x.RegistrationParticipants.MinBy(y => y.Order).First().ParticipantId).ToArray();
+   sourceRegistrations = MoreEnumerable.DistinctBy(sourceRegistrations, x => MoreEnumerable.MinBy(x.RegistrationParticipants, y => y.Order).First().ParticipantId).ToArray();
 
    var copiedSourceRegistrations = new List<Registration>();
 
@@ -458,7 +458,7 @@ namespace PritaRel.Application.Services.RegistrationService
      .Include(i => i.RegistrationParticipants)
      .ThenInclude(i => i.Participant))).Where(x => registrationIds.Contains(x.Id)).ToArray();
 
-   sourceRegistrations = sourceRegistrations.DistinctBy(x => x.RegistrationParticipants.MinBy(y => y.Order).First().ParticipantId).ToArray();
+   sourceRegistrations = MoreEnumerable.DistinctBy(sourceRegistrations, x => MoreEnumerable.MinBy(x.RegistrationParticipants, y => y.Order).First().ParticipantId).ToArray();
 
    var movedSourceRegistrations = new List<Registration>();
 

@@ -274,10 +274,9 @@ namespace PritaRel.Application.Services.StatisticalService
 
         private IEnumerable<CountByCategory> MakeParticipantsByCategoryCount(Participant[] participants)
         {
-            var registrationsParticipants = participants
+            var registrationsParticipants = MoreEnumerable.DistinctBy(participants
                 .SelectMany(x => x.RegistrationParticipants)
-                .Where(x => !x.Registration.Discipline.ChildDisciplines.Any() || !x.Registration.Discipline.DisciplineClass.IsCombinedEvent())
-                .DistinctBy(x => x.ParticipantId);
+                .Where(x => !x.Registration.Discipline.ChildDisciplines.Any() || !x.Registration.Discipline.DisciplineClass.IsCombinedEvent()), x => x.ParticipantId);
 
             var countParticipantsByCategories = registrationsParticipants
                 .GroupBy(x => x.Registration.Discipline.CategoryClass)

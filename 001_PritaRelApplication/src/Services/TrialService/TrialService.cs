@@ -254,7 +254,7 @@ namespace PritaRel.Application.Services.TrialService
 
             // MoreLINQ MaxBy returns every tie, and First picks the earliest one in input order.
             // Callers pass trials ordered by Number, so a tie goes to the lower attempt number.
-            return validTrials.MaxBy(x => x.Key).First().Value;
+            return MoreEnumerable.MaxBy(validTrials, x => x.Key).First().Value;
 
         }
 

@@ -13,7 +13,7 @@ namespace PritaRel.Backend.Common.Exceptions
         public override string ErrorCode => "InconsistentActiveRaceError";
 
         [UsedImplicitly]
-        public InconsistentActiveRaceException() : base("Client's active race is differ from the backend active race!", null)
+        public InconsistentActiveRaceException() : base("Client's active race is differ from the backend active race!", innerException: null)
         {
         }
     }

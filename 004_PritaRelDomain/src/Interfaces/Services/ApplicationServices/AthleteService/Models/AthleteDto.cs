@@ -30,6 +30,10 @@ namespace PritaRel.Domain.Interfaces.Services.ApplicationServices.AthleteService
 		public bool IsRegistered { get; set; }
 
 		public bool TransferDeleted { get; set; }
+
+		public int? ClubNumberHost { get; set; }
+
+		public bool IsGuest { get; set; }
 	}
 
 	/// <summary>
