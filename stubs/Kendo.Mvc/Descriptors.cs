@@ -1,5 +1,5 @@
-// Working replacement for Kendo.Mvc (Telerik UI for ASP.NET Core, not available here): the sort, filter,
-// group and aggregate descriptors that DataSourceRequest carries.
+// Working replacement for Kendo.Mvc (Telerik UI for ASP.NET Core, not available here): the sort, filter
+// and group descriptors that DataSourceRequest carries.
 using System.Collections.Generic;
 using System.ComponentModel;
 
@@ -24,16 +24,6 @@ namespace Kendo.Mvc
 
 	public class GroupDescriptor : SortDescriptor
 	{
-	}
-
-	public class AggregateDescriptor
-	{
-		public string Member { get; set; }
-
-		/// <summary>
-		/// count, sum, min, max or average.
-		/// </summary>
-		public string AggregateMethodName { get; set; }
 	}
 
 	public enum FilterOperator
@@ -105,7 +95,5 @@ namespace Kendo.Mvc
 		public System.Collections.IEnumerable Items { get; set; }
 
 		public bool HasSubgroups { get; set; }
-
-		public IEnumerable<AggregateResult> Aggregates { get; set; }
 	}
 }

@@ -29,12 +29,6 @@ namespace Kendo.Mvc.Extensions
 			var filtered = items.ToList();
 			var result = new DataSourceResult { Total = filtered.Count };
 
-			var aggregates = request.Aggregates ?? new List<AggregateDescriptor>();
-			if (aggregates.Count > 0)
-			{
-				result.AggregateResults = Aggregate(filtered, aggregates);
-			}
-
 			var groups = request.Groups ?? new List<GroupDescriptor>();
 			var sorts = groups.Cast<SortDescriptor>().Concat(request.Sorts ?? new List<SortDescriptor>()).ToList();
 			items = filtered;
@@ -60,7 +54,7 @@ namespace Kendo.Mvc.Extensions
 			}
 
 			result.Data = groups.Count > 0
-				? Group(items.ToList(), groups, 0, elementType, aggregates)
+				? Group(items.ToList(), groups, 0, elementType)
 				: ToTypedList(items, elementType);
 
 			return result;
@@ -134,7 +128,7 @@ namespace Kendo.Mvc.Extensions
 		/// <summary>
 		/// Groups the (already sorted) page by the group member at this level, in order of first appearance.
 		/// </summary>
-		private static List<DataSourceGroup> Group(List<object> items, IList<GroupDescriptor> groups, int level, Type elementType, IList<AggregateDescriptor> aggregates)
+		private static List<DataSourceGroup> Group(List<object> items, IList<GroupDescriptor> groups, int level, Type elementType)
 		{
 			var member = groups[level].Member;
 			var hasSubgroups = level + 1 < groups.Count;
@@ -146,44 +140,10 @@ namespace Kendo.Mvc.Extensions
 					Value = x.Key,
 					HasSubgroups = hasSubgroups,
 					Items = hasSubgroups
-						? (IEnumerable)Group(x.ToList(), groups, level + 1, elementType, aggregates)
-						: ToTypedList(x, elementType),
-					Aggregates = Aggregate(x.ToList(), aggregates)
+						? (IEnumerable)Group(x.ToList(), groups, level + 1, elementType)
+						: ToTypedList(x, elementType)
 				})
 				.ToList();
-		}
-
-		private static List<AggregateResult> Aggregate(List<object> items, IList<AggregateDescriptor> aggregates)
-		{
-			return aggregates.Select(x => new AggregateResult
-			{
-				Member = x.Member,
-				AggregateMethodName = x.AggregateMethodName,
-				Value = Aggregate(items, x)
-			}).ToList();
-		}
-
-		private static object Aggregate(List<object> items, AggregateDescriptor aggregate)
-		{
-			if (string.Equals(aggregate.AggregateMethodName, "count", StringComparison.OrdinalIgnoreCase))
-			{
-				return items.Count;
-			}
-
-			var values = items.Select(x => MemberAccessor.GetValue(x, aggregate.Member)).Where(x => x != null).ToList();
-			switch (aggregate.AggregateMethodName?.ToLowerInvariant())
-			{
-				case "min":
-					return values.Count == 0 ? null : values.Min(Comparer<object>.Default);
-				case "max":
-					return values.Count == 0 ? null : values.Max(Comparer<object>.Default);
-				case "sum":
-					return values.Sum(Convert.ToDecimal);
-				case "average":
-					return values.Count == 0 ? (object)null : values.Average(Convert.ToDecimal);
-				default:
-					throw new ArgumentException($"Unknown aggregate '{aggregate.AggregateMethodName}'.");
-			}
 		}
 	}
 }

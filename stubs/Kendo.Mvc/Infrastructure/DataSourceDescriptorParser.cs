@@ -1,5 +1,5 @@
 // Working replacement for Kendo.Mvc (Telerik UI for ASP.NET Core, not available here): parses the grid's
-// query formats: sort/group "Member-asc~Other-desc", aggregate "Member-sum~Other-count" and
+// query formats: sort/group "Member-asc~Other-desc" and
 // filter "Member~op~value~and~(Other~op~value~or~...)".
 using System;
 using System.Collections.Generic;
@@ -38,14 +38,6 @@ namespace Kendo.Mvc.Infrastructure
 		public static IList<GroupDescriptor> ParseGroups(string text)
 		{
 			return ParseMemberDirections(text).Select(x => new GroupDescriptor { Member = x.Member, SortDirection = x.Direction }).ToList();
-		}
-
-		public static IList<AggregateDescriptor> ParseAggregates(string text)
-		{
-			return Split(text)
-				.Select(x => x.Split('-'))
-				.Select(x => new AggregateDescriptor { Member = x[0], AggregateMethodName = x.Length > 1 ? x[1] : "count" })
-				.ToList();
 		}
 
 		public static IList<IFilterDescriptor> ParseFilters(string text)

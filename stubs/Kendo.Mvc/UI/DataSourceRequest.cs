@@ -21,7 +21,5 @@ namespace Kendo.Mvc.UI
 		public IList<IFilterDescriptor> Filters { get; set; } = new List<IFilterDescriptor>();
 
 		public IList<GroupDescriptor> Groups { get; set; } = new List<GroupDescriptor>();
-
-		public IList<AggregateDescriptor> Aggregates { get; set; } = new List<AggregateDescriptor>();
 	}
 }
