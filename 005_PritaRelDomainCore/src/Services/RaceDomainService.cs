@@ -69,14 +69,15 @@ namespace PritaRel.Domain.Core.Services
                 searchText = searchText.Trim();
 
                 // Matching ignores case and diacritics, so "zurich" finds "Zürich" in title,
-                // organiser or venue; a race matches if any one field contains the text.
+                // organiser or venue; a race matches if any one field contains the text. The
+                // comparison runs in memory, as the database cannot compare by culture.
                 var cultureInfo = CultureInfo.InvariantCulture;
-                queryable = queryable.Where(x =>
+                return (await queryable.ToListAsync()).Where(x =>
 
                     (!string.IsNullOrEmpty(x.Title) && cultureInfo.CompareInfo.IndexOf(x.Title, searchText, CompareOptions.IgnoreCase | CompareOptions.IgnoreNonSpace) > -1) ||
                     (!string.IsNullOrEmpty(x.Organiser) && cultureInfo.CompareInfo.IndexOf(x.Organiser, searchText, CompareOptions.IgnoreCase | CompareOptions.IgnoreNonSpace) > -1) ||
                     (!string.IsNullOrEmpty(x.Venue) && cultureInfo.CompareInfo.IndexOf(x.Venue, searchText, CompareOptions.IgnoreCase | CompareOptions.IgnoreNonSpace) > -1)
-                    );
+                    ).ToList();
             }
 
             return await queryable.ToListAsync();
