@@ -225,9 +225,9 @@ namespace PritaRel.Domain.Core.SearchIndex
                 throw new ObjectDisposedException("SearchIndexBase");
             }
             disposed = true;
-            _indexDirectory?.Dispose();
             IndexWriter?.Dispose();
             _searcherManager?.Dispose();
+            _indexDirectory?.Dispose();
         }
 
         public abstract IEnumerable<TResult> Search(string queryText, object parameters = null);
