@@ -232,10 +232,11 @@ namespace PritaRel.Application.Services.ResultService
                 // First throws when a submitted Id is not in the database, which aborts the whole
                 // batch before anything is saved.
                 var dbResult = dbResults.First(x => x.Id == result.Id);
-                // Both change checks must be taken before Map overwrites dbResult with the
-                // incoming values.
+                // The change checks must be taken before Map and the conversion below overwrite
+                // dbResult with the incoming values.
                 var updateResultType = result.ResultType != dbResult.ResultType;
                 var updateScore = result.Score != dbResult.Score;
+                var previousBestResult = dbResult.BestResult;
 
                 this._mapper.Map(result, dbResult);
                 var disciplineClass = dbResult.Registration.Discipline.DisciplineClass;
@@ -259,12 +260,12 @@ namespace PritaRel.Application.Services.ResultService
                 }
 
                 // Qualification for the discipline is queued when the mark appears or is cleared,
-                // or when its stored value no longer converts back to the submitted text. A mark
+                // or when the previously stored value no longer converts to the submitted text. A mark
                 // that is unchanged in value triggers nothing.
-                if ((!dbResult.BestResult.HasValue && result.BestResult != null) ||
-                    (dbResult.BestResult.HasValue &&
+                if ((!previousBestResult.HasValue && result.BestResult != null) ||
+                    (previousBestResult.HasValue &&
                      (string.IsNullOrEmpty(result.BestResult) ||
-                      ResultConverter.ConvertFrom(dbResult.BestResult.Value, disciplineClass, dbResult.WithCamera) != result.BestResult)))
+                      ResultConverter.ConvertFrom(previousBestResult.Value, disciplineClass, dbResult.WithCamera) != result.BestResult)))
                 {
                     assignQualificationDisciplines.Add(result.DisciplineId);
                 }
