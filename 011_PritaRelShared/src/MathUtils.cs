@@ -3,11 +3,11 @@ namespace PritaRel.Shared
     public static class MathUtils
     {
         /// <summary>
-        /// Whole percent of value in total, rounded down.
+        /// Whole percent of value in total, rounded down; 0 of an empty total (a progress with nothing to do).
         /// </summary>
         public static int Percent(int value, int total)
         {
-            return value * 100 / total;
+            return total == 0 ? 0 : value * 100 / total;
         }
 
         /// <summary>

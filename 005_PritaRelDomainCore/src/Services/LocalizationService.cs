@@ -44,7 +44,7 @@ namespace PritaRel.Domain.Core.Services
         public IEnumerable<string> GetAlpha3CountryCodes()
         {
             // Has one entry per specific culture, so a region shared by several cultures repeats.
-            return CultureInfo.GetCultures(CultureTypes.SpecificCultures).Select(x => new RegionInfo(x.LCID)).Select(x => x.ThreeLetterISORegionName);
+            return CultureInfo.GetCultures(CultureTypes.SpecificCultures).Select(x => new RegionInfo(x.Name)).Select(x => x.ThreeLetterISORegionName);
         }
 
         private string GetLicenseCulture()

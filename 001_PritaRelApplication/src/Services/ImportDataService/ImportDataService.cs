@@ -564,8 +564,9 @@ namespace PritaRel.Application.Services.ImportDataService
 				Description = string.Empty
 			}));
 
-			// For cup imports the time schedule is applied only in a build whose culture is cs-CZ.
-			var result = await ImportUnlistedRegistrationsAsync(CupType.RadioCup, RaceImportRemoveDataBehavior.RemoveAllData, _localizationService.GetBuildCultureName() == "cs-CZ");
+			// For cup imports the time schedule is applied only in a build whose culture is cs-CZ. Only registrations are
+			// removed: the cup disciplines made first must stay for the registrations to go into.
+			var result = await ImportUnlistedRegistrationsAsync(CupType.RadioCup, RaceImportRemoveDataBehavior.RemoveOnlyRegistrations, _localizationService.GetBuildCultureName() == "cs-CZ");
 
 			await UpdateRegistrationsSeasonBestsAsync();
 
@@ -580,7 +581,7 @@ namespace PritaRel.Application.Services.ImportDataService
 				Description = string.Empty
 			}));
 
-			var result = await ImportUnlistedRegistrationsAsync(CupType.IntermediateSchoolCup, RaceImportRemoveDataBehavior.RemoveAllData, _localizationService.GetBuildCultureName() == "cs-CZ");
+			var result = await ImportUnlistedRegistrationsAsync(CupType.IntermediateSchoolCup, RaceImportRemoveDataBehavior.RemoveOnlyRegistrations, _localizationService.GetBuildCultureName() == "cs-CZ");
 
 			await UpdateRegistrationsSeasonBestsAsync();
 

@@ -1,0 +1,135 @@
+using System.Linq;
+using System.Threading.Tasks;
+using FederationServer;
+using Microsoft.EntityFrameworkCore;
+using Newtonsoft.Json.Linq;
+using PritaRel.Domain.Common;
+using PritaRel.Domain.Entities.User;
+using PritaRel.Domain.Interfaces.Services.ApplicationServices;
+using Xunit;
+
+namespace PritaRel.Tests.Federation
+{
+	/// <summary>
+	/// The licensed downloads from the federation (load-races, -athletes, -registrations, cup registrations,
+	/// import-statistic-results), through their service behind the licence check, against the replacement.
+	/// Each test makes its own race active.
+	/// </summary>
+	public class FederationImportTests : IClassFixture<FederationApp>
+	{
+		private readonly FederationApp _f;
+
+		public FederationImportTests(FederationApp f)
+		{
+			_f = f;
+		}
+
+		[Fact]
+		public async Task LoadRacesUpdatesRacesOfTheSeasonInPlaceAndLoadsHurdles()
+		{
+			lock (_f.Store)
+			{
+				_f.Store.Data.Races.Single(x => x.Id == 1003).Title = "Renamed Indoor Meeting";
+			}
+
+			await _f.Service<IImportDataService>(x => x.ImportRacesAsync());
+
+			var races = await _f.Db(x => x.GetQueryable<Race>());
+			Assert.Equal(new int?[] { 1001, 1002, 1003 }, races.Select(x => x.ExternalDatabaseId).OrderBy(x => x));
+			Assert.Equal("Renamed Indoor Meeting", races.Single(x => x.ExternalDatabaseId == 1003).Title);
+			var hurdles = await _f.Db(x => x.GetQueryable<Hurdle>());
+			Assert.Equal(3, hurdles.Length);
+			Assert.Equal(838, hurdles.Single(x => x.CategoryClassId == 2 && x.DisciplineClassId == 16).Height);
+		}
+
+		[Fact]
+		public async Task LoadAthletesKeepsOneAthletePerFederationAthleteWithItsClub()
+		{
+			// Imported by the fixture; this second load asks athletes/update-required and changes nothing.
+			await _f.Service<IImportDataService>(x => x.ImportAthletesAsync());
+
+			var athletes = await _f.Db(x => x.GetQueryable<Athlete>(a => a.ExternalDatabaseId != null, q => q.Include(a => a.Club)));
+			Assert.Equal(6, athletes.Length);
+			var david = athletes.Single(x => x.ExternalDatabaseId == 2004);
+			Assert.Equal(("ACSAM", 102), (david.Club.Abbreviation, david.ClubNumberHost));
+			Assert.Equal("TJEXA", athletes.Single(x => x.Ean == 9990000000059).Club.Abbreviation);
+		}
+
+		[Fact]
+		public async Task LoadRegistrationsImportsListedUnlistedScheduleAndSeasonBests()
+		{
+			var raceId = await _f.Activate(1001);
+
+			var result = JObject.FromObject(await _f.Service<IImportDataService, RaceImportResult>(x => x.ImportCommonRegistrationsAsync()));
+
+			Assert.Equal(new JObject { ["DisciplinesCount"] = 4, ["RegistrationsCount"] = 6, ["ParticipantsCount"] = 7 }, result);
+			var registrations = await _f.Registrations(raceId);
+			var relay = registrations.Single(x => x.Discipline.DisciplineClassId == 20);
+			Assert.Equal(new[] { 2001, 2002, 2003, 2004 }, relay.RegistrationParticipants.OrderBy(x => x.Order).Select(x => x.Participant.ExternalDatabaseId ?? 0));
+			Assert.Contains(registrations, x => x.RegistrationParticipants.First().Participant.LastName == "Guest" && x.OutOfCompetition);
+			// Boris has no bests in his registration; the season-best refresh at the end fills them.
+			Assert.Equal("11.02/10.94", FederationApp.Bests(registrations, 9990000000028, 3));
+			var highJump = (await _f.Db(x => x.GetQueryable<Discipline>(d => d.RaceId == raceId && d.DisciplineClassId == 40))).Single();
+			Assert.Equal((2, 10), (highJump.Day, highJump.Start.Hour));
+		}
+
+		[Fact]
+		public async Task LoadRadioCupRegistrationsRegistersPupilsIntoTheCupDisciplines()
+		{
+			var raceId = await _f.Activate(1002);
+
+			var result = await _f.Service<IImportDataService, RaceImportResult>(x => x.ImportRadioCupRegistrationsAsync());
+
+			// A cup discipline per category (U14 boys, girls), each decomposed into 4 disciplines.
+			Assert.Equal(10, result.DisciplinesCount);
+			var hugo = (await _f.Registrations(raceId)).Where(x => x.RegistrationParticipants.First().Participant.FirstName == "Hugo").ToArray();
+			var cup = hugo.Single(x => x.Discipline.DisciplineClassId == GlobalConstants.RadioCupDisciplineClassId).Discipline;
+			Assert.Equal(new[] { 3, 42 }, hugo.Where(x => x.Discipline.MasterDisciplineId == cup.Id).Select(x => x.Discipline.DisciplineClassId).OrderBy(x => x));
+		}
+
+		[Fact]
+		public async Task LoadIntermediateSchoolCupRegistrationsRegistersPupilsIntoTheCupDisciplines()
+		{
+			lock (_f.Store)
+			{
+				_f.Store.Data.UnlistedRegistrations[1003] = new[] { 3, 42 }.Select(x => new RemoteUnlistedRegistration
+				{
+					DisciplineClassId = x, CategoryClassId = 6, Bib = 301, FirstName = "Jana", LastName = "Student", Sex = "F", Club = "AC Sample"
+				}).ToList();
+			}
+
+			var raceId = await _f.Activate(1003);
+
+			var result = await _f.Service<IImportDataService, RaceImportResult>(x => x.ImportIntermediateSchoolCupRegistrationsAsync());
+
+			Assert.Equal(5, result.DisciplinesCount);
+			var jana = await _f.Registrations(raceId);
+			var cup = jana.Single(x => x.Discipline.DisciplineClassId == GlobalConstants.IntermediateSchoolCupDisciplineClassId).Discipline;
+			Assert.Equal(6, cup.CategoryClassId);
+			Assert.Equal(new[] { 3, 42 }, jana.Where(x => x.Discipline.MasterDisciplineId == cup.Id).Select(x => x.Discipline.DisciplineClassId).OrderBy(x => x));
+		}
+
+		[Fact]
+		public async Task ImportStatisticResultsLoadsResultsAndMarksTheRaceStatistic()
+		{
+			// The federation's statistic results of race 1001, for race 1003 (whose disciplines have none of its athletes).
+			lock (_f.Store)
+			{
+				var results = _f.Store.Data.StatisticResults[1001].DeepClone();
+				results["externalDatabaseId"] = 1003;
+				_f.Store.Data.StatisticResults[1003] = results;
+			}
+
+			var raceId = await _f.Activate(1003);
+
+			await _f.Service<IImportDataService, RaceImportResult>(x => x.ImportStatisticResultsAsync());
+
+			var race = await _f.Get($"/api/races/{raceId}");
+			Assert.Equal((true, "Federation statistics", 11), ((bool)race["isStatistic"], (string)race["resultsProcessedBy"], (int)race["certifiedCamera"]));
+			var sprint = (await _f.Registrations(raceId)).Where(x => x.Discipline.DisciplineClassId == 3 && x.Discipline.CategoryClassId == 1);
+			// 10.79 s and 10.98 s, kept in milliseconds.
+			Assert.Equal(new[] { (2001, 10790m), (2002, 10980m) },
+				sprint.Select(x => (x.RegistrationParticipants.Single().Participant.ExternalDatabaseId ?? 0, x.Result.BestResult ?? 0)).OrderBy(x => x.Item1));
+		}
+	}
+}
