@@ -21,6 +21,14 @@ namespace PritaRel.Tests
 	public class TestApp : IDisposable
 	{
 		public TestApp()
+			: this("Test")
+		{
+		}
+
+		/// <summary>
+		/// A test app in another environment (Startup leaves Swagger out in "Test").
+		/// </summary>
+		protected TestApp(string environment)
 		{
 			Directory = Path.Combine(Path.GetTempPath(), "PritaRel.Tests", Guid.NewGuid().ToString("N"));
 			System.IO.Directory.CreateDirectory(Directory);
@@ -36,7 +44,7 @@ namespace PritaRel.Tests
 			// Program's own host builder (configuration, Paths, log4net, logging), on the temporary folder.
 			Server = new TestServer(Program.CreateConsoleWebHostBuilder()
 				.UseContentRoot(Directory)
-				.UseEnvironment("Test")
+				.UseEnvironment(environment)
 				.UseStartup<Startup>());
 			Client = Server.CreateClient();
 		}
