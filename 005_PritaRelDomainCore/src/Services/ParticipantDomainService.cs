@@ -44,7 +44,7 @@ namespace PritaRel.Domain.Core.Services
             participants = (await GetRegistrationsQueryableAsync())
                 .SelectMany(x => x.RegistrationParticipants)
                 .GroupBy(x => x.ParticipantId)
-                .Select(g => g.First())
+                .Select(g => new { ParticipantId = g.Key })
                 .Join(
                     _userEntityRepository.GetContext().Set<Participant>(),
                     registration => registration.ParticipantId,
