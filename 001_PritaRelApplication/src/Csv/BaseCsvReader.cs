@@ -85,7 +85,7 @@ namespace PritaRel.Application.Csv
                 // Conversion errors abort the whole import, and the message gives the raw text
                 // with its row and column.
                 throw new DomainException(typeConvertException.Message,
-                    string.Format(GetLocalizedString("CSV_FORMAT_ERROR"), typeConvertException.Text, row, column));
+                    string.Format(GetLocalizedString("CSV_FORMAT_ERROR"), row, column, typeConvertException.Text));
             }
 
             // Returning true means every other reading error is rethrown.

@@ -51,11 +51,10 @@ namespace PritaRel.Application.Services.ExportCsvDataService
                 // bib, name and club.
                 var participant = result.Registration.RegistrationParticipants.GetLastByOrder().Participant;
 
-                // DisciplineId is filled from result.Id, so both columns carry the same value.
                 return new ResultCsvExport
                 {
                     Id = result.Id,
-                    DisciplineId = result.Id,
+                    DisciplineId = result.Registration.DisciplineId,
                     DisciplineClass = result.Registration.Discipline.DisciplineClass.Description,
                     DisciplineCategory = result.Registration.Discipline.CategoryClass.Description,
                     DisciplinePhase = result.Registration.Discipline.PhaseClass.Description,
