@@ -1,7 +1,5 @@
-using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace PritaRel.Tests
@@ -18,17 +16,9 @@ namespace PritaRel.Tests
 		[Fact]
 		public async Task ApiAndHubsAnswer()
 		{
-			var buildInfo = await _app.Client.GetAsync("/api/common/build-info");
-			Assert.Equal(HttpStatusCode.OK, buildInfo.StatusCode);
-			Assert.False(string.IsNullOrEmpty((string)JObject.Parse(await buildInfo.Content.ReadAsStringAsync())["version"]));
-
-			var races = await _app.Client.GetAsync("/api/races");
-			Assert.Equal(HttpStatusCode.OK, races.StatusCode);
-			Assert.Equal(0, (int)JObject.Parse(await races.Content.ReadAsStringAsync())["total"]);
-
-			var negotiate = await _app.Client.PostAsync("/hubs/application/negotiate", new StringContent(""));
-			Assert.Equal(HttpStatusCode.OK, negotiate.StatusCode);
-			Assert.NotNull((string)JObject.Parse(await negotiate.Content.ReadAsStringAsync())["connectionId"]);
+			Assert.False(string.IsNullOrEmpty((string)(await _app.Client.Get("/api/common/build-info"))["version"]));
+			Assert.Equal(0, (int)(await _app.Client.Get("/api/races"))["total"]);
+			Assert.NotNull((string)(await _app.Client.Post("/hubs/application/negotiate", new StringContent("")))["connectionId"]);
 		}
 	}
 }

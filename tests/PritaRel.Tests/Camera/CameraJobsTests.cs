@@ -88,8 +88,8 @@ namespace PritaRel.Tests.Camera
 		{
 			await _app.Client.CallAsync("PUT", $"/api/settings/application/camera-type?cameraType={cameraType}");
 			var raceId = await _app.Client.CreateActiveRaceAsync();
-			var run = await MeetSetup.CreateDisciplineAsync(3);
-			var shotPut = await MeetSetup.CreateDisciplineAsync(44);
+			var run = await Api.CreateDisciplineAsync(3);
+			var shotPut = await Api.CreateDisciplineAsync(44);
 			await _app.Client.ImportRegistrationsAsync(run.Id, "1;11;Novák;Jan;1999;1;AK Praha;;", "2;12;Dvořák;Petr;2000;1;AK Brno;;", "3;13;Horák;Karel;2001;1;AK Praha;;");
 
 			await _app.Client.CallAsync("PUT", "/api/registrations/camera");
@@ -104,9 +104,9 @@ namespace PritaRel.Tests.Camera
 			var import = await _app.Client.CallAsync("GET", $"/api/results/camera?disciplineId={run.Id}");
 
 			Assert.Equal(new[] { "11 0", "12 0", "13 0" }, import.Select(x => $"{x["bib"]} {x["errorCode"]}").OrderBy(x => x));
-			var results = await _app.Client.GetResultsAsync(run.Id);
+			var results = await _app.Client.ResultsAsync(run.Id);
 			Assert.Equal(new[] { "11 10.51 0", "12  1", "13  2" }, results.Select(x => $"{x["bib"]} {x["bestResult"]} {x["resultType"]}").OrderBy(x => x));
-			Assert.Equal(1.2m, (await MeetSetup.GetDisciplineAsync(run.Id)).Wind);
+			Assert.Equal(1.2m, (await Api.GetDisciplineAsync(run.Id)).Wind);
 
 			// A discipline without a camera id (shot put): refused by every source but Omega, which reads nothing.
 			if (noCameraError == null)
@@ -120,15 +120,15 @@ namespace PritaRel.Tests.Camera
 		{
 			await _app.Client.CallAsync("PUT", "/api/settings/application/camera-type?cameraType=Timetronics");
 			var raceId = await _app.Client.CreateActiveRaceAsync();
-			var run = await MeetSetup.CreateDisciplineAsync(6);
+			var run = await Api.CreateDisciplineAsync(6);
 			await _app.Client.ImportRegistrationsAsync(run.Id, "1;11;Novák;Jan;1999;1;AK Praha;;");
 			var folder = Directory.CreateDirectory(Path.Combine(_app.Directory, "AppData", "Camera", raceId.ToString())).FullName;
 			File.WriteAllText(Path.Combine(folder, $"{run.CameraId}.txt"), "400m Wind: +1.2 m/s\r\nPl\tLn\tTime\tBib\r\n1\t1\t48.20\t11\r\n", Utf8);
 
 			await _app.Client.CallAsync("GET", $"/api/results/camera?disciplineId={run.Id}");
 
-			Assert.Equal("48.20", (string)(await _app.Client.GetResultsAsync(run.Id)).Single()["bestResult"]);
-			Assert.Null((await MeetSetup.GetDisciplineAsync(run.Id)).Wind);
+			Assert.Equal("48.20", (string)(await _app.Client.ResultsAsync(run.Id)).Single()["bestResult"]);
+			Assert.Null((await Api.GetDisciplineAsync(run.Id)).Wind);
 		}
 
 		/// <summary>
@@ -140,7 +140,7 @@ namespace PritaRel.Tests.Camera
 		public async Task PushedResultsNeedTheLicenceAndAreImportedBehindIt()
 		{
 			await _app.Client.CreateActiveRaceAsync();
-			var run = await MeetSetup.CreateDisciplineAsync(3);
+			var run = await Api.CreateDisciplineAsync(3);
 			await _app.Client.ImportRegistrationsAsync(run.Id, "1;11;Novák;Jan;1999;1;AK Praha;;", "2;12;Dvořák;Petr;2000;1;AK Brno;;", "3;13;Horák;Karel;2001;1;AK Praha;;");
 			var camera = run.CameraId.Value;
 			static ImportDisciplineResultsInput Row(int track, int bib, int order, string result) => new() { Track = track, Bib = bib, Order = order, Result = result };
@@ -148,28 +148,28 @@ namespace PritaRel.Tests.Camera
 			var refused = await _app.Client.CallAsync("POST", $"/api/data/import-camera-results/{camera}?wind=0.8",
 				new[] { Row(1, 11, 1, "10.51") }, HttpStatusCode.Unauthorized);
 			Assert.Equal("InvalidLicenseError", (string)refused["errorCode"]);
-			Assert.All(await _app.Client.GetResultsAsync(run.Id), x => Assert.Null((string)x["bestResult"]));
+			Assert.All(await _app.Client.ResultsAsync(run.Id), x => Assert.Null((string)x["bestResult"]));
 
 			using (var scope = DI.Manager.Container.BeginLifetimeScope())
 			{
 				var service = scope.Resolve<IResultImportService>();
 				await service.ImportDisciplineResultsByCameraIdAsync(camera, new[] { Row(1, 11, 1, "10.51"), Row(2, 12, 2, "10.62"), Row(3, 13, 0, "didnotfinish") }, 0.8m);
-				Assert.Equal(new[] { "11 10.51 0 1", "12 10.62 0 2", "13  1 " }, (await _app.Client.GetResultsAsync(run.Id))
+				Assert.Equal(new[] { "11 10.51 0 1", "12 10.62 0 2", "13  1 " }, (await _app.Client.ResultsAsync(run.Id))
 					.Select(x => $"{x["bib"]} {x["bestResult"]} {x["resultType"]} {x["order"]}").OrderBy(x => x));
 
 				// Bib 12 in a wrong lane is found by its bib, a row without a bib by its lane; bib 13 is left out.
 				var output = await service.ImportDisciplineResultsByCameraIdAsync(camera, new[] { Row(7, 12, 1, "10.40"), Row(1, 0, 2, "10.45") }, null);
 
 				Assert.Equal(new[] { "11 Ok", "12 Ok", "13 UnknownTrackOrBib" }, output.Select(x => $"{x.Bib} {x.ErrorCode}").OrderBy(x => x));
-				Assert.Equal(new[] { "11 10.45 0 2", "12 10.40 0 1", "13  0 " }, (await _app.Client.GetResultsAsync(run.Id))
+				Assert.Equal(new[] { "11 10.45 0 2", "12 10.40 0 1", "13  0 " }, (await _app.Client.ResultsAsync(run.Id))
 					.Select(x => $"{x["bib"]} {x["bestResult"]} {x["resultType"]} {x["order"]}").OrderBy(x => x));
-				Assert.Equal(0.8m, (await MeetSetup.GetDisciplineAsync(run.Id)).Wind);
+				Assert.Equal(0.8m, (await Api.GetDisciplineAsync(run.Id)).Wind);
 
 				await Assert.ThrowsAsync<DomainException>(() => service.ImportDisciplineResultsByCameraIdAsync(camera + 100, new[] { Row(1, 11, 1, "10.30") }, null));
 				await scope.Resolve<IDisciplineService>().SetResultsOfficialAsync(run.Id, true);
 				await Assert.ThrowsAsync<DomainException>(() => service.ImportDisciplineResultsByCameraIdAsync(camera, new[] { Row(1, 11, 1, "10.30") }, null));
 			}
-			Assert.Equal("10.45", (string)(await _app.Client.GetResultsAsync(run.Id)).Single(x => (int)x["bib"] == 11)["bestResult"]);
+			Assert.Equal("10.45", (string)(await _app.Client.ResultsAsync(run.Id)).Single(x => (int)x["bib"] == 11)["bestResult"]);
 		}
 	}
 }

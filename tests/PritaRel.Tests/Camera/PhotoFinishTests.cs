@@ -7,7 +7,6 @@ using PritaRel.Application.BackgroundJobs;
 using PritaRel.Application.PhotoFinish;
 using PritaRel.Domain.Interfaces;
 using PritaRel.Domain.Interfaces.Services.ApplicationServices;
-using PritaRel.Tests.Csv;
 using Xunit;
 
 namespace PritaRel.Tests.Camera
@@ -28,7 +27,7 @@ namespace PritaRel.Tests.Camera
 		public async Task PhotoFinishIsNotSentWithoutTheLicenceAndTheFolderIsCleared()
 		{
 			await _app.Client.CreateActiveRaceAsync();
-			var run = await MeetSetup.CreateDisciplineAsync(3);
+			var run = await Api.CreateDisciplineAsync(3);
 			var folder = Path.Combine(_app.Directory, "AppData", "PhotoFinish");
 			Directory.CreateDirectory(Path.Combine(folder, "kept"));
 			File.WriteAllBytes(Path.Combine(folder, $"{run.CameraId}.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });

@@ -1,20 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Http;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using PritaRel.Domain.Database.Application;
 using PritaRel.Domain.Entities.User;
 using PritaRel.Domain.Enums;
-using PritaRel.Domain.Interfaces.Services.ApplicationServices.DisciplineService;
-using PritaRel.Domain.Interfaces.Services.ApplicationServices.DisciplineService.Model;
-using Xunit;
 
 namespace PritaRel.Tests.Common
 {
@@ -48,13 +40,9 @@ namespace PritaRel.Tests.Common
 
 		private async Task<Race> CreateRaceAsync()
 		{
-			var raceId = (int)(await Client.CallAsync("POST", "/api/races", new { title = "Jarní mítink", venue = "Praha", openDate = "2024-05-18T00:00:00" }))["id"];
-			await Client.CallAsync("PUT", $"/api/races/active?raceId={raceId}");
+			var raceId = await Client.CreateActiveRaceAsync("Jarní mítink", "Praha", new DateTime(2024, 5, 18));
 			// No route creates disciplines; 60 m (class 2), men (1), race phase (1).
-			var discipline = await PritaRel.DI.Manager.Container.Resolve<IDisciplineService>().CreateDisciplineAsync(new CreateDisciplineInput
-			{
-				DisciplineClassId = 2, CategoryClassId = 1, PhaseClassId = 1, Day = 1, Start = new DateTime(2024, 5, 18, 10, 0, 0)
-			});
+			var discipline = await Api.CreateDisciplineAsync(2, 1, 1);
 			// The registrations are stored through the repository: POST /api/registrations stops in ParticipantDomainService
 			// (a query EF Core 8 cannot translate, issue 9).
 			var repository = PritaRel.DI.Manager.Container.Resolve<IUserEntityRepository>();
@@ -76,7 +64,7 @@ namespace PritaRel.Tests.Common
 			}
 			await repository.SaveChangesAsync();
 
-			var results = (JArray)(await Client.CallAsync("GET", $"/api/results/v3?disciplineIds=[{discipline.Id}]"))["data"];
+			var results = await Client.ResultsAsync(discipline.Id);
 			foreach (var result in results)
 			{
 				result["bestResult"] = (string)result["lastName"] == "Novák" ? "7.6" : "7.8";
@@ -85,24 +73,6 @@ namespace PritaRel.Tests.Common
 			await Client.CallAsync("POST", $"/api/results/assign-order?disciplineIds=[{discipline.Id}]&includeTrials=false");
 
 			return new Race { RaceId = raceId, DisciplineId = discipline.Id, ResultIds = results.Select(x => (int)x["id"]).ToArray() };
-		}
-	}
-
-	internal static class Http
-	{
-		/// <summary>
-		/// Sends a request (body as JSON), asserts the status and returns the parsed body (null when empty).
-		/// </summary>
-		public static async Task<JToken> CallAsync(this HttpClient client, string method, string url, object body = null,
-			HttpStatusCode status = HttpStatusCode.OK)
-		{
-			var request = new HttpRequestMessage(new HttpMethod(method), url);
-			if (body != null)
-				request.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
-			var response = await client.SendAsync(request);
-			var text = await response.Content.ReadAsStringAsync();
-			Assert.True(status == response.StatusCode, $"{method} {url}: {(int)response.StatusCode} {text}");
-			return string.IsNullOrEmpty(text) ? null : JToken.Parse(text);
 		}
 	}
 }

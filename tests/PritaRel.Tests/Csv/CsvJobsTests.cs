@@ -13,8 +13,6 @@ namespace PritaRel.Tests.Csv
 	/// </summary>
 	public class CsvJobsTests : IClassFixture<TestApp>
 	{
-		private const string Header = "Track;Bib;LastName;FirstName;BirthDate;Sex;Club;SeasonBest;Country\r\n";
-
 		private readonly TestApp _app;
 
 		public CsvJobsTests(TestApp app)
@@ -26,13 +24,13 @@ namespace PritaRel.Tests.Csv
 		public async Task RegistrationsCsvCreatesAthletesClubsAndRegistrations()
 		{
 			await _app.Client.CreateActiveRaceAsync();
-			var run = await MeetSetup.CreateDisciplineAsync(3);
+			var run = await Api.CreateDisciplineAsync(3);
 
 			// The discipline is for men: the woman of the file becomes an athlete but is not registered. (Names differ
 			// from the other tests: an athlete already in the club is reused as stored.)
 			await _app.Client.ImportRegistrationsAsync(run.Id, "1;21;Svoboda;Tomáš;1999;1;AK Kladno;11.20;cze", "2;22;Černý;Adam;2000-03-04;1;AK Brno;;", "3;23;Svobodová;Jana;2001;2;AK Kladno;;");
 
-			var results = await _app.Client.GetResultsAsync(run.Id);
+			var results = await _app.Client.ResultsAsync(run.Id);
 			Assert.Equal(new[] { "1|21|Svoboda|Tomáš|AK Kladno|11.20|CZE|1999-01-01", "2|22|Černý|Adam|AK Brno|||2000-03-04" },
 				results.OrderBy(x => (int)x["track"]).Select(x => string.Join("|", x["track"], x["bib"], x["lastName"], x["firstName"], x["clubTitle"],
 					x["seasonalBest"], x["registrationMembers"][0]["country"], $"{x["birthDate"].ToObject<System.DateTime>():yyyy-MM-dd}")));
@@ -42,7 +40,7 @@ namespace PritaRel.Tests.Csv
 		public async Task RegistrationsCsvWithABadRowIsRefusedNamingTheRow()
 		{
 			await _app.Client.CreateActiveRaceAsync();
-			var run = await MeetSetup.CreateDisciplineAsync(3);
+			var run = await Api.CreateDisciplineAsync(3);
 			const string good = "1;11;Novák;Jan;1999;1;AK Praha;;\r\n";
 
 			// Each converter reports the file line of the bad value (the header is line 1).
@@ -55,29 +53,29 @@ namespace PritaRel.Tests.Csv
 			})
 			{
 				var error = await _app.Client.CallAsync("POST", "/api/data/import-registrations-csv",
-					MeetSetup.CsvForm(Header + good + badRow + "\r\n", run.Id), status: HttpStatusCode.BadRequest);
+					MeetSetup.CsvForm(MeetSetup.RegistrationsHeader + good + badRow + "\r\n", run.Id), status: HttpStatusCode.BadRequest);
 				Assert.Equal(userMessage, (string)error["userMessage"]);
 			}
 
-			Assert.Empty(await _app.Client.GetResultsAsync(run.Id));
+			Assert.Empty(await _app.Client.ResultsAsync(run.Id));
 		}
 
 		[Fact]
 		public async Task ResultsCsvSetsBestResultsByTrack()
 		{
 			await _app.Client.CreateActiveRaceAsync();
-			var run = await MeetSetup.CreateDisciplineAsync(3);
+			var run = await Api.CreateDisciplineAsync(3);
 			await _app.Client.ImportRegistrationsAsync(run.Id, "1;11;Novák;Jan;1999;1;AK Praha;;", "2;12;Dvořák;Petr;2000;1;AK Brno;;", "3;13;Horák;Karel;2001;1;AK Praha;;");
 
 			var error = await _app.Client.CallAsync("POST", "/api/data/import-results-csv",
 				MeetSetup.CsvForm("Track;BestResult\r\n1;10.5\r\nx;10.8\r\n", run.Id), status: HttpStatusCode.BadRequest);
 			Assert.Equal("Soubor s výsledky je poškozen - chyba na řádku 3, pozice 1, znak'x'", (string)error["userMessage"]);
-			Assert.All(await _app.Client.GetResultsAsync(run.Id), x => Assert.Null((string)x["bestResult"]));
+			Assert.All(await _app.Client.ResultsAsync(run.Id), x => Assert.Null((string)x["bestResult"]));
 
 			// Lane 3 has no row, lane 5 no registration.
 			await _app.Client.CallAsync("POST", "/api/data/import-results-csv", MeetSetup.CsvForm("Track;BestResult\r\n2;10.8\r\n1;10.5\r\n5;11.0\r\n", run.Id));
 
-			var results = await _app.Client.GetResultsAsync(run.Id);
+			var results = await _app.Client.ResultsAsync(run.Id);
 			Assert.Equal(new[] { "1 10.5", "2 10.8", "3 " }, results.OrderBy(x => (int)x["track"]).Select(x => $"{x["track"]} {x["bestResult"]}"));
 		}
 
@@ -85,7 +83,7 @@ namespace PritaRel.Tests.Csv
 		public async Task ResultsAreExportedAsCsv()
 		{
 			await _app.Client.CreateActiveRaceAsync();
-			var run = await MeetSetup.CreateDisciplineAsync(3);
+			var run = await Api.CreateDisciplineAsync(3);
 			await _app.Client.ImportRegistrationsAsync(run.Id, "1;11;Novák;Jan;1999;1;AK Praha;;", "2;12;Dvořák;Petr;2000;1;AK Brno;;");
 			await _app.Client.CallAsync("POST", "/api/data/import-results-csv", MeetSetup.CsvForm("Track;BestResult\r\n1;10.5\r\n2;10.8\r\n", run.Id));
 

@@ -1,19 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
-using Autofac;
 using FederationServer;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.EntityFrameworkCore;
-using Newtonsoft.Json.Linq;
 using PritaRel.Domain.Database.Application;
 using PritaRel.Domain.Entities.User;
 using PritaRel.Domain.Interfaces.Services.ApplicationServices;
-using Xunit;
 
 namespace PritaRel.Tests.Federation
 {
@@ -45,31 +40,19 @@ namespace PritaRel.Tests.Federation
 				Environment.SetEnvironmentVariable(OverrideVariable, null);
 			}
 
-			Send(HttpMethod.Put, "/api/settings/application/season", 2026).Wait();
-			Service<IImportDataService>(x => x.ImportRacesAsync()).Wait();
-			Service<IImportDataService>(x => x.ImportAthletesAsync()).Wait();
+			App.Client.Put("/api/settings/application/season", 2026).Wait();
+			Api.Service<IImportDataService>(x => x.ImportRacesAsync()).Wait();
+			Api.Service<IImportDataService>(x => x.ImportAthletesAsync()).Wait();
 			Activate(1001).Wait();
-			Service<IImportDataService>(x => x.ImportCommonRegistrationsAsync()).Wait();
+			Api.Service<IImportDataService>(x => x.ImportCommonRegistrationsAsync()).Wait();
 		}
 
 		public FederationStore Store { get; }
 
 		public TestApp App { get; }
 
-		public async Task Service<T>(Func<T, Task> call)
-		{
-			using var scope = PritaRel.DI.Manager.Container.BeginLifetimeScope();
-			await call(scope.Resolve<T>());
-		}
-
-		public async Task<TResult> Service<T, TResult>(Func<T, Task<TResult>> call)
-		{
-			using var scope = PritaRel.DI.Manager.Container.BeginLifetimeScope();
-			return await call(scope.Resolve<T>());
-		}
-
 		public Task<T[]> Db<T>(Func<IUserEntityRepository, IQueryable<T>> query) =>
-			Service<IUserEntityRepository, T[]>(x => query(x).ToArrayAsync());
+			Api.Service<IUserEntityRepository, T[]>(x => query(x).ToArrayAsync());
 
 		public Task<Registration[]> Registrations(int raceId) =>
 			Db(x => x.GetQueryable<Registration>(r => r.Discipline.RaceId == raceId, q => q.Include(r => r.Discipline)
@@ -82,33 +65,14 @@ namespace PritaRel.Tests.Federation
 			registrations.Where(x => x.Discipline.DisciplineClassId == disciplineClassId && x.RegistrationParticipants.Any(p => p.Participant.Ean == ean))
 				.Select(x => x.SeasonBest + "/" + x.PersonalBest).Single();
 
-		public async Task<HttpResponseMessage> Send(HttpMethod method, string url, object body = null)
-		{
-			var request = new HttpRequestMessage(method, url);
-			if (body != null)
-			{
-				request.Content = new StringContent(JToken.FromObject(body).ToString(), Encoding.UTF8, "application/json");
-			}
-
-			return await App.Client.SendAsync(request);
-		}
-
-		public async Task<JToken> Get(string url)
-		{
-			var response = await App.Client.GetAsync(url);
-			var text = await response.Content.ReadAsStringAsync();
-			Assert.True(response.IsSuccessStatusCode, $"{url}: {(int)response.StatusCode} {text}");
-			return JToken.Parse(text);
-		}
-
 		/// <summary>
 		/// Makes the local race imported from the federation race externalId the active race; answers its local id.
 		/// </summary>
 		public async Task<int> Activate(int externalId)
 		{
-			var races = await Get("/api/races?pageSize=100");
+			var races = await App.Client.Get("/api/races?pageSize=100");
 			var id = (int)races["data"].Single(x => (int?)x["externalDatabaseId"] == externalId)["id"];
-			Assert.True((await Send(HttpMethod.Put, $"/api/races/active?raceId={id}")).IsSuccessStatusCode);
+			await App.Client.Put($"/api/races/active?raceId={id}");
 			return id;
 		}
 

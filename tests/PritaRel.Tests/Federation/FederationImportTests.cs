@@ -32,7 +32,7 @@ namespace PritaRel.Tests.Federation
 				_f.Store.Data.Races.Single(x => x.Id == 1003).Title = "Renamed Indoor Meeting";
 			}
 
-			await _f.Service<IImportDataService>(x => x.ImportRacesAsync());
+			await Api.Service<IImportDataService>(x => x.ImportRacesAsync());
 
 			var races = await _f.Db(x => x.GetQueryable<Race>());
 			Assert.Equal(new int?[] { 1001, 1002, 1003 }, races.Select(x => x.ExternalDatabaseId).OrderBy(x => x));
@@ -46,7 +46,7 @@ namespace PritaRel.Tests.Federation
 		public async Task LoadAthletesKeepsOneAthletePerFederationAthleteWithItsClub()
 		{
 			// Imported by the fixture; this second load asks athletes/update-required and changes nothing.
-			await _f.Service<IImportDataService>(x => x.ImportAthletesAsync());
+			await Api.Service<IImportDataService>(x => x.ImportAthletesAsync());
 
 			var athletes = await _f.Db(x => x.GetQueryable<Athlete>(a => a.ExternalDatabaseId != null, q => q.Include(a => a.Club)));
 			Assert.Equal(6, athletes.Length);
@@ -60,7 +60,7 @@ namespace PritaRel.Tests.Federation
 		{
 			var raceId = await _f.Activate(1001);
 
-			var result = JObject.FromObject(await _f.Service<IImportDataService, RaceImportResult>(x => x.ImportCommonRegistrationsAsync()));
+			var result = JObject.FromObject(await Api.Service<IImportDataService, RaceImportResult>(x => x.ImportCommonRegistrationsAsync()));
 
 			Assert.Equal(new JObject { ["DisciplinesCount"] = 4, ["RegistrationsCount"] = 6, ["ParticipantsCount"] = 7 }, result);
 			var registrations = await _f.Registrations(raceId);
@@ -78,7 +78,7 @@ namespace PritaRel.Tests.Federation
 		{
 			var raceId = await _f.Activate(1002);
 
-			var result = await _f.Service<IImportDataService, RaceImportResult>(x => x.ImportRadioCupRegistrationsAsync());
+			var result = await Api.Service<IImportDataService, RaceImportResult>(x => x.ImportRadioCupRegistrationsAsync());
 
 			// A cup discipline per category (U14 boys, girls), each decomposed into 4 disciplines.
 			Assert.Equal(10, result.DisciplinesCount);
@@ -100,7 +100,7 @@ namespace PritaRel.Tests.Federation
 
 			var raceId = await _f.Activate(1003);
 
-			var result = await _f.Service<IImportDataService, RaceImportResult>(x => x.ImportIntermediateSchoolCupRegistrationsAsync());
+			var result = await Api.Service<IImportDataService, RaceImportResult>(x => x.ImportIntermediateSchoolCupRegistrationsAsync());
 
 			Assert.Equal(5, result.DisciplinesCount);
 			var jana = await _f.Registrations(raceId);
@@ -122,9 +122,9 @@ namespace PritaRel.Tests.Federation
 
 			var raceId = await _f.Activate(1003);
 
-			await _f.Service<IImportDataService, RaceImportResult>(x => x.ImportStatisticResultsAsync());
+			await Api.Service<IImportDataService, RaceImportResult>(x => x.ImportStatisticResultsAsync());
 
-			var race = await _f.Get($"/api/races/{raceId}");
+			var race = await _f.App.Client.Get($"/api/races/{raceId}");
 			Assert.Equal((true, "Federation statistics", 11), ((bool)race["isStatistic"], (string)race["resultsProcessedBy"], (int)race["certifiedCamera"]));
 			var sprint = (await _f.Registrations(raceId)).Where(x => x.Discipline.DisciplineClassId == 3 && x.Discipline.CategoryClassId == 1);
 			// 10.79 s and 10.98 s, kept in milliseconds.

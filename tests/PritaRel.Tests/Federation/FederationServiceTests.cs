@@ -28,18 +28,16 @@ namespace PritaRel.Tests.Federation
 			_f = f;
 		}
 
-		private async Task<JToken> JsonOf(HttpResponseMessage response) => JToken.Parse(await response.Content.ReadAsStringAsync());
-
 		/// <summary>
 		/// Race 1001 active, with the contact an export needs (set over PUT /api/races); answers its local id.
 		/// </summary>
 		private async Task<int> ExportableRace()
 		{
 			var id = await _f.Activate(1001);
-			var race = (JObject)await _f.Get($"/api/races/{id}");
+			var race = (JObject)await _f.App.Client.Get($"/api/races/{id}");
 			race["resultsProcessedBy"] = "Results Office";
 			race["resultsProcessedByPhoneNumber"] = "+420 111 222 333";
-			Assert.Equal(HttpStatusCode.OK, (await _f.Send(HttpMethod.Put, "/api/races", race)).StatusCode);
+			await _f.App.Client.Put("/api/races", race);
 			return id;
 		}
 
@@ -62,13 +60,12 @@ namespace PritaRel.Tests.Federation
 				("POST", "data/import-statistic-results"), ("PUT", "common/auto-send-results-enabled?value=true")
 			})
 			{
-				var response = await _f.Send(new HttpMethod(method), "/api/" + url);
-				Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
-				Assert.Equal("InvalidLicenseError", (string)(await JsonOf(response))["errorCode"]);
+				var error = await _f.App.Client.CallAsync(method, "/api/" + url, status: HttpStatusCode.Unauthorized);
+				Assert.Equal("InvalidLicenseError", (string)error["errorCode"]);
 			}
 
 			Assert.Empty(ReceivedSince(received));
-			Assert.False((bool)await _f.Get("/api/common/auto-send-results-enabled"));
+			Assert.False((bool)await _f.App.Client.Get("/api/common/auto-send-results-enabled"));
 		}
 
 		[Fact]
@@ -80,7 +77,7 @@ namespace PritaRel.Tests.Federation
 				_f.Store.Data.SeasonBests.Single(x => x.Ean == 9990000000011).SeasonBest = "10.70";
 			}
 
-			Assert.Equal(HttpStatusCode.OK, (await _f.App.Client.GetAsync("/api/registrations/update-season-bests")).StatusCode);
+			await _f.App.Client.Get("/api/registrations/update-season-bests");
 
 			Assert.Equal("10.70/10.61", FederationApp.Bests(await _f.Registrations(raceId), 9990000000011, 3));
 		}
@@ -88,15 +85,15 @@ namespace PritaRel.Tests.Federation
 		[Fact]
 		public async Task CertifiedDevicesAreTheValidOnesOfEachType()
 		{
-			Assert.Equal(new[] { 11 }, (await _f.Get("/api/data/camera-certified-devices")).Select(x => (int)x["id"]));
+			Assert.Equal(new[] { 11 }, (await _f.App.Client.Get("/api/data/camera-certified-devices")).Select(x => (int)x["id"]));
 			// 13 is a wind gauge whose certificate ended in March 2026.
-			Assert.Equal(new[] { 12 }, (await _f.Get("/api/data/windspeed-certified-devices")).Select(x => (int)x["id"]));
+			Assert.Equal(new[] { 12 }, (await _f.App.Client.Get("/api/data/windspeed-certified-devices")).Select(x => (int)x["id"]));
 		}
 
 		[Fact]
 		public async Task JudgesComeSortedByName()
 		{
-			Assert.Equal(new[] { "Jana Judge", "Karel Starter", "Rudolf Referee" }, (await _f.Get("/api/data/judges")).Select(x => (string)x["name"]));
+			Assert.Equal(new[] { "Jana Judge", "Karel Starter", "Rudolf Referee" }, (await _f.App.Client.Get("/api/data/judges")).Select(x => (string)x["name"]));
 		}
 
 		[Fact]
@@ -114,7 +111,7 @@ namespace PritaRel.Tests.Federation
 				}), null);
 			}
 
-			var status = (await _f.Get("/api/data/race-status")).ToDictionary(x => (int)x["disciplineId"]);
+			var status = (await _f.App.Client.Get("/api/data/race-status")).ToDictionary(x => (int)x["disciplineId"]);
 
 			Assert.Equal(disciplines.Select(x => x.Id).OrderBy(x => x), status.Keys.OrderBy(x => x));
 			Assert.True((bool)status[sprint.Id]["resultsReceived"] && status[sprint.Id]["lastSendTime"].Type == JTokenType.Date);
@@ -137,9 +134,7 @@ namespace PritaRel.Tests.Federation
 			{
 				await _f.Activate(1003);
 				// The federation does not know the race: 404, reported as the program's RemoteDataException.
-				var response = await _f.App.Client.GetAsync("/api/data/race-status");
-				Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
-				var error = await JsonOf(response);
+				var error = await _f.App.Client.CallAsync("GET", "/api/data/race-status", status: HttpStatusCode.BadRequest);
 				Assert.Equal(("RemoteDataError", "Failed to get race status from the server!; Unexpected remote error!"), ((string)error["errorCode"], (string)error["message"]));
 			}
 			finally
@@ -157,7 +152,7 @@ namespace PritaRel.Tests.Federation
 			var raceId = await ExportableRace();
 			var received = _f.Store.Received.Count;
 
-			await _f.Service<IExportDataService>(x => x.ExportRegistrationsAsync());
+			await Api.Service<IExportDataService>(x => x.ExportRegistrationsAsync());
 
 			var sent = ReceivedSince(received).Single();
 			Assert.Equal(("registrations", 1001), (sent.Resource, sent.RaceId));
@@ -179,7 +174,7 @@ namespace PritaRel.Tests.Federation
 			await ExportableRace();
 			var received = _f.Store.Received.Count;
 
-			await _f.Service<IExportDataService>(x => x.ExportResultsAsync());
+			await Api.Service<IExportDataService>(x => x.ExportResultsAsync());
 
 			var sent = ReceivedSince(received).Single();
 			Assert.Equal(("v2/results", 1001), (sent.Resource, sent.RaceId));
@@ -202,7 +197,7 @@ namespace PritaRel.Tests.Federation
 			autoSend.SetAutoSendResultsEnabled(true);
 			try
 			{
-				Assert.True((bool)await _f.Get("/api/common/auto-send-results-enabled"));
+				Assert.True((bool)await _f.App.Client.Get("/api/common/auto-send-results-enabled"));
 				await job.ExecuteAsync(null);
 				await job.ExecuteAsync(null);
 			}
@@ -218,9 +213,9 @@ namespace PritaRel.Tests.Federation
 		[Fact]
 		public async Task LicenceAnswersFromTheSystemDatabaseWithoutLicence()
 		{
-			Assert.Equal(JTokenType.Null, (await _f.Get("/api/license/current")).Type);
-			Assert.False((bool)await _f.Get("/api/license/check"));
-			Assert.False((bool)await _f.Get("/api/license/full-check"));
+			Assert.Equal(JTokenType.Null, (await _f.App.Client.Get("/api/license/current")).Type);
+			Assert.False((bool)await _f.App.Client.Get("/api/license/check"));
+			Assert.False((bool)await _f.App.Client.Get("/api/license/full-check"));
 		}
 
 		[Fact]
@@ -233,7 +228,7 @@ namespace PritaRel.Tests.Federation
 			// Registering needs the hardware id (WMI, Windows only) and the licence server (a placeholder address); neither
 			// answers here, so the error comes back and no licence is stored. Without a file the route refuses at once.
 			Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
-			Assert.Equal(JTokenType.Null, (await _f.Get("/api/license/current")).Type);
+			Assert.Equal(JTokenType.Null, (await _f.App.Client.Get("/api/license/current")).Type);
 			Assert.Equal(HttpStatusCode.BadRequest, (await _f.App.Client.PostAsync("/api/license/register", new MultipartFormDataContent())).StatusCode);
 		}
 	}

@@ -2,15 +2,12 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Autofac;
 using Hangfire;
 using Hangfire.Storage;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using PdfSharp.Pdf.IO;
 using PritaRel.Domain.Entities.User;
 using PritaRel.Domain.Interfaces;
@@ -30,33 +27,23 @@ namespace PritaRel.Tests.Infrastructure
 			_app = app;
 		}
 
-		private async Task<JToken> PostAsync(string url, object body)
-		{
-			var response = await _app.Client.PostAsync(url, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json"));
-			var text = await response.Content.ReadAsStringAsync();
-			Assert.True(response.StatusCode == HttpStatusCode.OK, text);
-			return JToken.Parse(text);
-		}
-
 		/// <summary>
 		/// Last names found by GET /api/registrations/athletes (the search through the athlete index).
 		/// </summary>
 		private async Task<string> SearchAsync(string query)
 		{
-			var response = await _app.Client.GetAsync("/api/registrations/athletes?skip=0&take=50&" + query);
-			Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-			var data = JObject.Parse(await response.Content.ReadAsStringAsync())["data"];
+			var data = (await _app.Client.Get("/api/registrations/athletes?skip=0&take=50&" + query))["data"];
 			return string.Join(",", data.Select(x => (string)x["firstName"] + " " + (string)x["lastName"]));
 		}
 
 		[Fact]
 		public async Task AthleteSearch_FoldsDiacriticsMatchesPrefixesFiltersAndFollowsChanges()
 		{
-			var sokol = await PostAsync("/api/registrations/club", new { abbreviation = "SKB", title = "Sokol Brno" });
-			var dukla = await PostAsync("/api/registrations/club", new { abbreviation = "DUP", title = "Dukla Praha" });
-			await PostAsync($"/api/registrations/athlete?clubId={sokol["id"]}", new { firstName = "Jiří", lastName = "Šťastný", sex = 1, birthDate = "2000-01-01" });
-			await PostAsync($"/api/registrations/athlete?clubId={sokol["id"]}", new { firstName = "Jana", lastName = "Šťastná", sex = 2, birthDate = "2001-01-01" });
-			var novak = await PostAsync($"/api/registrations/athlete?clubId={dukla["id"]}", new { firstName = "Petr", lastName = "Novák", sex = 1 });
+			var sokol = await _app.Client.CreateClubAsync("SKB", "Sokol Brno");
+			var dukla = await _app.Client.CreateClubAsync("DUP", "Dukla Praha");
+			await _app.Client.CreateAthleteAsync((int)sokol["id"], "Jiří", "Šťastný", 1, new DateTime(2000, 1, 1));
+			await _app.Client.CreateAthleteAsync((int)sokol["id"], "Jana", "Šťastná", 2, new DateTime(2001, 1, 1));
+			var novak = await _app.Client.CreateAthleteAsync((int)dukla["id"], "Petr", "Novák", 1);
 
 			Assert.Equal("Jana Šťastná,Jiří Šťastný", await SearchAsync("searchText=stastn"));
 			Assert.Equal("Jana Šťastná,Jiří Šťastný", await SearchAsync("searchText=ŠŤAST"));
@@ -78,23 +65,20 @@ namespace PritaRel.Tests.Infrastructure
 			Assert.Equal("Pavel Novák", await SearchAsync($"searchText=novak&searchOnlySelectedClub=true&clubId={sokol["id"]}"));
 
 			// Athletes made here are unregistered (no federation id): the clean-up deletes them from the index too.
-			Assert.Equal(HttpStatusCode.OK, (await _app.Client.DeleteAsync("/api/athletes/unregistered")).StatusCode);
+			await _app.Client.Delete("/api/athletes/unregistered");
 			Assert.Equal("", await SearchAsync("searchText=stastn,novak"));
 		}
 
 		[Fact]
 		public async Task ClubsAndAthletes_RefuseDuplicatesWithinTheSeason()
 		{
-			var club = await PostAsync("/api/registrations/club", new { abbreviation = "ABC", title = "Atletika Beroun" });
-			var duplicate = await _app.Client.PostAsync("/api/registrations/club", new StringContent("{\"abbreviation\":\"XYZ\",\"title\":\" atletika BEROUN \"}", Encoding.UTF8, "application/json"));
-			Assert.Equal(HttpStatusCode.BadRequest, duplicate.StatusCode);
+			var club = (int)(await _app.Client.CreateClubAsync("ABC", "Atletika Beroun"))["id"];
+			await _app.Client.CallAsync("POST", "/api/registrations/club", new { abbreviation = "XYZ", title = " atletika BEROUN " }, HttpStatusCode.BadRequest);
 
-			var athlete = new { firstName = "Eva", lastName = "Malá", birthDate = "2005-05-05", sex = 2 };
-			await PostAsync($"/api/registrations/athlete?clubId={club["id"]}", athlete);
-			var again = await _app.Client.PostAsync($"/api/registrations/athlete?clubId={club["id"]}", new StringContent(JsonConvert.SerializeObject(athlete), Encoding.UTF8, "application/json"));
-			Assert.Equal(HttpStatusCode.BadRequest, again.StatusCode);
+			await _app.Client.CreateAthleteAsync(club, "Eva", "Malá", 2, new DateTime(2005, 5, 5));
+			await _app.Client.CallAsync("POST", $"/api/registrations/athlete?clubId={club}", new { firstName = "Eva", lastName = "Malá", birthDate = "2005-05-05", sex = 2 }, HttpStatusCode.BadRequest);
 			// The same name born on another day is another athlete.
-			await PostAsync($"/api/registrations/athlete?clubId={club["id"]}", new { firstName = "Eva", lastName = "Malá", birthDate = "2006-06-06", sex = 2 });
+			await _app.Client.CreateAthleteAsync(club, "Eva", "Malá", 2, new DateTime(2006, 6, 6));
 			Assert.Equal("Eva Malá,Eva Malá", await SearchAsync("searchText=mala"));
 		}
 

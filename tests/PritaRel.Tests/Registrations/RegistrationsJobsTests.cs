@@ -1,10 +1,9 @@
 using System;
 using System.Linq;
-using System.Net.Http;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Xunit;
-using static PritaRel.Tests.Registrations.RegistrationsApi;
+using static PritaRel.Tests.Api;
 
 namespace PritaRel.Tests.Registrations
 {
@@ -37,11 +36,11 @@ namespace PritaRel.Tests.Registrations
 
 			Assert.True((bool)await _app.Client.Get("/api/registrations/check-club?abbreviation=%20SUM%20"));
 			Assert.False((bool)await _app.Client.Get("/api/registrations/check-club?abbreviation=XYZ"));
-			Assert.Contains("already exists", await _app.Client.Fails(HttpMethod.Post, "/api/registrations/club", new { Abbreviation = "sum", Title = "Other" }));
+			Assert.Contains("already exists", await _app.Client.Fails("POST", "/api/registrations/club", new { Abbreviation = "sum", Title = "Other" }));
 
 			// Used clubs are those of a participant; a club made for an athlete without one gets the next AK number.
 			var discipline = await _app.CreateDisciplineAsync(3, 1, 1);
-			await _app.Register(new[] { (int)(await _app.CreateAthleteAsync(praha, "Jan", "Mach", 1))["id"] }, discipline);
+			await _app.Client.RegisterAsync(new[] { (int)(await _app.CreateAthleteAsync(praha, "Jan", "Mach", 1))["id"] }, discipline);
 			await _app.Client.Post($"/api/registrations/unregistered?disciplineId={discipline}", new { FirstName = "Ota", LastName = "Král", Sex = 1, ClubTitle = "Nový klub" });
 			await _app.Client.Post($"/api/registrations/unregistered?disciplineId={discipline}", new { FirstName = "Eva", LastName = "Malý", Sex = 1, ClubTitle = "Jiný klub" });
 			var used = await _app.Client.Get("/api/registrations/clubs?used=true");
@@ -99,7 +98,7 @@ namespace PritaRel.Tests.Registrations
 		{
 			var run = await _app.CreateDisciplineAsync(3, 1, 1);
 			var jump = await _app.CreateDisciplineAsync(42, 1, 0);
-			await _app.Register(await AthletesAsync("REG", 1, "Beran", "Adam"), run, jump);
+			await _app.Client.RegisterAsync(await AthletesAsync("REG", 1, "Beran", "Adam"), run, jump);
 			await _app.Client.Post($"/api/registrations/unregistered?disciplineId={run}", new { FirstName = "Ota", LastName = "Cejka", Sex = 1, Bib = 7, ClubTitle = "Nový" });
 
 			var registrations = await _app.Registrations(run, jump);
@@ -110,7 +109,7 @@ namespace PritaRel.Tests.Registrations
 			var searched = await _app.Client.Get($"/api/registrations/v2?disciplineIds={Q(new[] { run })}&searchText=cejka");
 			Assert.Single(searched["data"]);
 
-			Assert.Contains("already exists", await _app.Client.Fails(HttpMethod.Post, $"/api/registrations/unregistered?disciplineId={run}",
+			Assert.Contains("already exists", await _app.Client.Fails("POST", $"/api/registrations/unregistered?disciplineId={run}",
 				new { FirstName = "Eva", LastName = "Dvorak", Sex = 1, Bib = 7, ClubTitle = "Jiný" }));
 		}
 
@@ -118,8 +117,8 @@ namespace PritaRel.Tests.Registrations
 		public async Task UpdateOfTheHandicapResavesTheResult()
 		{
 			var run = await _app.CreateDisciplineAsync(3, 1, 1, handicap: true);
-			await _app.Register(await AthletesAsync("HAN", 1, "Hora"), run);
-			var result = (JObject)(await _app.Client.Get($"/api/results/v3?disciplineIds={Q(new[] { run })}"))["data"].Single();
+			await _app.Client.RegisterAsync(await AthletesAsync("HAN", 1, "Hora"), run);
+			var result = (JObject)(await _app.Client.ResultsAsync(run)).Single();
 			result["bestResult"] = "12.50";
 			await _app.Client.Put("/api/results/v3", result);
 
@@ -139,7 +138,7 @@ namespace PritaRel.Tests.Registrations
 		public async Task RegistrationsAreDeletedOneAndSeveral()
 		{
 			var run = await _app.CreateDisciplineAsync(3, 2, 1);
-			await _app.Register(await AthletesAsync("DEL", 2, "Ada", "Bea", "Cyp"), run);
+			await _app.Client.RegisterAsync(await AthletesAsync("DEL", 2, "Ada", "Bea", "Cyp"), run);
 			var ids = (await _app.Registrations(run)).Select(x => (int)x["id"]).ToArray();
 
 			await _app.Client.Delete($"/api/registrations/{ids[0]}");
@@ -155,7 +154,7 @@ namespace PritaRel.Tests.Registrations
 			var copyTarget = await _app.CreateDisciplineAsync(50, 1, 1);
 			var moveTarget = await _app.CreateDisciplineAsync(3, 1, 1, "2");
 			var women = await _app.CreateDisciplineAsync(3, 2, 1);
-			await _app.Register(await AthletesAsync("COP", 1, "Kos", "Lis"), source);
+			await _app.Client.RegisterAsync(await AthletesAsync("COP", 1, "Kos", "Lis"), source);
 			var ids = (await _app.Registrations(source)).Select(x => (int)x["id"]).ToArray();
 
 			var copied = await _app.HubMessageAsync("RegistrationsCopied",
@@ -169,7 +168,7 @@ namespace PritaRel.Tests.Registrations
 			Assert.Equal(new[] { ids[0] }, moved["registrationIds"].Select(x => (int)x));
 			Assert.Equal(ids[0], (int)(await _app.Registrations(moveTarget)).Single()["id"]);
 
-			Assert.Contains("sex", await _app.Client.Fails(HttpMethod.Get, $"/api/registrations/copy-to-discipline?registrationIds={Q(ids)}&targetDisciplineId={women}"));
+			Assert.Contains("sex", await _app.Client.Fails("GET", $"/api/registrations/copy-to-discipline?registrationIds={Q(ids)}&targetDisciplineId={women}"));
 		}
 
 		[Fact]
@@ -181,7 +180,7 @@ namespace PritaRel.Tests.Registrations
 			var straight = await _app.CreateDisciplineAsync(3, 1, 1);
 			var curved = await _app.CreateDisciplineAsync(50, 1, 1);
 			var jump = await _app.CreateDisciplineAsync(42, 1, 0);
-			await _app.Register(await AthletesAsync("TRK", 1, "Slow", "Fast", "Mid"), straight, curved, jump);
+			await _app.Client.RegisterAsync(await AthletesAsync("TRK", 1, "Slow", "Fast", "Mid"), straight, curved, jump);
 			foreach (var registration in await _app.Registrations(straight, curved, jump))
 			{
 				var lastName = (string)registration["lastName"];
@@ -200,7 +199,7 @@ namespace PritaRel.Tests.Registrations
 
 		private async Task SetTracksAsync(int trackType, params int[] orders)
 		{
-			await _app.Client.Call(HttpMethod.Post, $"/api/settings/application/change-track-count?newCount={orders.Length}&trackType={trackType}", expected: System.Net.HttpStatusCode.NoContent);
+			await _app.Client.CallAsync("POST", $"/api/settings/application/change-track-count?newCount={orders.Length}&trackType={trackType}", status: System.Net.HttpStatusCode.NoContent);
 			foreach (var track in (await _app.Client.Get($"/api/settings/application/tracks?trackType={trackType}"))["data"])
 			{
 				track["order"] = orders[(int)track["trackNumber"] - 1];
@@ -211,10 +210,10 @@ namespace PritaRel.Tests.Registrations
 		[Fact]
 		public async Task DisciplineIsSplitIntoHeats()
 		{
-			await _app.Client.Call(HttpMethod.Post, "/api/settings/application/change-track-count?newCount=2&trackType=0", expected: System.Net.HttpStatusCode.NoContent);
+			await _app.Client.CallAsync("POST", "/api/settings/application/change-track-count?newCount=2&trackType=0", status: System.Net.HttpStatusCode.NoContent);
 			var run = await _app.CreateDisciplineAsync(3, 2, 1);
 			var jump = await _app.CreateDisciplineAsync(42, 2, 0);
-			await _app.Register(await AthletesAsync("SPL", 2, "A1", "A2", "A3", "A4", "A5"), run, jump);
+			await _app.Client.RegisterAsync(await AthletesAsync("SPL", 2, "A1", "A2", "A3", "A4", "A5"), run, jump);
 
 			Assert.True((bool)await _app.Client.Get($"/api/registrations/can-split-discipline?disciplineId={run}"));
 			Assert.False((bool)await _app.Client.Get($"/api/registrations/can-split-discipline?disciplineId={jump}"));
@@ -222,14 +221,14 @@ namespace PritaRel.Tests.Registrations
 
 			Assert.Equal(2, heats.Length);
 			Assert.Equal(new[] { 2, 2, 1 }, new[] { (await _app.Registrations(run)).Count, (await _app.Registrations(heats[0])).Count, (await _app.Registrations(heats[1])).Count });
-			Assert.Contains("Only Run", await _app.Client.Fails(HttpMethod.Put, $"/api/registrations/split-discipline?disciplineId={jump}"));
+			Assert.Contains("Only Run", await _app.Client.Fails("PUT", $"/api/registrations/split-discipline?disciplineId={jump}"));
 		}
 
 		[Fact]
 		public async Task RegistrationsAreSetOutOfCompetition()
 		{
 			var run = await _app.CreateDisciplineAsync(50, 2, 1);
-			await _app.Register(await AthletesAsync("OOC", 2, "Out", "In"), run);
+			await _app.Client.RegisterAsync(await AthletesAsync("OOC", 2, "Out", "In"), run);
 			var outId = (int)(await _app.Registrations(run)).Single(x => (string)x["lastName"] == "Out")["id"];
 
 			await _app.Client.Put($"/api/registrations/set-out-of-competition?registrationIds={Q(new[] { outId })}&value=true");
@@ -263,7 +262,7 @@ namespace PritaRel.Tests.Registrations
 				(int)(await _app.CreateAthleteAsync(aaa, "Petr", "Zika", 1))["id"],
 				(int)(await _app.CreateAthleteAsync(aaa, "Ivo", "Adam", 1))["id"]
 			};
-			await _app.Register(ids, run);
+			await _app.Client.RegisterAsync(ids, run);
 
 			// By club, then sex, then name.
 			await _app.Client.Post("/api/registrations/generate-bibs", new { GenerateBibsOrdering = 2, RangeFrom = 10, RangeTo = 20 });
@@ -276,7 +275,7 @@ namespace PritaRel.Tests.Registrations
 
 			var adam = (int)ByName(registrations, "Adam")["participantId"];
 			await _app.Client.Put($"/api/registrations/participant/v2/{adam}", new { Bib = 30, FirstName = "Ivan", LastName = "Adámek", Country = "SVK", ClubAbbreviation = "AAA" });
-			Assert.Contains("already exists", await _app.Client.Fails(HttpMethod.Put, $"/api/registrations/participant/v2/{adam}",
+			Assert.Contains("already exists", await _app.Client.Fails("PUT", $"/api/registrations/participant/v2/{adam}",
 				new { Bib = 11, FirstName = "Ivan", LastName = "Adámek", ClubAbbreviation = "AAA" }));
 			registrations = await _app.Registrations(run);
 			Assert.Equal(30, (int)ByName(registrations, "Adámek")["bib"]);
@@ -331,10 +330,10 @@ namespace PritaRel.Tests.Registrations
 			Assert.Equal("ABCDEFGH", string.Concat(await _app.Client.Get($"/api/registrations/relays/unused-relay-team-labels?registrationId={teamId}")));
 			await _app.Client.Put($"/api/registrations/relays/relay-team-labels?registrationId={teamId}&label=b");
 			Assert.Equal("ACDEFGH", string.Concat(await _app.Client.Get($"/api/registrations/relays/unused-relay-team-labels?registrationId={secondId}")));
-			Assert.Contains("already used", await _app.Client.Fails(HttpMethod.Put, $"/api/registrations/relays/relay-team-labels?registrationId={secondId}&label=B"));
+			Assert.Contains("already used", await _app.Client.Fails("PUT", $"/api/registrations/relays/relay-team-labels?registrationId={secondId}&label=B"));
 			Assert.Equal("B", (string)(await _app.Client.Get($"/api/registrations/relays/{relay}")).Single(x => (int)x["registrationId"] == teamId)["teamLabel"]);
 
-			Assert.Contains("non relay", await _app.Client.Fails(HttpMethod.Post, $"/api/registrations/relays/{single}", new[] { athletes[4] }));
+			Assert.Contains("non relay", await _app.Client.Fails("POST", $"/api/registrations/relays/{single}", new[] { athletes[4] }));
 		}
 	}
 }

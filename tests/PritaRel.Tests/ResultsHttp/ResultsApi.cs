@@ -1,18 +1,12 @@
 using System;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
-using Autofac;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PritaRel.Domain.Entities.User;
 using PritaRel.Domain.Enums;
 using PritaRel.Domain.Interfaces.Services.ApplicationServices.DisciplineService;
 using PritaRel.Domain.Interfaces.Services.DomainServices;
-using PritaRel.Domain.Interfaces.Services.ApplicationServices.DisciplineService.Model;
-using Xunit;
 
 namespace PritaRel.Tests.ResultsHttp
 {
@@ -33,57 +27,17 @@ namespace PritaRel.Tests.ResultsHttp
 			_client = client;
 		}
 
-		public async Task<JToken> SendAsync(HttpMethod method, string url, object body = null, HttpStatusCode expected = HttpStatusCode.OK)
-		{
-			var request = new HttpRequestMessage(method, url);
-			if (body != null)
-				request.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
-			var response = await _client.SendAsync(request);
-			var text = await response.Content.ReadAsStringAsync();
-			Assert.True(expected == response.StatusCode, $"{method} {url}: {(int)response.StatusCode} {text}");
-			return string.IsNullOrEmpty(text) ? null : JToken.Parse(text);
-		}
-
-		public Task<JToken> GetAsync(string url) => SendAsync(HttpMethod.Get, url);
-
-		public Task<JToken> PutAsync(string url, object body = null) => SendAsync(HttpMethod.Put, url, body);
-
-		public Task<JToken> PostAsync(string url, object body = null) => SendAsync(HttpMethod.Post, url, body);
-
 		public async Task NewRaceAsync()
 		{
-			var race = await PostAsync("/api/races", new { title = "Results test", venue = "Stadium", organiser = "Club", openDate = DateTime.Today });
-			await PutAsync("/api/races/active?raceId=" + race["id"]);
+			await _client.CreateActiveRaceAsync("Results test", "Stadium", DateTime.Today, "Club");
 		}
 
 		public async Task<int> DisciplineAsync(int disciplineClassId, int phaseClassId = NoPhase, int hour = 10, string phaseOrder = null)
 		{
-			using (var scope = PritaRel.DI.Manager.Container.BeginLifetimeScope())
-			{
-				var created = await scope.Resolve<IDisciplineService>().CreateDisciplineAsync(new CreateDisciplineInput
-				{
-					DisciplineClassId = disciplineClassId,
-					CategoryClassId = Men,
-					PhaseClassId = phaseClassId,
-					PhaseOrder = phaseOrder,
-					Day = 1,
-					Start = DateTime.Today.AddHours(hour),
-					Guid = Guid.NewGuid()
-				});
-				return created.Id;
-			}
+			return (await Api.CreateDisciplineAsync(disciplineClassId, Men, phaseClassId, phaseOrder, start: DateTime.Today.AddHours(hour))).Id;
 		}
 
-		/// <summary>
-		/// Calls a service of the running program (for steps no route offers).
-		/// </summary>
-		public async Task UseAsync<T>(Func<T, Task> use)
-		{
-			using (var scope = PritaRel.DI.Manager.Container.BeginLifetimeScope())
-				await use(scope.Resolve<T>());
-		}
-
-		public Task OfficialResultsAsync(int disciplineId) => UseAsync<IDisciplineService>(x => x.SetResultsOfficialAsync(disciplineId, true));
+		public Task OfficialResultsAsync(int disciplineId) => Api.Service<IDisciplineService>(x => x.SetResultsOfficialAsync(disciplineId, true));
 
 		/// <summary>
 		/// New male athletes of a new club, made by the program's IAthleteDomainService (batch forms; the
@@ -91,9 +45,8 @@ namespace PritaRel.Tests.ResultsHttp
 		/// </summary>
 		public async Task<Athlete[]> AthletesAsync(int count, int? externalId = null)
 		{
-			using (var scope = PritaRel.DI.Manager.Container.BeginLifetimeScope())
+			return await Api.Service<IAthleteDomainService, Athlete[]>(async service =>
 			{
-				var service = scope.Resolve<IAthleteDomainService>();
 				var club = new Club { Abbreviation = "CLB" + ++_club, Title = "Club " + _club };
 				await service.CreateClubsAsync(new[] { club });
 				var athletes = Enumerable.Range(0, count).Select(x => new Athlete
@@ -102,7 +55,7 @@ namespace PritaRel.Tests.ResultsHttp
 				}).ToArray();
 				await service.CreateAthletesAsync(athletes, club.Id);
 				return athletes;
-			}
+			});
 		}
 
 		/// <summary>
@@ -111,17 +64,11 @@ namespace PritaRel.Tests.ResultsHttp
 		public async Task<JToken[]> RegisterAsync(int disciplineId, int count, Athlete[] athletes = null)
 		{
 			athletes = athletes ?? await AthletesAsync(count);
-			await PostAsync("/api/registrations", new { athletes = athletes.Select(x => new { athleteId = x.Id }), disciplineIds = new[] { disciplineId } });
-			return (await ResultsAsync(disciplineId)).OrderBy(x => (string)x["lastName"]).ToArray();
+			await _client.RegisterAsync(athletes.Select(x => x.Id), disciplineId);
+			return (await _client.ResultsAsync(disciplineId)).OrderBy(x => (string)x["lastName"]).ToArray();
 		}
 
-		public async Task<JToken[]> ResultsAsync(params int[] disciplineIds)
-		{
-			var grid = await GetAsync($"/api/results/v3?disciplineIds=[{string.Join(",", disciplineIds)}]");
-			return grid["data"].ToArray();
-		}
-
-		public async Task<JToken> ResultAsync(JToken row) => await GetAsync("/api/results/" + row["id"]);
+		public async Task<JToken> ResultAsync(JToken row) => await _client.Get("/api/results/" + row["id"]);
 
 		/// <summary>
 		/// PUT /api/results/v3 with the row as read, changed by the given values.
@@ -130,7 +77,7 @@ namespace PritaRel.Tests.ResultsHttp
 		{
 			var result = await ResultAsync(row);
 			((JObject)result).Merge(JObject.FromObject(changes));
-			await PutAsync("/api/results/v3", result);
+			await _client.Put("/api/results/v3", result);
 		}
 	}
 }
