@@ -12,20 +12,10 @@ namespace DinkToPdf
 {
 	public class PdfTools : ITools
 	{
-		public PdfTools()
-			: this("wkhtmltopdf")
-		{
-		}
-
-		public PdfTools(string executable)
-		{
-			Executable = executable;
-		}
-
 		/// <summary>
-		/// The wkhtmltopdf command, looked up on PATH unless a full path is given.
+		/// The wkhtmltopdf command, looked up on PATH.
 		/// </summary>
-		public string Executable { get; }
+		private const string Executable = "wkhtmltopdf";
 
 		public byte[] Render(GlobalSettings globalSettings, ObjectSettings objectSettings)
 		{
@@ -77,11 +67,6 @@ namespace DinkToPdf
 		private static IEnumerable<string> MakeArguments(GlobalSettings settings, ObjectSettings objectSettings, string input, string output)
 		{
 			yield return "-q";
-
-			if (settings.ColorMode == ColorMode.Grayscale)
-			{
-				yield return "-g";
-			}
 
 			if (settings.Orientation.HasValue)
 			{

@@ -7,8 +7,7 @@ namespace DinkToPdf
 {
 	public enum ColorMode
 	{
-		Color,
-		Grayscale
+		Color
 	}
 
 	public enum Orientation

@@ -9,19 +9,11 @@ namespace Hangfire.SQLite
 	public static class SQLiteGlobalConfigurationExtensions
 	{
 		/// <summary>
-		/// Takes "Data Source=path;..." (or a bare file path) and stores the Hangfire jobs in that SQLite file.
+		/// Takes "Data Source=path;..." and stores the Hangfire jobs in that SQLite file.
 		/// </summary>
 		public static IGlobalConfiguration<SQLiteStorage> UseSQLiteStorage(this IGlobalConfiguration configuration, string nameOrConnectionString)
 		{
-			var path = nameOrConnectionString;
-			if (nameOrConnectionString.Contains("="))
-			{
-				var builder = new DbConnectionStringBuilder { ConnectionString = nameOrConnectionString };
-				if (builder.TryGetValue("Data Source", out var dataSource))
-				{
-					path = (string)dataSource;
-				}
-			}
+			var path = (string)new DbConnectionStringBuilder { ConnectionString = nameOrConnectionString }["Data Source"];
 
 			return Hangfire.Storage.SQLite.SQLiteStorageExtensions.UseSQLiteStorage(configuration, path, null);
 		}

@@ -74,15 +74,6 @@ namespace Kendo.Mvc
 		public IList<IFilterDescriptor> FilterDescriptors { get; set; } = new List<IFilterDescriptor>();
 	}
 
-	public class AggregateResult
-	{
-		public string Member { get; set; }
-
-		public string AggregateMethodName { get; set; }
-
-		public object Value { get; set; }
-	}
-
 	/// <summary>
 	/// One group of a grouped result: the items (or subgroups) whose Member equals Value.
 	/// </summary>

@@ -23,10 +23,6 @@ namespace Telerik.Reporting
 
 	public class Parameter
 	{
-		public Parameter()
-		{
-		}
-
 		public Parameter(string name, object value)
 		{
 			Name = name;

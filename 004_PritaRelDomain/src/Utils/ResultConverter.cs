@@ -11,7 +11,6 @@ namespace PritaRel.Domain.Utils
     /// </summary>
     public class TimeFormatInfo
     {
-        public string Mask { get; set; }
         public int Separators { get; set; }
         public int Decimals { get; set; }
     }
@@ -102,7 +101,6 @@ namespace PritaRel.Domain.Utils
 
             return new TimeFormatInfo
             {
-                Mask = mask,
                 Separators = mask.Count(x => x == ':'),
                 Decimals = point < 0 ? 0 : mask.Length - point - 1
             };

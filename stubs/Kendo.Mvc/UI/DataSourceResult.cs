@@ -1,6 +1,5 @@
 // Working replacement for Kendo.Mvc (Telerik UI for ASP.NET Core, not available here): the grid's response.
 using System.Collections;
-using System.Collections.Generic;
 
 namespace Kendo.Mvc.UI
 {
@@ -15,8 +14,6 @@ namespace Kendo.Mvc.UI
 		/// Number of rows after filtering, before paging.
 		/// </summary>
 		public int Total { get; set; }
-
-		public IEnumerable<AggregateResult> AggregateResults { get; set; }
 
 		/// <summary>
 		/// Model state errors by key ({ key: { errors: [...] } }), set only when the model state is invalid.

@@ -7,10 +7,6 @@ namespace Telerik.Reporting.Services
 {
 	public interface IReportServiceConfiguration
 	{
-		string HostAppId { get; }
-
-		IStorage Storage { get; }
-
 		IReportResolver ReportResolver { get; }
 	}
 
