@@ -105,16 +105,8 @@ namespace PritaRel.Backend
             catch (Exception ex)
             {
                 // The event log entry is written before rethrowing so a startup failure stays
-                // visible even when running as a service with no console. Where there is no Windows
-                // event log, that failure is reported and the startup failure is still rethrown.
-                try
-                {
-                    WriteEventLogTextEntryApi(ex.Message + "\n" + ex, EVENTLOG_ERROR_TYPE, 1, null);
-                }
-                catch (Exception eventLogException)
-                {
-                    Console.Error.WriteLine(eventLogException.Message);
-                }
+                // visible even when running as a service with no console.
+                WriteEventLogTextEntryApi(ex.Message + "\n" + ex, EVENTLOG_ERROR_TYPE, 1, null);
                 throw;
             }
 
