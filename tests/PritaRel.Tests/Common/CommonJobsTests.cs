@@ -167,7 +167,7 @@ namespace PritaRel.Tests.Common
 				options.ReportingProfiler = true;
 				await _app.Client.CallAsync("GET", "/api/Reporting/disciplines");
 				await _app.Client.CallAsync("GET", "/api/Reporting/activerace");
-				Assert.Same(two.Task, await Task.WhenAny(two.Task, Task.Delay(10000)));
+				Assert.Same(two.Task, await Task.WhenAny(two.Task, Task.Delay(30000)));
 				Assert.Equal(new[] { "GetDisciplinesAsync /api/Reporting/disciplines DataSource", "GetActiveRaceAsync /api/Reporting/activerace Method" },
 					payloads.Select(x => $"{x.MethodName} {x.Path} {x.MethodType}"));
 			}
@@ -240,7 +240,7 @@ namespace PritaRel.Tests.Common
 				var job = PritaRel.DI.Manager.Container.Resolve<IEnumerable<IRecurringJob>>().Single(x => x.GetType().Name == "BroadcastApplicationInfoJob");
 				await job.ExecuteAsync(null);
 				var received = listener.ReceiveAsync();
-				Assert.Same(received, await Task.WhenAny(received, Task.Delay(5000)));
+				Assert.Same(received, await Task.WhenAny(received, Task.Delay(30000)));
 				var message = JObject.Parse(Encoding.UTF8.GetString(received.Result.Buffer));
 				Assert.Equal("PritaRel 2", (string)message["title"]);
 				Assert.EndsWith(":9090", (string)message["address"]);

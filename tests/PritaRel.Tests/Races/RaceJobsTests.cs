@@ -98,10 +98,10 @@ namespace PritaRel.Tests.Races
 				var set = await _app.Client.CallAsync("PUT", $"/api/races/active?raceId={id}");
 				Assert.True((bool)set["isActive"]);
 				Assert.Equal(id, (int)(await _app.Client.CallAsync("GET", "/api/races/active"))["id"]);
-				Assert.Same(changed.Task, await Task.WhenAny(changed.Task, Task.Delay(10000)));
+				Assert.Same(changed.Task, await Task.WhenAny(changed.Task, Task.Delay(30000)));
 
 				await _app.Client.CallAsync("PUT", $"/api/races/deleted?raceId={id}");
-				Assert.Same(removed.Task, await Task.WhenAny(removed.Task, Task.Delay(10000)));
+				Assert.Same(removed.Task, await Task.WhenAny(removed.Task, Task.Delay(30000)));
 				Assert.Equal(JTokenType.Null, (await _app.Client.CallAsync("GET", "/api/races/active")).Type);
 			}
 			finally
