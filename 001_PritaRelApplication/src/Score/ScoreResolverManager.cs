@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using PritaRel.Domain.Entities.User;
+using PritaRel.Domain.Extensions;
 using PritaRel.Domain.Interfaces;
 using JetBrains.Annotations;
 using MoreLinq;

@@ -6,8 +6,5 @@ namespace PritaRel.Domain.Interfaces
     public interface ICronHelper
     {
         string MinuteInterval(int interval);
-        string HourInterval(int interval);
-        string DayInterval(int interval);
-        string MonthInterval(int interval);
     }
 }

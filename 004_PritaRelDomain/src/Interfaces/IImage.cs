@@ -17,8 +17,6 @@ namespace PritaRel
 
         void Crop(int width, int height);
 
-        void Save(string path);
-        void SaveAsPng(Stream stream);
         void SaveAsJpeg(Stream stream, int quality = 75);
     }
 }

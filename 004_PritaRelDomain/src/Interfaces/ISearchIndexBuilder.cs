@@ -13,7 +13,6 @@ namespace PritaRel.Domain.Interfaces
         /// </summary>
         void CreateIndex(IEnumerable<TItem> items);
         void CreateOrUpdateDocument(int id, TItem item);
-        void DeleteIndex();
         void DeleteDocument(int id);
         void Commit();
         void Rollback();

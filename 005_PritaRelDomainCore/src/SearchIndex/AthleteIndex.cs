@@ -128,8 +128,8 @@ namespace PritaRel.Domain.Core.SearchIndex
                         ClubAbbreviation = doc.GetField(nameof(AthleteSearchResult.ClubAbbreviation))?.GetStringValue(),
                         BirthDate = DateTime.FromBinary(doc.GetField(nameof(Athlete.BirthDate))?.GetInt64Value() ?? 0),
                         Sex = (Sex)(byte)(doc.GetField(nameof(Athlete.Sex))?.GetInt32Value() ?? 0),
-                        IsRegistered = Convert.ToBoolean(doc.GetField(nameof(AthleteSearchResult.IsRegistered))?.GetInt32Value()),
-                        TransferDeleted = Convert.ToBoolean(doc.GetField(nameof(Athlete.TransferDeleted))?.GetInt32Value())
+                        IsRegistered = Convert.ToBoolean(doc.GetField(nameof(AthleteSearchResult.IsRegistered))?.GetNumericValue()),
+                        TransferDeleted = Convert.ToBoolean(doc.GetField(nameof(Athlete.TransferDeleted))?.GetNumericValue())
                     });
                 }
                 return results;

@@ -13,7 +13,7 @@ namespace PritaRel.Infrastructure.Database.User.ValueGenerators
         protected override object NextValue(EntityEntry entry)
         {
             // Each call returns a new random Guid.
-            return global::System.Guid.NewGuid();
+            return System.Guid.NewGuid();
         }
     }
 }

@@ -127,7 +127,6 @@ namespace PritaRel.Tests.Infrastructure
 		public void RecurringJobs_AreStoredAtStartWithTheirCronExpressions()
 		{
 			var cron = Manager.Container.Resolve<ICronHelper>();
-			Assert.Equal(("*/5 * * * *", "0 */2 * * *", "0 0 */3 * *", "0 0 1 */4 *"), (cron.MinuteInterval(5), cron.HourInterval(2), cron.DayInterval(3), cron.MonthInterval(4)));
 
 			using var connection = JobStorage.Current.GetConnection();
 			var jobs = connection.GetRecurringJobs().ToDictionary(x => x.Job.Type.Name, x => x.Cron);

@@ -16,7 +16,7 @@ namespace PritaRel.Tests.ResultsHttp
 	/// </summary>
 	public class ResultsApi
 	{
-		public const int Run100m = 3, PoleVault = 41, LongJump = 42, ShotPut = 44, RadioCup = 70;
+		public const int Run100m = 3, RaceWalk3000m = 30, PoleVault = 41, LongJump = 42, ShotPut = 44, RadioCup = 70;
 		public const int Men = 1, NoPhase = 0, Heat = 2, Final = 4;
 
 		private readonly HttpClient _client;

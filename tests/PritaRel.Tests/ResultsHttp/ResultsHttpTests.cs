@@ -81,22 +81,28 @@ namespace PritaRel.Tests.ResultsHttp
 		}
 
 		[Fact]
-		public async Task AssignOrder_RanksRunByTimeAndSkipsOfficialDisciplines()
+		public async Task AssignOrder_RanksRunAndRaceWalkByTimeAndSkipsOfficialDisciplines()
 		{
 			var run = await _api.DisciplineAsync(Run100m);
+			var walk = await _api.DisciplineAsync(RaceWalk3000m);
 			var official = await _api.DisciplineAsync(Run100m, hour: 11);
 			var rows = await _api.RegisterAsync(run, 3);
+			var walkers = await _api.RegisterAsync(walk, 2);
 			await _api.UpdateAsync(rows[0], new { bestResult = "10.9" });
 			await _api.UpdateAsync(rows[1], new { bestResult = "10.7" });
 			await _api.UpdateAsync(rows[2], new { resultType = 1 });
+			await _api.UpdateAsync(walkers[0], new { bestResult = "14:00.00" });
+			await _api.UpdateAsync(walkers[1], new { bestResult = "13:00.00" });
 			await _api.OfficialResultsAsync(official);
 
-			var omitted = await _client.Post($"/api/results/assign-order?disciplineIds=[{run},{official}]&includeTrials=false");
+			var omitted = await _client.Post($"/api/results/assign-order?disciplineIds=[{run},{walk},{official}]&includeTrials=false");
 
 			Assert.Equal(new[] { official }, omitted.ToObject<int[]>());
 			Assert.Equal(2, (int?)(await _api.ResultAsync(rows[0]))["order"]);
 			Assert.Equal(1, (int?)(await _api.ResultAsync(rows[1]))["order"]);
 			Assert.Null((int?)(await _api.ResultAsync(rows[2]))["order"]);
+			Assert.Equal(2, (int?)(await _api.ResultAsync(walkers[0]))["order"]);
+			Assert.Equal(1, (int?)(await _api.ResultAsync(walkers[1]))["order"]);
 		}
 
 		[Fact]

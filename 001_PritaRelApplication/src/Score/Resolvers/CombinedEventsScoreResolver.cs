@@ -1,9 +1,13 @@
 using System;
+using PritaRel.Application.Helpers;
 using PritaRel.Domain.Entities.User;
+using PritaRel.Domain.Helpers;
 using PritaRel.Domain.Interfaces;
 using PritaRel.Domain.Interfaces.Services.DomainServices;
 using PritaRel.Domain.Models;
+using PritaRel.Domain.Services.DomainServices;
 using PritaRel.Domain.Utils;
+using PritaRel.Shared.Services;
 using System.Threading.Tasks;
 using PritaRel.Application.Score.Models;
 
@@ -57,7 +61,7 @@ namespace PritaRel.Application.Score.Resolvers
         public async Task ComputeScoreAsync(ScoreResolverResultInput result, CombinedEventsConstants constants, DisciplineType disciplineType, int? trackLength)
         {
             decimal score;
-            if (disciplineType == DisciplineType.Run || DisciplineClass.IsDisciplineTypeRelay(disciplineType))
+            if (disciplineType.IsRunType() || DisciplineClass.IsDisciplineTypeRelay(disciplineType))
             {
                 var applicationSettings = await _applicationSettingsDomainService.GetApplicationSettingsAsync();
                 var hasCamera = applicationSettings.CameraType != Domain.Enums.CameraType.None;

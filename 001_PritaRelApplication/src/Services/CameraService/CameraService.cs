@@ -54,12 +54,12 @@ namespace PritaRel.Application.Services.CameraService
             var camera = await GetCurrentCameraAsync();
             if (camera != null)
             {
-                // Only running, relay, long jump and high jump disciplines are exported. Any other
+                // Only running, relay, long jump and throws disciplines are exported. Any other
                 // discipline type never reaches the camera.
                 var disciplines = (await _disciplineDomainService.GetDisciplinesAsync(x => x.DisciplineClass!.DisciplineType == DisciplineType.Run
                                                                                                 || x.DisciplineClass.DisciplineType == DisciplineType.Relay
                                                                                                 || x.DisciplineClass.DisciplineType == DisciplineType.LongJump
-                                                                                                || x.DisciplineClass.DisciplineType == DisciplineType.PoleVault)).ToArray();
+                                                                                                || x.DisciplineClass.DisciplineType == DisciplineType.Throws)).ToArray();
 
                 // Participants are loaded eagerly because the pairing step reads
                 // RegistrationParticipants and Participant for each registration.

@@ -1,4 +1,9 @@
 using System.Threading.Tasks;
+using PritaRel.Application.Common;
+using PritaRel.Domain.Common.Authentification;
+using PritaRel.Domain.EFModels;
+using PritaRel.Application.Common.Mapping;
+using PritaRel.Shared.Validator;
 using MediatR;
 using System.Threading;
 using PritaRel.Application.Events;

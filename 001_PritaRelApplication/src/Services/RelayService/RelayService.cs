@@ -5,6 +5,7 @@ using PritaRel.Domain.Entities.User;
 using PritaRel.Domain.Exceptions;
 using PritaRel.Domain.Interfaces;
 using PritaRel.Domain.Interfaces.Services.DomainServices;
+using PritaRel.Domain.Interfaces.Services.DomainServices.Models;
 using AutoMapper;
 using Microsoft.EntityFrameworkCore;
 using MoreLinq.Extensions;

@@ -1,3 +1,4 @@
+using PritaRel.Application.Services.DelegateService.Models;
 using PritaRel.Domain.Entities;
 using PritaRel.Domain.Values;
 using AutoMapper;

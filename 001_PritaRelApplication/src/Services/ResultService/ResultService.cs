@@ -466,7 +466,7 @@ namespace PritaRel.Application.Services.ResultService
 
             // Track events and relays other than the sprint hurdles relay are ranked as runs,
             // where lower is better. All other events are ranked as technical events.
-            if (disciplineType == DisciplineType.Run ||
+            if (disciplineType.IsRunType() ||
                 (DisciplineClass.IsDisciplineTypeRelay(disciplineType) && disciplineType != DisciplineType.SprintHurdlesRelay))
             {
                 ResultsProcessing
@@ -623,7 +623,7 @@ namespace PritaRel.Application.Services.ResultService
                     var personalBest = ResultConverter.ConvertTo(registration.PersonalBest, discipline.DisciplineClass, withCamera).GetValueOrDefault();
                     var seasonalBest = ResultConverter.ConvertTo(registration.SeasonBest, discipline.DisciplineClass, withCamera).GetValueOrDefault();
 
-                    if (disciplineType == DisciplineType.Run || DisciplineClass.IsDisciplineTypeRelay(disciplineType))
+                    if (disciplineType.IsRunType() || DisciplineClass.IsDisciplineTypeRelay(disciplineType))
                     {
                         if (discipline.Wind.HasValue && discipline.Wind > 2.0M)
                         {

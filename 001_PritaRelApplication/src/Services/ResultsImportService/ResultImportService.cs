@@ -225,7 +225,7 @@ namespace PritaRel.Application.Services.ResultsImportService
             var results = inputs.Select(input =>
             {
                 // When the text does not parse as a time, it is matched by name,
-                // case-insensitively, against the result types. Unrecognized text stays Default
+                // case-insensitively, against the result types. Unrecognized text stays Ok
                 // with no time.
                 var bestResult = input.Result.ParseBestResult();
 
