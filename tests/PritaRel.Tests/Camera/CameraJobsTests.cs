@@ -17,7 +17,7 @@ using Xunit;
 namespace PritaRel.Tests.Camera
 {
 	/// <summary>
-	/// J19 through the files: the camera chosen in the application settings gets the start lists in its format
+	/// Through the files: the camera chosen in the application settings gets the start lists in its format
 	/// under AppData/Camera/{raceId}/, and the result files it writes there (a time, a DNF, a DNS, the wind) come
 	/// back into the results by bib and lane.
 	/// </summary>
@@ -132,7 +132,7 @@ namespace PritaRel.Tests.Camera
 		}
 
 		/// <summary>
-		/// J19 push: results sent by an outside tool need the photo-finish licence scope, so the route answers 401 here;
+		/// Pushed results: results sent by an outside tool need the photo-finish licence scope, so the route answers 401 here;
 		/// behind the check the service finds the discipline by camera id, matches rows by bib and lane, then bib,
 		/// then lane, clears the registrations left out, ranks, and refuses disciplines with official results.
 		/// </summary>

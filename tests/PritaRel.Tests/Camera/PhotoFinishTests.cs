@@ -12,7 +12,7 @@ using Xunit;
 namespace PritaRel.Tests.Camera
 {
 	/// <summary>
-	/// Photo-finish images in AppData/PhotoFinish/: the upload job, the race status and J26 clearing the folder.
+	/// Photo-finish images in AppData/PhotoFinish/: the upload job, the race status and clearing the folder.
 	/// </summary>
 	public class PhotoFinishTests : IClassFixture<TestApp>
 	{

@@ -27,8 +27,8 @@ using Xunit;
 namespace PritaRel.Tests.Common
 {
 	/// <summary>
-	/// J21 diplomas, J22/J23 reports and their data, J25 application info, J27 stash, J28 client log,
-	/// §2 the reporting profiler hub, §3 the broadcast job and J29 the Hangfire dashboard.
+	/// Diplomas, reports and their data, application info, stash, client log, the reporting profiler hub,
+	/// the broadcast job and the Hangfire dashboard.
 	/// </summary>
 	public class CommonJobsTests : IClassFixture<CommonApp>
 	{

@@ -7,7 +7,7 @@ using Xunit;
 namespace PritaRel.Tests.Csv
 {
 	/// <summary>
-	/// J14: registrations and results imported from CSV (multipart file + disciplineId), results exported as CSV.
+	/// Registrations and results imported from CSV (multipart file + disciplineId), results exported as CSV.
 	/// The readers read the whole file before anything is stored, so a bad row refuses the file (400, the row in
 	/// the user message) and nothing of it is imported.
 	/// </summary>

@@ -10,7 +10,7 @@ using Xunit;
 namespace PritaRel.Tests.Races
 {
 	/// <summary>
-	/// J1 races and J2 the active race, over HTTP and the active-race hub.
+	/// Races and the active race, over HTTP and the active-race hub.
 	/// </summary>
 	public class RaceJobsTests : IClassFixture<TestApp>
 	{

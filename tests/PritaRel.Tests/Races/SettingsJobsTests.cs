@@ -7,7 +7,7 @@ using Xunit;
 namespace PritaRel.Tests.Races
 {
 	/// <summary>
-	/// J3 race settings, J4 application settings and tracks, J5 team score settings and score resolvers.
+	/// Race settings, application settings and tracks, team score settings and score resolvers.
 	/// </summary>
 	public class SettingsJobsTests : IClassFixture<TestApp>
 	{

@@ -11,7 +11,7 @@ namespace PritaRel.Tests.Registrations
 	// 20 = 4 x 100 m relay, 42 = long jump; categories 1 = men, 2 = women, 11 = mixed; phases 0 = none, 1 = run.
 
 	/// <summary>
-	/// Clubs and athletes (J6). Deleting the unregistered ones empties the club list, so they have a program of their own.
+	/// Clubs and athletes. Deleting the unregistered ones empties the club list, so they have a program of their own.
 	/// </summary>
 	public class ClubsAndAthletesTests : IClassFixture<TestApp>
 	{
@@ -73,7 +73,7 @@ namespace PritaRel.Tests.Registrations
 	}
 
 	/// <summary>
-	/// Registrations of athletes to disciplines (J7).
+	/// Registrations of athletes to disciplines.
 	/// </summary>
 	public class RegistrationsTests : IClassFixture<TestApp>
 	{
@@ -238,7 +238,7 @@ namespace PritaRel.Tests.Registrations
 	}
 
 	/// <summary>
-	/// Participants and bibs (J9).
+	/// Participants and bibs.
 	/// </summary>
 	public class ParticipantsTests : IClassFixture<TestApp>
 	{
@@ -290,7 +290,7 @@ namespace PritaRel.Tests.Registrations
 	}
 
 	/// <summary>
-	/// Relay teams (J10).
+	/// Relay teams.
 	/// </summary>
 	public class RelaysTests : IClassFixture<TestApp>
 	{
