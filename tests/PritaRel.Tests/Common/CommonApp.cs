@@ -1,12 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Autofac;
-using PritaRel.Domain.Database.Application;
-using PritaRel.Domain.Entities.User;
-using PritaRel.Domain.Enums;
 
 namespace PritaRel.Tests.Common
 {
@@ -43,26 +38,10 @@ namespace PritaRel.Tests.Common
 			var raceId = await Client.CreateActiveRaceAsync("Jarní mítink", "Praha", new DateTime(2024, 5, 18));
 			// No route creates disciplines; 60 m (class 2), men (1), race phase (1).
 			var discipline = await Api.CreateDisciplineAsync(2, 1, 1);
-			// The registrations are stored through the repository: POST /api/registrations stops in ParticipantDomainService
-			// (a query EF Core 8 cannot translate, issue 9).
-			var repository = PritaRel.DI.Manager.Container.Resolve<IUserEntityRepository>();
-			foreach (var (first, last, bib) in new[] { ("Jan", "Novák", 7), ("Petr", "Král", 8) })
-			{
-				await repository.CreateAsync(new Registration
-				{
-					DisciplineId = discipline.Id,
-					Result = new PritaRel.Domain.Entities.User.Result(),
-					RegistrationParticipants = new List<RegistrationParticipant>
-					{
-						new RegistrationParticipant
-						{
-							Order = 1,
-							Participant = new Participant { FirstName = first, LastName = last, Bib = bib, Sex = Sex.Male, ClubTitle = "AC Praha", ClubAbbreviation = "ACP" }
-						}
-					}
-				});
-			}
-			await repository.SaveChangesAsync();
+			var club = (int)(await Client.CreateClubAsync("ACP", "AC Praha"))["id"];
+			var novak = await Client.CreateAthleteAsync(club, "Jan", "Novák", 1);
+			var kral = await Client.CreateAthleteAsync(club, "Petr", "Král", 1);
+			await Client.RegisterAsync(new[] { (int)novak["id"], (int)kral["id"] }, discipline.Id);
 
 			var results = await Client.ResultsAsync(discipline.Id);
 			foreach (var result in results)

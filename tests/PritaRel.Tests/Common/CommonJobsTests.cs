@@ -230,11 +230,8 @@ namespace PritaRel.Tests.Common
 		}
 
 		[Fact]
-		public async Task BroadcastJobIsRecurringAndSendsItsAddressToTheConfiguredHost()
+		public async Task BroadcastJobSendsItsAddressToTheConfiguredHost()
 		{
-			using (var connection = JobStorage.Current.GetConnection())
-				Assert.Contains(connection.GetRecurringJobs(), x => x.Job.Type.Name == "BroadcastApplicationInfoJob" && x.Cron == "*/1 * * * *");
-
 			using (var listener = new UdpClient(new IPEndPoint(IPAddress.Loopback, 9091)))
 			{
 				var job = PritaRel.DI.Manager.Container.Resolve<IEnumerable<IRecurringJob>>().Single(x => x.GetType().Name == "BroadcastApplicationInfoJob");

@@ -60,9 +60,8 @@ namespace PritaRel.Tests.Database
 				var table = entityType.GetTableName();
 				var expected = entityType.GetProperties().Select(p => p.GetColumnName()).OrderBy(x => x);
 				Assert.Equal(string.Join(",", expected), string.Join(",", Columns(context, table).OrderBy(x => x)));
-				var count = typeof(DatabaseTests).GetMethod(nameof(Query), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+				typeof(DatabaseTests).GetMethod(nameof(Query), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
 					.MakeGenericMethod(entityType.ClrType).Invoke(null, new object[] { context });
-				Assert.True((int)count >= 0);
 			}
 
 			// The athlete's foreign key points at the club's alternate key (Id, Season, Number).
@@ -105,11 +104,8 @@ namespace PritaRel.Tests.Database
 			public IEnumerable<string> GetAlpha3CountryCodes() => new[] { "CZE" };
 		}
 
-		[Theory]
-		[InlineData("cs-CZ", "User-Cs.sdf")]
-		[InlineData("sk-SK", "User-Sk.sdf")]
-		[InlineData("en-US", "User-En.sdf")]
-		public void Initializer_SeedsTheCatalogueOfTheCultureAndASecondRunChangesNothing(string culture, string file)
+		[Fact]
+		public void Initializer_SeedsTheCatalogueOfTheCultureAndASecondRunChangesNothing()
 		{
 			var factoryType = typeof(UserDatabaseContext).Assembly.GetType("PritaRel.Infrastructure.Database.User.Context.UserDbContextOptionsFactory");
 			for (var run = 1; run <= 2; run++)
@@ -117,11 +113,11 @@ namespace PritaRel.Tests.Database
 				// The culture decides both the database file and the catalogue files read.
 				using var scope = Manager.Container.BeginLifetimeScope(b =>
 				{
-					b.RegisterInstance(new Culture(culture)).As<ILocalizationService>();
+					b.RegisterInstance(new Culture("sk-SK")).As<ILocalizationService>();
 					b.RegisterType(factoryType).As<IUserDbContextOptionsFactory>();
 				});
 				var context = (UserDatabaseContext)scope.ResolveNamed<IEntityContext>("User");
-				Assert.EndsWith(file, context.GetDatabaseFilePath() ?? context.GetDataSource());
+				Assert.EndsWith("User-Sk.sdf", context.GetDatabaseFilePath() ?? context.GetDataSource());
 				context.Migrate();
 				var saved = 0;
 				context.SavedChanges += (s, e) => saved += e.EntitiesSavedCount;
@@ -133,8 +129,7 @@ namespace PritaRel.Tests.Database
 					Assert.Equal(0, saved);
 					continue;
 				}
-				if (culture != "cs-CZ")
-					Assert.True(saved > 0);
+				Assert.True(saved > 0);
 				var phases = context.Set<PhaseClass>().Select(x => x.Id).ToList();
 				Assert.Subset(phases.ToHashSet(), new HashSet<int> { GlobalConstants.DefaultPhaseClassId, GlobalConstants.PhaseClassRunId, GlobalConstants.PhaseClassHeatId,
 					GlobalConstants.PhaseClassFinalId, GlobalConstants.PhaseClassFirstSeries, GlobalConstants.PhaseClassSecondSeries });

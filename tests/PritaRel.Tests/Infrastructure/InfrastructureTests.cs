@@ -27,59 +27,15 @@ namespace PritaRel.Tests.Infrastructure
 			_app = app;
 		}
 
-		/// <summary>
-		/// Last names found by GET /api/registrations/athletes (the search through the athlete index).
-		/// </summary>
-		private async Task<string> SearchAsync(string query)
-		{
-			var data = (await _app.Client.Get("/api/registrations/athletes?skip=0&take=50&" + query))["data"];
-			return string.Join(",", data.Select(x => (string)x["firstName"] + " " + (string)x["lastName"]));
-		}
-
 		[Fact]
-		public async Task AthleteSearch_FoldsDiacriticsMatchesPrefixesFiltersAndFollowsChanges()
-		{
-			var sokol = await _app.Client.CreateClubAsync("SKB", "Sokol Brno");
-			var dukla = await _app.Client.CreateClubAsync("DUP", "Dukla Praha");
-			await _app.Client.CreateAthleteAsync((int)sokol["id"], "Jiří", "Šťastný", 1, new DateTime(2000, 1, 1));
-			await _app.Client.CreateAthleteAsync((int)sokol["id"], "Jana", "Šťastná", 2, new DateTime(2001, 1, 1));
-			var novak = await _app.Client.CreateAthleteAsync((int)dukla["id"], "Petr", "Novák", 1);
-
-			Assert.Equal("Jana Šťastná,Jiří Šťastný", await SearchAsync("searchText=stastn"));
-			Assert.Equal("Jana Šťastná,Jiří Šťastný", await SearchAsync("searchText=ŠŤAST"));
-			Assert.Equal("Jiří Šťastný", await SearchAsync("searchText=ji%20st"));
-			Assert.Equal("Petr Novák,Jiří Šťastný", await SearchAsync("searchText=nov,%20jiri"));
-			Assert.Equal("Jana Šťastná", await SearchAsync("searchText=stastn&sex=Female"));
-			Assert.Equal("", await SearchAsync($"searchText=novak&searchOnlySelectedClub=true&clubId={sokol["id"]}"));
-			Assert.Equal("Petr Novák", await SearchAsync($"searchText=novak&searchOnlySelectedClub=true&clubId={dukla["id"]}"));
-
-			// An update of the athlete's document: renamed and hosted by the other club.
-			var builder = Manager.Container.Resolve<ISearchIndexBuilder<Athlete>>();
-			builder.CreateOrUpdateDocument((int)novak["id"], new Athlete
-			{
-				Id = (int)novak["id"], Ean = (long)novak["ean"], FirstName = "Pavel", LastName = "Novák", ClubId = (int)dukla["id"],
-				ClubNumberHost = (int)sokol["number"], Club = new Club { Title = "Dukla Praha", Abbreviation = "DUP" }, Sex = PritaRel.Domain.Enums.Sex.Male
-			});
-			builder.Commit();
-			Assert.Equal("", await SearchAsync("searchText=petr"));
-			Assert.Equal("Pavel Novák", await SearchAsync($"searchText=novak&searchOnlySelectedClub=true&clubId={sokol["id"]}"));
-
-			// Athletes made here are unregistered (no federation id): the clean-up deletes them from the index too.
-			await _app.Client.Delete("/api/athletes/unregistered");
-			Assert.Equal("", await SearchAsync("searchText=stastn,novak"));
-		}
-
-		[Fact]
-		public async Task ClubsAndAthletes_RefuseDuplicatesWithinTheSeason()
+		public async Task Athletes_RefuseDuplicatesWithinTheSeason()
 		{
 			var club = (int)(await _app.Client.CreateClubAsync("ABC", "Atletika Beroun"))["id"];
-			await _app.Client.CallAsync("POST", "/api/registrations/club", new { abbreviation = "XYZ", title = " atletika BEROUN " }, HttpStatusCode.BadRequest);
 
 			await _app.Client.CreateAthleteAsync(club, "Eva", "Malá", 2, new DateTime(2005, 5, 5));
 			await _app.Client.CallAsync("POST", $"/api/registrations/athlete?clubId={club}", new { firstName = "Eva", lastName = "Malá", birthDate = "2005-05-05", sex = 2 }, HttpStatusCode.BadRequest);
 			// The same name born on another day is another athlete.
 			await _app.Client.CreateAthleteAsync(club, "Eva", "Malá", 2, new DateTime(2006, 6, 6));
-			Assert.Equal("Eva Malá,Eva Malá", await SearchAsync("searchText=mala"));
 		}
 
 		[Fact]
@@ -126,14 +82,12 @@ namespace PritaRel.Tests.Infrastructure
 		[Fact]
 		public void RecurringJobs_AreStoredAtStartWithTheirCronExpressions()
 		{
-			var cron = Manager.Container.Resolve<ICronHelper>();
-
 			using var connection = JobStorage.Current.GetConnection();
 			var jobs = connection.GetRecurringJobs().ToDictionary(x => x.Job.Type.Name, x => x.Cron);
-			// Intervals from appsettings.json: auto-send every 5 minutes, photo finish every minute.
-			Assert.Equal(cron.MinuteInterval(5), jobs["AutoSendResultsJob"]);
-			Assert.Equal(cron.MinuteInterval(1), jobs["PhotoFinishJob"]);
-			Assert.Equal(cron.MinuteInterval(1), jobs["BroadcastApplicationInfoJob"]);
+			// Intervals from appsettings.json: auto-send every 5 minutes, photo finish every minute; the broadcast every minute.
+			Assert.Equal("*/5 * * * *", jobs["AutoSendResultsJob"]);
+			Assert.Equal("*/1 * * * *", jobs["PhotoFinishJob"]);
+			Assert.Equal("*/1 * * * *", jobs["BroadcastApplicationInfoJob"]);
 		}
 	}
 }

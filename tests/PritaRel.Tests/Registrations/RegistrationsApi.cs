@@ -1,7 +1,8 @@
 using System;
 using System.Linq;
-using System.Net.Http;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http.Connections;
+using Microsoft.AspNetCore.SignalR.Client;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -30,31 +31,31 @@ namespace PritaRel.Tests.Registrations
 		}
 
 		/// <summary>
-		/// Listens on /hubs/application as a SignalR client over long polling while the action runs, and returns the
-		/// first argument of the first message with the target name.
+		/// Listens on /hubs/application with the SignalR client while the action runs, and returns the first argument of
+		/// the first message with the target name.
 		/// </summary>
 		public static async Task<JToken> HubMessageAsync(this TestApp app, string target, Func<Task> action)
 		{
-			var client = app.Client;
-			var id = (string)(await client.Post("/hubs/application/negotiate"))["connectionId"];
-			var url = $"/hubs/application?id={id}";
-			(await client.PostAsync(url, new StringContent("{\"protocol\":\"json\",\"version\":1}\u001e"))).EnsureSuccessStatusCode();
-			// The handshake answer ("{}" and the record separator) arrives on a poll; from then on the client is connected.
-			var received = "";
-			while (!received.Contains("\u001e"))
-				received += await client.GetStringAsync(url);
-			var listening = Task.Run(async () =>
+			var hub = new HubConnectionBuilder()
+				.WithUrl(new Uri(app.Server.BaseAddress, "hubs/application"), options =>
+				{
+					options.Transports = HttpTransportType.LongPolling;
+					options.HttpMessageHandlerFactory = _ => app.Server.CreateHandler();
+				})
+				.Build();
+			var received = new TaskCompletionSource<JToken>();
+			hub.On<JToken>(target, x => received.TrySetResult(x));
+			await hub.StartAsync();
+			try
 			{
-				var messages = "";
-				while (!messages.Contains($"\"target\":\"{target}\""))
-					messages += await client.GetStringAsync(url);
-				return messages;
-			});
-			await action();
-			Assert.True(await Task.WhenAny(listening, Task.Delay(TimeSpan.FromSeconds(30))) == listening, "no hub message " + target);
-			await client.DeleteAsync(url);
-			return (await listening).Split('\u001e').Select(x => x.Length == 0 ? null : JObject.Parse(x))
-				.First(x => (string)x?["target"] == target)["arguments"][0];
+				await action();
+				Assert.True(await Task.WhenAny(received.Task, Task.Delay(TimeSpan.FromSeconds(30))) == received.Task, "no hub message " + target);
+				return await received.Task;
+			}
+			finally
+			{
+				await hub.DisposeAsync();
+			}
 		}
 
 		public static async Task<int> CreateClubAsync(this TestApp app, string abbreviation, string title)

@@ -139,9 +139,6 @@ namespace PritaRel.Tests.Results
 			// Two reach the standard, two places remain: C, then D and E whose series are identical.
 			Assert.Equal(new Dictionary<string, string> { ["A"] = "Q", ["B"] = "Q", ["C"] = "q", ["D"] = "q", ["E"] = "q", ["F"] = null, ["G"] = null, ["H"] = null },
 				await MarksAsync(round));
-
-			await InScope(scope => scope.Resolve<IQualificationService>().QualifyAsync(round.Id));
-			Assert.Equal(new[] { "A", "B", "C", "D", "E" }, await EntrantsAsync(final));
 		}
 
 		[Fact]

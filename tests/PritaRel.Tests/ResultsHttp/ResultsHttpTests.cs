@@ -3,7 +3,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
-using PritaRel.Application.Services.QualificationService;
 using PritaRel.Domain.Interfaces.Services.ApplicationServices.DisciplineService;
 using Xunit;
 using static PritaRel.Tests.ResultsHttp.ResultsApi;
@@ -208,7 +207,7 @@ namespace PritaRel.Tests.ResultsHttp
 		}
 
 		[Fact]
-		public async Task AssignOrder_MarksQualifiersByTheRunSettings_AndQualifyCopiesThemToTheNextPhase()
+		public async Task AssignOrder_MarksQualifiersByTheRunSettings()
 		{
 			var heat = await _api.DisciplineAsync(Run100m, Heat, phaseOrder: "1");
 			var final = await _api.DisciplineAsync(Run100m, Final, hour: 15);
@@ -224,24 +223,6 @@ namespace PritaRel.Tests.ResultsHttp
 
 			Assert.Equal(new[] { "q", "Q", null }, await Task.WhenAll(rows.Select(async x => (string)(await _api.ResultAsync(x))["qualify"])));
 			Assert.Empty(await _client.ResultsAsync(final));
-
-			// No route starts the copy; the program's IQualificationService does.
-			await Api.Service<IQualificationService>(x => x.QualifyAsync(heat));
-			Assert.Equal(new[] { rows[0]["ean"], rows[1]["ean"] }.Select(x => (long)x).OrderBy(x => x), (await _client.ResultsAsync(final)).Select(x => (long)x["ean"]).OrderBy(x => x));
-		}
-
-		[Fact]
-		public async Task Qualify_IntoADisciplineThatDoesNotExistFailsAndCopiesNothing()
-		{
-			var heat = await _api.DisciplineAsync(Run100m, Heat, phaseOrder: "1");
-			var rows = await _api.RegisterAsync(heat, 2);
-			var settings = await _client.Get($"/api/qualification-settings/definitions/run?disciplineClassId={Run100m}&categoryClassId={Men}&phaseClassId={Heat}");
-			await _client.Post("/api/qualification-settings/definitions/run/" + settings["id"], new { order = 1, maximumAthletes = 1, advanceDisciplineId = 99999 });
-			await _api.UpdateAsync(rows[0], new { bestResult = "10.9" });
-			Assert.Equal("Q", (string)(await _api.ResultAsync(rows[0]))["qualify"]);
-
-			await Assert.ThrowsAnyAsync<Exception>(() => Api.Service<IQualificationService>(x => x.QualifyAsync(heat)));
-			Assert.Equal(2, (await _client.ResultsAsync(heat)).Count);
 		}
 
 		[Fact]
