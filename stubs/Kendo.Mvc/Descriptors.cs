@@ -1,5 +1,5 @@
-// Working replacement for Kendo.Mvc (Telerik UI for ASP.NET Core, not available here): the sort, filter
-// and group descriptors that DataSourceRequest carries.
+// Working replacement for Kendo.Mvc (Telerik UI for ASP.NET Core, not available here): the sort and filter
+// descriptors that DataSourceRequest carries.
 using System.Collections.Generic;
 using System.ComponentModel;
 
@@ -7,23 +7,15 @@ namespace Kendo.Mvc
 {
 	public class SortDescriptor
 	{
-		public SortDescriptor()
-		{
-		}
-
 		public SortDescriptor(string member, ListSortDirection sortDirection)
 		{
 			Member = member;
 			SortDirection = sortDirection;
 		}
 
-		public string Member { get; set; }
+		public string Member { get; }
 
-		public ListSortDirection SortDirection { get; set; }
-	}
-
-	public class GroupDescriptor : SortDescriptor
-	{
+		public ListSortDirection SortDirection { get; }
 	}
 
 	public enum FilterOperator
@@ -72,19 +64,5 @@ namespace Kendo.Mvc
 		public FilterCompositionLogicalOperator LogicalOperator { get; set; }
 
 		public IList<IFilterDescriptor> FilterDescriptors { get; set; } = new List<IFilterDescriptor>();
-	}
-
-	/// <summary>
-	/// One group of a grouped result: the items (or subgroups) whose Member equals Value.
-	/// </summary>
-	public class DataSourceGroup
-	{
-		public string Member { get; set; }
-
-		public object Value { get; set; }
-
-		public System.Collections.IEnumerable Items { get; set; }
-
-		public bool HasSubgroups { get; set; }
 	}
 }

@@ -1,5 +1,5 @@
 // Working replacement for Kendo.Mvc (Telerik UI for ASP.NET Core, not available here): applies a
-// DataSourceRequest to a sequence in memory: filter, count Total, sort (groups first), page, group.
+// DataSourceRequest to a sequence in memory: filter, count Total, sort, page.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,8 +29,7 @@ namespace Kendo.Mvc.Extensions
 			var filtered = items.ToList();
 			var result = new DataSourceResult { Total = filtered.Count };
 
-			var groups = request.Groups ?? new List<GroupDescriptor>();
-			var sorts = groups.Cast<SortDescriptor>().Concat(request.Sorts ?? new List<SortDescriptor>()).ToList();
+			var sorts = request.Sorts ?? new List<SortDescriptor>();
 			items = filtered;
 			if (sorts.Count > 0)
 			{
@@ -53,9 +52,7 @@ namespace Kendo.Mvc.Extensions
 				items = items.Skip(Math.Max(request.Page - 1, 0) * request.PageSize).Take(request.PageSize);
 			}
 
-			result.Data = groups.Count > 0
-				? Group(items.ToList(), groups, 0, elementType)
-				: ToTypedList(items, elementType);
+			result.Data = ToTypedList(items, elementType);
 
 			return result;
 		}
@@ -123,27 +120,6 @@ namespace Kendo.Mvc.Extensions
 			}
 
 			return list;
-		}
-
-		/// <summary>
-		/// Groups the (already sorted) page by the group member at this level, in order of first appearance.
-		/// </summary>
-		private static List<DataSourceGroup> Group(List<object> items, IList<GroupDescriptor> groups, int level, Type elementType)
-		{
-			var member = groups[level].Member;
-			var hasSubgroups = level + 1 < groups.Count;
-			return items
-				.GroupBy(x => MemberAccessor.GetValue(x, member))
-				.Select(x => new DataSourceGroup
-				{
-					Member = member,
-					Value = x.Key,
-					HasSubgroups = hasSubgroups,
-					Items = hasSubgroups
-						? (IEnumerable)Group(x.ToList(), groups, level + 1, elementType)
-						: ToTypedList(x, elementType)
-				})
-				.ToList();
 		}
 	}
 }

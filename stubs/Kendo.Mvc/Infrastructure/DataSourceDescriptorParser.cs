@@ -1,5 +1,5 @@
 // Working replacement for Kendo.Mvc (Telerik UI for ASP.NET Core, not available here): parses the grid's
-// query formats: sort/group "Member-asc~Other-desc" and
+// query formats: sort "Member-asc~Other-desc" and
 // filter "Member~op~value~and~(Other~op~value~or~...)".
 using System;
 using System.Collections.Generic;
@@ -33,11 +33,6 @@ namespace Kendo.Mvc.Infrastructure
 		public static IList<SortDescriptor> ParseSorts(string text)
 		{
 			return ParseMemberDirections(text).Select(x => new SortDescriptor(x.Member, x.Direction)).ToList();
-		}
-
-		public static IList<GroupDescriptor> ParseGroups(string text)
-		{
-			return ParseMemberDirections(text).Select(x => new GroupDescriptor { Member = x.Member, SortDirection = x.Direction }).ToList();
 		}
 
 		public static IList<IFilterDescriptor> ParseFilters(string text)

@@ -86,7 +86,7 @@ namespace Kendo.Mvc.Infrastructure
 		/// <summary>
 		/// Converts a parsed filter value (string, bool, DateTime or null) to the member's type.
 		/// </summary>
-		public static object ConvertValue(object value, Type type)
+		private static object ConvertValue(object value, Type type)
 		{
 			if (value == null)
 			{

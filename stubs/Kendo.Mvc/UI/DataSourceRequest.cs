@@ -19,7 +19,5 @@ namespace Kendo.Mvc.UI
 		public IList<SortDescriptor> Sorts { get; set; } = new List<SortDescriptor>();
 
 		public IList<IFilterDescriptor> Filters { get; set; } = new List<IFilterDescriptor>();
-
-		public IList<GroupDescriptor> Groups { get; set; } = new List<GroupDescriptor>();
 	}
 }

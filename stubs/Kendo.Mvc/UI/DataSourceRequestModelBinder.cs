@@ -1,5 +1,5 @@
 // Working replacement for Kendo.Mvc (Telerik UI for ASP.NET Core, not available here): reads the keys
-// page, pageSize, sort, filter and group into a DataSourceRequest.
+// page, pageSize, sort and filter into a DataSourceRequest.
 using System.Threading.Tasks;
 using Kendo.Mvc.Infrastructure;
 using Microsoft.AspNetCore.Mvc.ModelBinding;
@@ -24,7 +24,6 @@ namespace Kendo.Mvc.UI
 
 			request.Sorts = DataSourceDescriptorParser.ParseSorts(GetValue(bindingContext, "sort"));
 			request.Filters = DataSourceDescriptorParser.ParseFilters(GetValue(bindingContext, "filter"));
-			request.Groups = DataSourceDescriptorParser.ParseGroups(GetValue(bindingContext, "group"));
 
 			bindingContext.Result = ModelBindingResult.Success(request);
 			return Task.CompletedTask;

@@ -6,7 +6,7 @@ namespace Kendo.Mvc.UI
 	public class DataSourceResult
 	{
 		/// <summary>
-		/// The page: a List&lt;T&gt; of the source's element type, or a list of DataSourceGroup when grouped.
+		/// The page: a List&lt;T&gt; of the source's element type.
 		/// </summary>
 		public IEnumerable Data { get; set; }
 

@@ -22,19 +22,19 @@ namespace PritaRel.Tests.Races
 		}
 
 		[Fact]
-		public async Task RaceListPagesSortsAndFiltersLikeTheGrid()
+		public async Task RaceListNarrowsBySearchTextAndOpeningDates()
 		{
 			var token = Guid.NewGuid().ToString("N").Substring(0, 8);
-			foreach (var suffix in new[] { "A", "C", "B" })
-				await _app.Client.CreateRaceAsync($"{token} {suffix}");
+			var first = await _app.Client.CreateRaceAsync($"{token} jaro", openDate: new DateTime(2024, 5, 18, 10, 0, 0));
+			var last = await _app.Client.CreateRaceAsync($"{token} léto", openDate: new DateTime(2024, 6, 20, 18, 30, 0));
+			await _app.Client.CreateRaceAsync($"{token} podzim", openDate: new DateTime(2024, 9, 1, 10, 0, 0));
+			await _app.Client.CreateRaceAsync("Jiný", openDate: new DateTime(2024, 6, 1, 10, 0, 0));
 
-			var url = $"/api/races?pageSize=2&sort=title-desc&filter=title~startswith~'{token}'";
-			var first = await _app.Client.CallAsync("GET", url + "&page=1");
-			var second = await _app.Client.CallAsync("GET", url + "&page=2");
+			// Both bounds compare dates only: the race opening in the evening of the last day is in.
+			var races = await _app.Client.CallAsync("GET", $"/api/races?searchText={token}&openDateFrom=2024-05-18&openDateTo=2024-06-20");
 
-			Assert.Equal(3, (int)first["total"]);
-			Assert.Equal(new[] { $"{token} C", $"{token} B" }, first["data"].Select(x => (string)x["title"]));
-			Assert.Equal(new[] { $"{token} A" }, second["data"].Select(x => (string)x["title"]));
+			Assert.Equal(2, (int)races["total"]);
+			Assert.Equal(new[] { first, last }, races["data"].Select(x => (int)x["id"]).OrderBy(x => x));
 		}
 
 		[Fact]

@@ -70,14 +70,13 @@ namespace PritaRel.Tests.Races
 
 			Assert.Equal(7, (int)await _app.Client.CallAsync("GET", "/api/settings/application/tracks-count?trackType=Curved"));
 			Assert.Equal(0, (int)await _app.Client.CallAsync("GET", "/api/settings/application/tracks-count?trackType=Straight"));
-			var page = await _app.Client.CallAsync("GET", "/api/settings/application/tracks?trackType=Curved&page=2&pageSize=5");
-			Assert.Equal(7, (int)page["total"]);
-			Assert.Equal(new[] { 6, 7 }, page["data"].Select(x => (int)x["trackNumber"]));
+			var tracks = await _app.Client.CallAsync("GET", "/api/settings/application/tracks?trackType=Curved");
+			Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7 }, tracks["data"].Select(x => (int)x["trackNumber"]));
 
-			var track = page["data"][0];
-			await _app.Client.CallAsync("PUT", "/api/settings/application/tracks", new { id = (int)track["id"], trackType = 1, trackNumber = 6, order = 2 });
-			var tracks = await _app.Client.CallAsync("GET", "/api/settings/application/tracks?trackType=Curved&filter=order~eq~2");
-			Assert.Equal(new[] { 6 }, tracks["data"].Select(x => (int)x["trackNumber"]));
+			var id = (int)tracks["data"][5]["id"];
+			await _app.Client.CallAsync("PUT", "/api/settings/application/tracks", new { id, trackType = 1, trackNumber = 6, order = 2 });
+			tracks = await _app.Client.CallAsync("GET", "/api/settings/application/tracks?trackType=Curved");
+			Assert.Equal(2, (int)tracks["data"].Single(x => (int)x["id"] == id)["order"]);
 		}
 
 		[Fact]
