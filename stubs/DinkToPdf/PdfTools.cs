@@ -6,17 +6,19 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Text;
-using DinkToPdf.Contracts;
 
 namespace DinkToPdf
 {
-	public class PdfTools : ITools
+	public class PdfTools
 	{
 		/// <summary>
 		/// The wkhtmltopdf command, looked up on PATH.
 		/// </summary>
 		private const string Executable = "wkhtmltopdf";
 
+		/// <summary>
+		/// Renders one object with the document's global settings and returns its PDF bytes.
+		/// </summary>
 		public byte[] Render(GlobalSettings globalSettings, ObjectSettings objectSettings)
 		{
 			var directory = Path.Combine(Path.GetTempPath(), "dinktopdf-" + Guid.NewGuid().ToString("N"));
@@ -26,7 +28,7 @@ namespace DinkToPdf
 				var input = Path.Combine(directory, "input.html");
 				var output = Path.Combine(directory, "output.pdf");
 				// The HTML string is written as UTF-8; --encoding names the encoding for pages that declare none.
-				File.WriteAllText(input, objectSettings.HtmlContent ?? string.Empty, new UTF8Encoding(false));
+				File.WriteAllText(input, objectSettings.HtmlContent, new UTF8Encoding(false));
 
 				var startInfo = new ProcessStartInfo(Executable)
 				{
@@ -35,7 +37,7 @@ namespace DinkToPdf
 					RedirectStandardError = true,
 					WorkingDirectory = directory
 				};
-				foreach (var argument in MakeArguments(globalSettings ?? new GlobalSettings(), objectSettings, input, output))
+				foreach (var argument in MakeArguments(globalSettings, objectSettings, input, output))
 				{
 					startInfo.ArgumentList.Add(argument);
 				}
@@ -98,13 +100,13 @@ namespace DinkToPdf
 			yield return input;
 
 			var webSettings = objectSettings.WebSettings;
-			if (webSettings?.DefaultEncoding != null)
+			if (webSettings.DefaultEncoding != null)
 			{
 				yield return "--encoding";
 				yield return webSettings.DefaultEncoding;
 			}
 
-			if (webSettings?.EnableIntelligentShrinking == false)
+			if (webSettings.EnableIntelligentShrinking == false)
 			{
 				yield return "--disable-smart-shrinking";
 			}

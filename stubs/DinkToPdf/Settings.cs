@@ -1,7 +1,6 @@
 // Stand-in for the DinkToPdf package (wkhtmltopdf wrapper, not available here): the document and page
 // settings the converter hands to wkhtmltopdf.
 using System.Collections.Generic;
-using DinkToPdf.Contracts;
 
 namespace DinkToPdf
 {
@@ -57,10 +56,6 @@ namespace DinkToPdf
 	/// </summary>
 	public class MarginSettings
 	{
-		public MarginSettings()
-		{
-		}
-
 		public MarginSettings(double top, double right, double bottom, double left)
 		{
 			Top = top;
@@ -89,7 +84,7 @@ namespace DinkToPdf
 
 		public PechkinPaperSize PaperSize { get; set; }
 
-		public MarginSettings Margins { get; set; } = new MarginSettings();
+		public MarginSettings Margins { get; set; }
 	}
 
 	public class WebSettings
@@ -106,12 +101,12 @@ namespace DinkToPdf
 	{
 		public string HtmlContent { get; set; }
 
-		public WebSettings WebSettings { get; set; } = new WebSettings();
+		public WebSettings WebSettings { get; set; }
 	}
 
-	public class HtmlToPdfDocument : IDocument
+	public class HtmlToPdfDocument
 	{
-		public GlobalSettings GlobalSettings { get; set; } = new GlobalSettings();
+		public GlobalSettings GlobalSettings { get; set; }
 
 		public List<ObjectSettings> Objects { get; } = new List<ObjectSettings>();
 	}

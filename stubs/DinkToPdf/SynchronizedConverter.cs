@@ -12,18 +12,17 @@ namespace DinkToPdf
 	public class SynchronizedConverter : IConverter
 	{
 		private readonly object _lock = new object();
+		private readonly PdfTools _tools;
 
-		public SynchronizedConverter(ITools tools)
+		public SynchronizedConverter(PdfTools tools)
 		{
-			Tools = tools;
+			_tools = tools;
 		}
-
-		public ITools Tools { get; }
 
 		/// <summary>
 		/// Returns the PDF of all objects in order; a document without objects gives no bytes.
 		/// </summary>
-		public byte[] Convert(IDocument document)
+		public byte[] Convert(HtmlToPdfDocument document)
 		{
 			lock (_lock)
 			{
@@ -34,14 +33,14 @@ namespace DinkToPdf
 
 				if (document.Objects.Count == 1)
 				{
-					return Tools.Render(document.GlobalSettings, document.Objects[0]);
+					return _tools.Render(document.GlobalSettings, document.Objects[0]);
 				}
 
 				using (var joined = new PdfDocument())
 				{
 					foreach (var objectSettings in document.Objects)
 					{
-						var pdf = Tools.Render(document.GlobalSettings, objectSettings);
+						var pdf = _tools.Render(document.GlobalSettings, objectSettings);
 						using (var part = PdfReader.Open(new MemoryStream(pdf), PdfDocumentOpenMode.Import))
 						{
 							foreach (var page in part.Pages)

@@ -6,6 +6,6 @@ namespace DinkToPdf.Contracts
 		/// <summary>
 		/// Converts the document and returns the PDF bytes.
 		/// </summary>
-		byte[] Convert(IDocument document);
+		byte[] Convert(HtmlToPdfDocument document);
 	}
 }

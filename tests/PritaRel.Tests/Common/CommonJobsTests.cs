@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Autofac;
+using DinkToPdf;
 using DinkToPdf.Contracts;
 using Hangfire;
 using Hangfire.Storage;
@@ -273,7 +274,7 @@ namespace PritaRel.Tests.Common
 				_pages = pages;
 			}
 
-			public byte[] Convert(IDocument document)
+			public byte[] Convert(HtmlToPdfDocument document)
 			{
 				_pages.AddRange(document.Objects.Select(x => x.HtmlContent));
 				return _converter.Convert(document);
