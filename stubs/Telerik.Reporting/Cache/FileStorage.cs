@@ -1,15 +1,8 @@
 // Plain stand-in for Telerik Reporting (the report engine is not available here): the report service's
 // cache storage. Nothing is cached by this stand-in.
-namespace Telerik.Reporting.Cache.Interfaces
-{
-	public interface IStorage
-	{
-	}
-}
-
 namespace Telerik.Reporting.Cache.File
 {
-	public class FileStorage : Telerik.Reporting.Cache.Interfaces.IStorage
+	public class FileStorage
 	{
 	}
 }

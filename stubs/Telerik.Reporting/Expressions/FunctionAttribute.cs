@@ -11,6 +11,6 @@ namespace Telerik.Reporting.Expressions
 
 		public string Namespace { get; set; }
 
-		public bool IsVisible { get; set; } = true;
+		public bool IsVisible { get; set; }
 	}
 }

@@ -6,6 +6,6 @@ namespace Telerik.Reporting.Services.AspNetCore
 {
 	public abstract class ReportsControllerBase : Controller
 	{
-		public IReportServiceConfiguration ReportServiceConfiguration { get; set; }
+		public ConfigSectionReportServiceConfiguration ReportServiceConfiguration { get; set; }
 	}
 }

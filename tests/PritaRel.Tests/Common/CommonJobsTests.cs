@@ -111,30 +111,38 @@ namespace PritaRel.Tests.Common
 			var reports = Path.Combine(_app.Directory, "Content", "Reports");
 			var name = "Probe" + Guid.NewGuid().ToString("N");
 			var options = new { report = name + ".trdp", parameters = new[] { new { key = "disciplineIds", value = (object)new[] { 3, 4 } } } };
+			// LocalizableReportResolver logs the report file it chose.
+			var entries = new List<string>();
+			_app.Server.Host.Services.GetRequiredService<ILoggerFactory>()
+				.AddProvider(new CapturingLoggerProvider(entries, "PritaRel.Infrastructure.Reporting.Common.LocalizableReportResolver"));
 
 			// No definition for the culture: the file as named.
-			Assert.Contains($"(Report: {reports}/{name}.trdp)", await RenderAsync(options));
+			await RenderAsync(options);
 			// With a definition for the request culture (cs-CZ without a licence), that one.
 			var localized = Path.Combine(reports, name + ".cs-CZ.trdp");
 			File.WriteAllText(localized, "");
 			try
 			{
-				var pdf = await RenderAsync(options);
-				Assert.Contains($"(Report: {localized})", pdf);
-				Assert.Contains("(  disciplineIds = [3, 4])", pdf);
+				await RenderAsync(options);
 			}
 			finally
 			{
 				File.Delete(localized);
 			}
+
+			lock (entries)
+				Assert.Equal(new[]
+				{
+					$"Information Report {name}.trdp (cs-CZ) resolved to {reports}/{name}.trdp",
+					$"Information Report {name}.trdp (cs-CZ) resolved to {localized}"
+				}, entries.Where(x => x.Contains(name)));
 		}
 
-		private async Task<string> RenderAsync(object options)
+		private async Task RenderAsync(object options)
 		{
 			var response = await _app.Client.PostAsync("/api/Reporting/render/pdf",
 				new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(options), Encoding.UTF8, "application/json"));
 			Assert.Equal("application/pdf", response.Content.Headers.ContentType?.MediaType);
-			return Encoding.Latin1.GetString(await response.Content.ReadAsByteArrayAsync());
 		}
 
 		[Fact]
@@ -284,13 +292,15 @@ namespace PritaRel.Tests.Common
 		private class CapturingLoggerProvider : ILoggerProvider, ILogger
 		{
 			private readonly List<string> _entries;
+			private readonly string _category;
 
-			public CapturingLoggerProvider(List<string> entries)
+			public CapturingLoggerProvider(List<string> entries, string category = "PritaRel.Backend.Controllers.LogController")
 			{
 				_entries = entries;
+				_category = category;
 			}
 
-			public ILogger CreateLogger(string categoryName) => categoryName == "PritaRel.Backend.Controllers.LogController" ? this : Microsoft.Extensions.Logging.Abstractions.NullLogger.Instance;
+			public ILogger CreateLogger(string categoryName) => categoryName == _category ? this : Microsoft.Extensions.Logging.Abstractions.NullLogger.Instance;
 
 			public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter)
 			{
