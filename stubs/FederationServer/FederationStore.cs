@@ -37,9 +37,6 @@ namespace FederationServer
 
 		public FederationData Data { get; }
 
-		// Every RaceImport posted, in order of arrival.
-		public List<ReceivedExport> Received { get; } = new();
-
 		// Photo-finish images by file name ("{discipline guid}.jpeg").
 		public Dictionary<string, byte[]> PhotoFinish { get; } = new(StringComparer.OrdinalIgnoreCase);
 
@@ -117,11 +114,11 @@ namespace FederationServer
 			}).ToArray();
 
 		/// <summary>
-		/// Keeps a posted RaceImport. registrations replaces the race's registrations (those of athletes of the
+		/// Takes in a posted RaceImport: registrations replaces the race's registrations (those of athletes of the
 		/// database and the unlisted ones); v2/results, v2/results/live and results/statistics mark the disciplines'
 		/// results as received; results/statistics also becomes what GET results/statistics answers.
 		/// </summary>
-		public void Receive(string resource, JToken body, string license)
+		public void Receive(string resource, JToken body)
 		{
 			var race = body.ToObject<RaceImport>(JsonSerializer.Create(JsonSettings));
 			if (race?.ExternalDatabaseId == null || race.Disciplines == null || race.Disciplines.Any(x => x == null))
@@ -131,7 +128,6 @@ namespace FederationServer
 
 			var raceId = Race(race.ExternalDatabaseId.Value).Id;
 			var now = DateTime.Now;
-			Received.Add(new ReceivedExport { Resource = resource, RaceId = raceId, Time = now, License = license, Body = body });
 			var states = States(raceId);
 			foreach (var discipline in race.Disciplines)
 			{

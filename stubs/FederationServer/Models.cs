@@ -131,7 +131,7 @@ namespace FederationServer
 
 	public class RaceStatus { public Guid Guid; public DateTime? LastSendTime; public bool ResultsReceived, PhotoFinishReceived; }
 
-	// The parts of a posted RaceImport the server reads; the whole body is kept as sent (FederationStore.Received).
+	// The parts of a posted RaceImport the server reads.
 	public class RaceImport { public int? ExternalDatabaseId; public List<DisciplineImport> Disciplines; }
 
 	public class DisciplineImport { public Guid Guid; public int DisciplineClassId, CategoryClassId; public List<RegistrationImport> Registrations; }
@@ -155,17 +155,5 @@ namespace FederationServer
 		public string FirstName, LastName, Country, ClubAbbreviation, ClubTitle;
 		public DateTime? BirthDate;
 		public Sex Sex;
-	}
-
-	/// <summary>
-	/// A RaceImport posted to registrations, v2/results, v2/results/live or results/statistics, as sent, with the
-	/// PritaRel-License header it came with.
-	/// </summary>
-	public class ReceivedExport
-	{
-		public string Resource, License;
-		public int RaceId;
-		public DateTime Time;
-		public JToken Body;
 	}
 }

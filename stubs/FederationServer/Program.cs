@@ -6,8 +6,8 @@
 //
 //   dotnet run --project stubs/FederationServer -- --urls http://127.0.0.1:9095 --data stubs/FederationServer/sample-data.json
 //
-// It is not a licence server: the PritaRel-License header is kept with what is posted, never judged.
-// An unknown race answers 404, a bad query or body 400, with {message, code, codeText}.
+// It is not a licence server: the PritaRel-License header is not read.
+// An unknown race answers 404, a bad query or JSON body 400, with {message, code, codeText}.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,17 +33,16 @@ namespace FederationServer
 
 		/// <summary>
 		/// Builds the server from the command line (--urls, default http://127.0.0.1:9095; --data, optional data file).
-		/// A test may hand in its own store and start the host on http://127.0.0.1:0; the bound address is then in
-		/// IServerAddressesFeature, and the store in host.Services.
+		/// A test may start it on http://127.0.0.1:0; the bound address is then in IServerAddressesFeature.
 		/// </summary>
-		public static IWebHost Build(string[] args, FederationStore store = null)
+		public static IWebHost Build(string[] args)
 		{
 			var config = new ConfigurationBuilder().AddCommandLine(args).Build();
-			store ??= FederationStore.Load(config["data"]);
+			var store = FederationStore.Load(config["data"]);
 			return new WebHostBuilder()
 				.UseKestrel()
 				.UseUrls(config["urls"] ?? "http://127.0.0.1:9095")
-				.ConfigureServices(services => services.AddSingleton(store).AddRouting())
+				.ConfigureServices(services => services.AddRouting())
 				.Configure(app => app.UseRouter(routes => MapRoutes(routes, store)))
 				.Build();
 		}
@@ -75,7 +74,7 @@ namespace FederationServer
 			{
 				Post(routes, store, resource, (c, body) =>
 				{
-					store.Receive(resource, body, c.Request.Headers["PritaRel-License"].FirstOrDefault());
+					store.Receive(resource, body);
 					return null;
 				});
 			}
@@ -83,28 +82,15 @@ namespace FederationServer
 			routes.MapPost("photo-finish", async c =>
 			{
 				var contents = new List<(string Name, byte[] Bytes)>();
-				try
+				foreach (var file in (await c.Request.ReadFormAsync()).Files.GetFiles("file"))
 				{
-					var files = c.Request.HasFormContentType ? (await c.Request.ReadFormAsync()).Files.GetFiles("file") : new List<IFormFile>();
-					foreach (var file in files)
-					{
-						using var stream = new MemoryStream();
-						await file.CopyToAsync(stream);
-						contents.Add((file.FileName, stream.ToArray()));
-					}
-				}
-				catch (Exception e) when (e is InvalidDataException || e is IOException)
-				{
-					contents.Clear();
+					using var stream = new MemoryStream();
+					await file.CopyToAsync(stream);
+					contents.Add((file.FileName, stream.ToArray()));
 				}
 
 				await Answer(c, store, () =>
 				{
-					if (contents.Count == 0)
-					{
-						throw new FederationError(400, "Expected multipart/form-data with one or more 'file' parts.");
-					}
-
 					contents.ForEach(x => store.ReceivePhotoFinish(x.Name, x.Bytes));
 					return null;
 				});

@@ -1,11 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Threading.Tasks;
-using FederationServer;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.EntityFrameworkCore;
+using Newtonsoft.Json.Linq;
 using PritaRel.Domain.Database.Application;
 using PritaRel.Domain.Entities.User;
 using PritaRel.Domain.Interfaces.Services.ApplicationServices;
@@ -14,20 +15,21 @@ namespace PritaRel.Tests.Federation
 {
 	/// <summary>
 	/// The program (TestApp) pointed at the federation replacement (stubs/FederationServer), started in-process on a
-	/// loopback port with sample-data.json. Setup: season 2026, the federation's races and athletes imported, race 1001
-	/// active with its registrations. Licensed jobs are called on their services from the program's container.
+	/// loopback port with a data file the fixture writes: a copy of sample-data.json, changed as a test needs
+	/// (RestartFederation). Setup: season 2026, the federation's races and athletes imported, race 1001 active with
+	/// its registrations. Licensed jobs are called on their services from the program's container; what the program
+	/// sent is read back through the replacement's own routes (Federation).
 	/// </summary>
 	public class FederationApp : IDisposable
 	{
 		private const string OverrideVariable = "ASPNETCORE_Application__OverrideApiBaseUrl";
-		private readonly IWebHost _federation;
+		private readonly string _dataFile = Path.GetTempFileName();
+		private IWebHost _federation;
 
 		public FederationApp()
 		{
-			Store = FederationStore.Load(Path.Combine(AppContext.BaseDirectory, "sample-data.json"));
-			_federation = FederationServer.Program.Build(new[] { "--urls", "http://127.0.0.1:0" }, Store);
-			_federation.Start();
-			var address = _federation.ServerFeatures.Get<IServerAddressesFeature>().Addresses.Single();
+			var address = StartFederation("http://127.0.0.1:0", null);
+			Federation = new HttpClient { BaseAddress = new Uri(address + "/") };
 			// The program's WebHostBuilder takes ASPNETCORE_-prefixed environment variables into its settings, which
 			// its configuration starts from: Application:OverrideApiBaseUrl, read when the TestApp is built.
 			Environment.SetEnvironmentVariable(OverrideVariable, address + "/");
@@ -47,9 +49,22 @@ namespace PritaRel.Tests.Federation
 			Api.Service<IImportDataService>(x => x.ImportCommonRegistrationsAsync()).Wait();
 		}
 
-		public FederationStore Store { get; }
-
 		public TestApp App { get; }
+
+		/// <summary>
+		/// A client of the federation replacement, its address as base address.
+		/// </summary>
+		public HttpClient Federation { get; }
+
+		/// <summary>
+		/// Stops the replacement and starts it again at its address on a copy of sample-data.json, changed by change
+		/// (none: as it is), as its operator would change its data: what was posted to it before is gone.
+		/// </summary>
+		public void RestartFederation(Action<JObject> change = null)
+		{
+			_federation.Dispose();
+			StartFederation(Federation.BaseAddress.GetLeftPart(UriPartial.Authority), change);
+		}
 
 		public Task<T[]> Db<T>(Func<IUserEntityRepository, IQueryable<T>> query) =>
 			Api.Service<IUserEntityRepository, T[]>(x => query(x).ToArrayAsync());
@@ -76,10 +91,25 @@ namespace PritaRel.Tests.Federation
 			return id;
 		}
 
+		/// <summary>
+		/// Writes the data file and starts the replacement on it (--urls, --data); answers its bound address.
+		/// </summary>
+		private string StartFederation(string url, Action<JObject> change)
+		{
+			var data = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "sample-data.json")));
+			change?.Invoke(data);
+			File.WriteAllText(_dataFile, data.ToString());
+			_federation = FederationServer.Program.Build(new[] { "--urls", url, "--data", _dataFile });
+			_federation.Start();
+			return _federation.ServerFeatures.Get<IServerAddressesFeature>().Addresses.Single();
+		}
+
 		public void Dispose()
 		{
 			App.Dispose();
+			Federation.Dispose();
 			_federation.Dispose();
+			File.Delete(_dataFile);
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Threading.Tasks;
-using FederationServer;
 using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json.Linq;
 using PritaRel.Domain.Common;
@@ -13,7 +12,7 @@ namespace PritaRel.Tests.Federation
 	/// <summary>
 	/// The licensed downloads from the federation (load-races, -athletes, -registrations, cup registrations,
 	/// import-statistic-results), through their service behind the licence check, against the replacement.
-	/// Each test makes its own race active.
+	/// Each test makes its own race active and starts the replacement on the data it needs.
 	/// </summary>
 	public class FederationImportTests : IClassFixture<FederationApp>
 	{
@@ -27,10 +26,7 @@ namespace PritaRel.Tests.Federation
 		[Fact]
 		public async Task LoadRacesUpdatesRacesOfTheSeasonInPlaceAndLoadsHurdles()
 		{
-			lock (_f.Store)
-			{
-				_f.Store.Data.Races.Single(x => x.Id == 1003).Title = "Renamed Indoor Meeting";
-			}
+			_f.RestartFederation(data => data["races"].Single(x => (int)x["id"] == 1003)["title"] = "Renamed Indoor Meeting");
 
 			await Api.Service<IImportDataService>(x => x.ImportRacesAsync());
 
@@ -90,13 +86,10 @@ namespace PritaRel.Tests.Federation
 		[Fact]
 		public async Task LoadIntermediateSchoolCupRegistrationsRegistersPupilsIntoTheCupDisciplines()
 		{
-			lock (_f.Store)
+			_f.RestartFederation(data => data["unlistedRegistrations"]["1003"] = JArray.FromObject(new[] { 3, 42 }.Select(x => new
 			{
-				_f.Store.Data.UnlistedRegistrations[1003] = new[] { 3, 42 }.Select(x => new RemoteUnlistedRegistration
-				{
-					DisciplineClassId = x, CategoryClassId = 6, Bib = 301, FirstName = "Jana", LastName = "Student", Sex = "F", Club = "AC Sample"
-				}).ToList();
-			}
+				disciplineClassId = x, categoryClassId = 6, bib = 301, firstName = "Jana", lastName = "Student", sex = "F", club = "AC Sample"
+			})));
 
 			var raceId = await _f.Activate(1003);
 
@@ -113,12 +106,12 @@ namespace PritaRel.Tests.Federation
 		public async Task ImportStatisticResultsLoadsResultsAndMarksTheRaceStatistic()
 		{
 			// The federation's statistic results of race 1001, for race 1003 (whose disciplines have none of its athletes).
-			lock (_f.Store)
+			_f.RestartFederation(data =>
 			{
-				var results = _f.Store.Data.StatisticResults[1001].DeepClone();
+				var results = data["statisticResults"]["1001"].DeepClone();
 				results["externalDatabaseId"] = 1003;
-				_f.Store.Data.StatisticResults[1003] = results;
-			}
+				data["statisticResults"]["1003"] = results;
+			});
 
 			var raceId = await _f.Activate(1003);
 

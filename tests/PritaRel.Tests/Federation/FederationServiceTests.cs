@@ -5,7 +5,6 @@ using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Autofac;
-using FederationServer;
 using Newtonsoft.Json.Linq;
 using PritaRel.Domain.Entities.User;
 using PritaRel.Domain.Interfaces;
@@ -18,6 +17,7 @@ namespace PritaRel.Tests.Federation
 	/// <summary>
 	/// The federation look-ups that need no licence (over HTTP), the licensed uploads (export-registrations,
 	/// export-results, auto-send of live results) through their services, and the licence jobs.
+	/// What the program sent is read back from the replacement's routes, restarted first on the data the test needs.
 	/// </summary>
 	public class FederationServiceTests : IClassFixture<FederationApp>
 	{
@@ -41,18 +41,17 @@ namespace PritaRel.Tests.Federation
 			return id;
 		}
 
-		private ReceivedExport[] ReceivedSince(int count)
-		{
-			lock (_f.Store)
-			{
-				return _f.Store.Received.Skip(count).ToArray();
-			}
-		}
+		/// <summary>
+		/// What the federation holds of race 1001: the discipline states (guid, lastSendTime, resultsReceived,
+		/// photoFinishReceived) of what was posted to it.
+		/// </summary>
+		private Task<JToken> State() => _f.Federation.Get("results/state?raceId=1001");
 
 		[Fact]
 		public async Task LicensedRoutesAnswer401WithoutLicenceAndReachNothing()
 		{
-			var received = _f.Store.Received.Count;
+			await _f.Activate(1001);
+			_f.RestartFederation();
 			foreach (var (method, url) in new[]
 			{
 				("GET", "data/load-races"), ("GET", "data/load-athletes"), ("GET", "data/load-registrations"), ("GET", "data/load-radio-cup-registrations"),
@@ -64,7 +63,8 @@ namespace PritaRel.Tests.Federation
 				Assert.Equal("InvalidLicenseError", (string)error["errorCode"]);
 			}
 
-			Assert.Empty(ReceivedSince(received));
+			// An export of the race would have left the states of its disciplines.
+			Assert.Empty(await State());
 			Assert.False((bool)await _f.App.Client.Get("/api/common/auto-send-results-enabled"));
 		}
 
@@ -72,10 +72,7 @@ namespace PritaRel.Tests.Federation
 		public async Task UpdateSeasonBestsTakesTheFederationsNewValues()
 		{
 			var raceId = await _f.Activate(1001);
-			lock (_f.Store)
-			{
-				_f.Store.Data.SeasonBests.Single(x => x.Ean == 9990000000011).SeasonBest = "10.70";
-			}
+			_f.RestartFederation(data => data["seasonBests"].Single(x => (long)x["ean"] == 9990000000011)["seasonBest"] = "10.70");
 
 			await _f.App.Client.Get("/api/registrations/update-season-bests");
 
@@ -85,8 +82,15 @@ namespace PritaRel.Tests.Federation
 		[Fact]
 		public async Task CertifiedDevicesAreTheValidOnesOfEachType()
 		{
+			// A device counts while its validTo is today or later: 11 (camera) and 12 (wind gauge) are certified for
+			// another month, the certificate of 13 (wind gauge) ended yesterday.
+			_f.RestartFederation(data =>
+			{
+				foreach (var (id, days) in new[] { (11, 30), (12, 30), (13, -1) })
+					data["certifiedDevices"].Single(x => (int)x["id"] == id)["validTo"] = DateTime.Today.AddDays(days);
+			});
+
 			Assert.Equal(new[] { 11 }, (await _f.App.Client.Get("/api/data/camera-certified-devices")).Select(x => (int)x["id"]));
-			// 13 is a wind gauge whose certificate ended in March 2026.
 			Assert.Equal(new[] { 12 }, (await _f.App.Client.Get("/api/data/windspeed-certified-devices")).Select(x => (int)x["id"]));
 		}
 
@@ -102,14 +106,13 @@ namespace PritaRel.Tests.Federation
 			var raceId = await _f.Activate(1001);
 			var disciplines = await _f.Db(x => x.GetQueryable<Discipline>(d => d.RaceId == raceId));
 			var sprint = disciplines.Single(x => x.DisciplineClassId == 3);
-			lock (_f.Store)
+			_f.RestartFederation();
+			// A result of the sprint posted to the federation, as a client of it.
+			await _f.Federation.CallAsync("POST", "v2/results", new
 			{
-				_f.Store.Receive("v2/results", JObject.FromObject(new
-				{
-					externalDatabaseId = 1001,
-					disciplines = new[] { new { guid = sprint.Guid, registrations = new[] { new { result = new { resultType = 0, bestResult = "10.50" } } } } }
-				}), null);
-			}
+				externalDatabaseId = 1001,
+				disciplines = new[] { new { guid = sprint.Guid, registrations = new[] { new { result = new { resultType = 0, bestResult = "10.50" } } } } }
+			}, HttpStatusCode.NoContent);
 
 			var status = (await _f.App.Client.Get("/api/data/race-status")).ToDictionary(x => (int)x["disciplineId"]);
 
@@ -123,26 +126,17 @@ namespace PritaRel.Tests.Federation
 		[Fact]
 		public async Task FederationErrorReachesTheCallerAsRemoteDataError()
 		{
-			RemoteRace race;
-			lock (_f.Store)
-			{
-				race = _f.Store.Data.Races.Single(x => x.Id == 1003);
-				_f.Store.Data.Races.Remove(race);
-			}
-
+			await _f.Activate(1003);
+			_f.RestartFederation(data => data["races"].Single(x => (int)x["id"] == 1003).Remove());
 			try
 			{
-				await _f.Activate(1003);
 				// The federation does not know the race: 404, reported as the program's RemoteDataException.
 				var error = await _f.App.Client.CallAsync("GET", "/api/data/race-status", status: HttpStatusCode.BadRequest);
 				Assert.Equal(("RemoteDataError", "Failed to get race status from the server!; Unexpected remote error!"), ((string)error["errorCode"], (string)error["message"]));
 			}
 			finally
 			{
-				lock (_f.Store)
-				{
-					_f.Store.Data.Races.Add(race);
-				}
+				_f.RestartFederation();
 			}
 		}
 
@@ -150,55 +144,71 @@ namespace PritaRel.Tests.Federation
 		public async Task ExportRegistrationsSendsTheRaceAndTheFederationListsThem()
 		{
 			var raceId = await ExportableRace();
-			var received = _f.Store.Received.Count;
+			// The federation lists no registrations of the race until the program sends them.
+			_f.RestartFederation(data =>
+			{
+				data["registrations"]["1001"] = new JArray();
+				data["unlistedRegistrations"]["1001"] = new JArray();
+			});
 
 			await Api.Service<IExportDataService>(x => x.ExportRegistrationsAsync());
 
-			var sent = ReceivedSince(received).Single();
-			Assert.Equal(("registrations", 1001), (sent.Resource, sent.RaceId));
-			// No licence is stored, so the licence header carries none.
-			Assert.True(string.IsNullOrEmpty(sent.License));
-			Assert.Equal("Results Office", (string)sent.Body["ResultsProcessedBy"]);
-			var guids = (await _f.Db(x => x.GetQueryable<Discipline>(d => d.RaceId == raceId))).Select(x => x.Guid).OrderBy(x => x);
-			Assert.Equal(guids, sent.Body["Disciplines"].Select(x => (Guid)x["Guid"]).OrderBy(x => x));
-			lock (_f.Store)
+			// Athletes of the federation's database by their id, with their bibs, in their disciplines and categories;
+			// the relay's members in their running order.
+			var listed = await _f.Federation.Get("registrations?raceId=1001");
+			Assert.Equal(new[]
 			{
-				Assert.Equal(new[] { 2001, 2002, 2003, 2004, 2005, 2006 }, _f.Store.Registrations(1001).Select(x => x.AthleteId).Distinct().OrderBy(x => x));
-				Assert.Equal("Guest", _f.Store.UnlistedRegistrations(1001).Single().LastName);
-			}
+				(3, 1, 2001, "11"), (3, 1, 2002, "12"), (20, 1, 2001, "11"), (20, 1, 2002, "12"), (20, 1, 2003, "13"), (20, 1, 2004, "14"),
+				(42, 2, 2005, "21"), (42, 2, 2006, "22")
+			}, listed.Select(x => ((int)x["disciplineClassId"], (int)x["categoryClassId"], (int)x["athleteId"], (string)x["bib"])).OrderBy(x => x));
+			Assert.Equal(new[] { 2001, 2002, 2003, 2004 },
+				listed.Where(x => (int)x["disciplineClassId"] == 20).OrderBy(x => (string)x["relayOrder"]).Select(x => (int)x["athleteId"]));
+			// The athlete the federation's database does not have, by name.
+			var guest = (await _f.Federation.Get("unlisted-registrations?raceId=1001")).Single();
+			Assert.Equal((3, 1, 15, "Gustav", "Guest", true), ((int)guest["disciplineClassId"], (int)guest["categoryClassId"], (int)guest["bib"],
+				(string)guest["firstName"], (string)guest["lastName"], (bool)guest["outOfCompetition"]));
+			// Every discipline of the race, the high jump without registrations too.
+			var guids = (await _f.Db(x => x.GetQueryable<Discipline>(d => d.RaceId == raceId))).Select(x => x.Guid).OrderBy(x => x);
+			Assert.Equal(guids, (await State()).Select(x => (Guid)x["guid"]).OrderBy(x => x));
 		}
 
 		[Fact]
 		public async Task ExportResultsSendsTheResultsOfTheRace()
 		{
-			await ExportableRace();
-			var received = _f.Store.Received.Count;
+			var raceId = await ExportableRace();
+			var sprint = (await _f.Db(x => x.GetQueryable<Discipline>(d => d.RaceId == raceId && d.DisciplineClassId == 3))).Single().Id;
+			var adam = (JObject)(await _f.App.Client.ResultsAsync(sprint)).Single(x => (string)x["lastName"] == "Alpha");
+			adam["bestResult"] = "10.79";
+			await _f.App.Client.Put("/api/results/v3", adam);
+			_f.RestartFederation();
 
 			await Api.Service<IExportDataService>(x => x.ExportResultsAsync());
 
-			var sent = ReceivedSince(received).Single();
-			Assert.Equal(("v2/results", 1001), (sent.Resource, sent.RaceId));
-			var relay = sent.Body["Disciplines"].Single(x => (int)x["DisciplineClassId"] == 20)["Registrations"].Single();
-			Assert.Equal(new[] { 2001, 2002, 2003, 2004 }, relay["Participants"].Select(x => (int)x["ExternalDatabaseId"]));
+			// Every discipline of the race sent; a result only in the sprint.
+			var status = await _f.App.Client.Get("/api/data/race-status");
+			Assert.All(status, x => Assert.Equal(JTokenType.Date, x["lastSendTime"].Type));
+			Assert.Equal(new[] { sprint }, status.Where(x => (bool)x["resultsReceived"]).Select(x => (int)x["disciplineId"]));
 		}
 
 		[Fact]
 		public async Task AutoSendResultsJobSendsLiveResultsOnlyWhenOnAndChanged()
 		{
 			await ExportableRace();
+			_f.RestartFederation();
 			using var scope = PritaRel.DI.Manager.Container.BeginLifetimeScope();
 			var job = scope.Resolve<IEnumerable<IRecurringJob>>().Single(x => x.GetType().Name == "AutoSendResultsJob");
 			var autoSend = scope.Resolve<IAutoSendResultsService>();
-			var received = _f.Store.Received.Count;
 
 			await job.ExecuteAsync(null);
-			Assert.Empty(ReceivedSince(received));
+			Assert.Empty(await State());
 
 			autoSend.SetAutoSendResultsEnabled(true);
+			JToken sent;
 			try
 			{
 				Assert.True((bool)await _f.App.Client.Get("/api/common/auto-send-results-enabled"));
 				await job.ExecuteAsync(null);
+				sent = await State();
 				await job.ExecuteAsync(null);
 			}
 			finally
@@ -206,8 +216,10 @@ namespace PritaRel.Tests.Federation
 				autoSend.SetAutoSendResultsEnabled(false);
 			}
 
-			// The second run finds the same results as the first sent, and sends nothing.
-			Assert.Equal(new[] { "v2/results/live" }, ReceivedSince(received).Select(x => x.Resource));
+			// The first run sent the race; the second finds the same results as the first sent, and sends nothing: the
+			// federation's times of the last sending stay.
+			Assert.NotEmpty(sent);
+			Assert.Equal(sent.ToString(), (await State()).ToString());
 		}
 
 		[Fact]
