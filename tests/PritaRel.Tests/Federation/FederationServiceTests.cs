@@ -1,22 +1,32 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Autofac;
+using Microsoft.Extensions.Options;
 using Newtonsoft.Json.Linq;
+using PritaRel.Application.PhotoFinish;
+using PritaRel.Application.Services.PhotoFinishService;
+using PritaRel.Application.WebServices;
+using PritaRel.Application.WebServices.Models;
+using PritaRel.Domain.Application.Options;
 using PritaRel.Domain.Entities.User;
 using PritaRel.Domain.Interfaces;
 using PritaRel.Domain.Interfaces.Services.ApplicationServices;
+using PritaRel.Domain.Interfaces.Services.DomainServices;
 using PritaRel.Domain.Interfaces.Services.InfrastructureServices;
+using SixLabors.ImageSharp;
+using SixLabors.ImageSharp.PixelFormats;
 using Xunit;
 
 namespace PritaRel.Tests.Federation
 {
 	/// <summary>
 	/// The federation look-ups that need no licence (over HTTP), the licensed uploads (export-registrations,
-	/// export-results, auto-send of live results) through their services, and the licence jobs.
+	/// export-results, auto-send of live results, photo finish) through their services, and the licence jobs.
 	/// What the program sent is read back from the replacement's routes, restarted first on the data the test needs.
 	/// </summary>
 	public class FederationServiceTests : IClassFixture<FederationApp>
@@ -220,6 +230,41 @@ namespace PritaRel.Tests.Federation
 			// federation's times of the last sending stay.
 			Assert.NotEmpty(sent);
 			Assert.Equal(sent.ToString(), (await State()).ToString());
+		}
+
+		[Fact]
+		public async Task PhotoFinishOfADisciplinesCameraIsScaledSentAndShownAsReceived()
+		{
+			await ExportableRace();
+			_f.RestartFederation();
+			// The federation knows the disciplines of a race from what was sent of it: its registrations.
+			await Api.Service<IExportDataService>(x => x.ExportRegistrationsAsync());
+			using var scope = PritaRel.DI.Manager.Container.BeginLifetimeScope();
+			var disciplines = (await scope.Resolve<IDisciplineDomainService>().GetDisciplinesAsync(x => x.CameraId != null)).ToArray();
+			var sprint = disciplines.Single(x => x.DisciplineClassId == 3);
+			// The camera's image of the sprint, named by the discipline's camera id, wider than the scaled image may be.
+			var folder = Path.Combine(_f.App.Directory, "AppData", "PhotoFinish");
+			Directory.CreateDirectory(folder);
+			using (var image = new Image<Rgba32>(100, 20))
+				image.Save(Path.Combine(folder, $"{sprint.CameraId}.png"));
+			async Task<JToken> Status() => (await _f.App.Client.Get("/api/data/race-status")).Single(x => (int)x["disciplineId"] == sprint.Id);
+			Assert.False((bool)(await Status())["photoFinishReceived"]);
+
+			// PhotoFinishJob.ExecuteAsync after its checks of the licence scope "pho" (no licence can be had here) and of
+			// the internet (it asks a host outside): the changed files, each paired with the discipline of its camera id,
+			// scaled and encoded, sent named by the discipline's guid.
+			var file = scope.Resolve<IPhotoFinishTracker>().Update().ChangedFiles.Single();
+			var discipline = disciplines.First(x => x.CameraId.ToString() == file.GetFileNameWithoutExtension());
+			var bytes = scope.Resolve<IPhotoFinishService>().GetImage(file.Path);
+			await scope.Resolve<IRemoteDataService>().SendPhotoFinishAsync(new[] { new PhotoFinishFileInput { FileName = $"{discipline.Guid}.jpeg", Bytes = bytes } });
+
+			// A JPEG scaled to the configured height and cut to the configured width (the scaled image is 5 heights wide).
+			var options = scope.Resolve<IOptions<ApplicationOptions>>().Value;
+			using (var sent = Image.Load(bytes))
+				Assert.Equal((options.SendPhotoFinishMaximumImageWidth, options.SendPhotoFinishMaximumImageHeight), (sent.Width, sent.Height));
+			Assert.Equal(new byte[] { 0xFF, 0xD8 }, bytes.Take(2));
+			var status = await Status();
+			Assert.True((bool)status["photoFinishReceived"] && (bool)status["photoFinishExists"]);
 		}
 
 		[Fact]
