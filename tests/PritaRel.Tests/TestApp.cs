@@ -3,6 +3,8 @@ using System.IO;
 using System.Net.Http;
 using System.Reflection;
 using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http.Connections;
+using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.AspNetCore.TestHost;
 using PritaRel.Backend;
 using Xunit;
@@ -57,6 +59,18 @@ namespace PritaRel.Tests
 		public TestServer Server { get; }
 
 		public HttpClient Client { get; }
+
+		/// <summary>
+		/// A SignalR client of the hub at the path (e.g. "hubs/application"), not started yet.
+		/// </summary>
+		public HubConnection Hub(string path) =>
+			new HubConnectionBuilder()
+				.WithUrl(new Uri(Server.BaseAddress, path), options =>
+				{
+					options.Transports = HttpTransportType.LongPolling;
+					options.HttpMessageHandlerFactory = _ => Server.CreateHandler();
+				})
+				.Build();
 
 		public void Dispose()
 		{

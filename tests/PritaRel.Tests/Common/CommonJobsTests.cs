@@ -12,7 +12,6 @@ using DinkToPdf;
 using DinkToPdf.Contracts;
 using Hangfire;
 using Hangfire.Storage;
-using Microsoft.AspNetCore.Http.Connections;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
@@ -150,13 +149,7 @@ namespace PritaRel.Tests.Common
 		{
 			await _app.RaceAsync();
 			var options = _app.Server.Host.Services.GetRequiredService<IOptions<ApplicationOptions>>().Value;
-			var hub = new HubConnectionBuilder()
-				.WithUrl(new Uri(_app.Server.BaseAddress, "hubs/reporting-profiler"), o =>
-				{
-					o.Transports = HttpTransportType.LongPolling;
-					o.HttpMessageHandlerFactory = _ => _app.Server.CreateHandler();
-				})
-				.Build();
+			var hub = _app.Hub("hubs/reporting-profiler");
 			var payloads = new List<ProfilePayload>();
 			var two = new TaskCompletionSource<bool>();
 			hub.On<ProfilePayload>("Profile", x =>

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
-using Microsoft.AspNetCore.Http.Connections;
 using Microsoft.AspNetCore.SignalR.Client;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -81,13 +80,7 @@ namespace PritaRel.Tests.Races
 		public async Task SettingTheActiveRacePushesChangedAndDeletingItPushesRemoved()
 		{
 			var id = await _app.Client.CreateRaceAsync("Aktivní");
-			var hub = new HubConnectionBuilder()
-				.WithUrl(new Uri(_app.Server.BaseAddress, "hubs/active-race-changed"), options =>
-				{
-					options.Transports = HttpTransportType.LongPolling;
-					options.HttpMessageHandlerFactory = _ => _app.Server.CreateHandler();
-				})
-				.Build();
+			var hub = _app.Hub("hubs/active-race-changed");
 			var changed = new TaskCompletionSource<bool>();
 			var removed = new TaskCompletionSource<bool>();
 			hub.On("ActiveRaceChanged", () => changed.TrySetResult(true));

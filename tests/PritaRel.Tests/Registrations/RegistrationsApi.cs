@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Microsoft.AspNetCore.Http.Connections;
 using Microsoft.AspNetCore.SignalR.Client;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -36,13 +35,7 @@ namespace PritaRel.Tests.Registrations
 		/// </summary>
 		public static async Task<JToken> HubMessageAsync(this TestApp app, string target, Func<Task> action)
 		{
-			var hub = new HubConnectionBuilder()
-				.WithUrl(new Uri(app.Server.BaseAddress, "hubs/application"), options =>
-				{
-					options.Transports = HttpTransportType.LongPolling;
-					options.HttpMessageHandlerFactory = _ => app.Server.CreateHandler();
-				})
-				.Build();
+			var hub = app.Hub("hubs/application");
 			var received = new TaskCompletionSource<JToken>();
 			hub.On<JToken>(target, x => received.TrySetResult(x));
 			await hub.StartAsync();
