@@ -77,7 +77,7 @@ namespace PritaRel.Application.Camera
             DisciplineResult[] disciplineResults = await ReadDisciplineResultsAsync();
             // Raw time is in units of 0.0001 s and is rounded up to whole milliseconds. For
             // example, 123456 becomes 12.3456 s and then 12.346 s.
-            Func<int, double> timeToSecondsThousandsAccuracy = (int time) => Math.Ceiling(time * 0.0001 * 1000) / 1000;
+            Func<int, double> timeToSecondsThousandsAccuracy = (int time) => Math.Ceiling(time / 10.0) / 1000;
 
             foreach (var discipline in disciplines)
             {

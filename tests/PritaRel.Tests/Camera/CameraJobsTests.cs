@@ -69,7 +69,7 @@ namespace PritaRel.Tests.Camera
 			},
 			["Omega"] = camera => new[]
 			{
-				("LSTRSLT.TXT", Cp1250, new[] { $"1;1;{camera};1;\"11\";1;0;105100;\"10.51\";1", $"1;1;{camera};2;\"12\";2;3;0;\"\";", $"1;1;{camera};3;\"13\";3;2;0;\"\";" }),
+				("LSTRSLT.TXT", Cp1250, new[] { $"1;1;{camera};1;\"11\";1;0;105040;\"10.51\";1", $"1;1;{camera};2;\"12\";2;3;0;\"\";", $"1;1;{camera};3;\"13\";3;2;0;\"\";" }),
 				("LSTRRSLT.TXT", Cp1250, new[] { $"1;1;{camera};\"10.51\";\"10:00:00\";\"+1.2\"" })
 			},
 			["Timetronics"] = camera => new[]
@@ -107,6 +107,8 @@ namespace PritaRel.Tests.Camera
 			var results = await _app.Client.ResultsAsync(run.Id);
 			Assert.Equal(new[] { "11 10.51 0", "12  1", "13  2" }, results.Select(x => $"{x["bib"]} {x["bestResult"]} {x["resultType"]}").OrderBy(x => x));
 			Assert.Equal(1.2m, (await Api.GetDisciplineAsync(run.Id)).Wind);
+			if (cameraType == "Omega")
+				Assert.Equal("10.504", (string)results.Single(x => (int)x["bib"] == 11)["bestResultAccurate"]);
 
 			// A discipline without a camera id (shot put): refused by every source but Omega, which reads nothing.
 			if (noCameraError == null)
