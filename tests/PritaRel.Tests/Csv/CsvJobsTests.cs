@@ -47,6 +47,7 @@ namespace PritaRel.Tests.Csv
 			foreach (var (badRow, userMessage) in new[]
 			{
 				("2;12;Dvořák;Petr;19x9;1;AK Brno;;", "Datum narození na pozici 3 není ve správném tvaru"),
+				("2;12;Dvořák;Petr;19990512;1;AK Brno;;", "Datum narození na pozici 3 není ve správném tvaru"),
 				("2;12;Dvořák;Petr;1999;M;AK Brno;;", "Pro pohlaví na pozici 3 se požaduje buď 'M' nebo 'Z'"),
 				("2;12;Dvořák;Petr;1999;1;AK Brno;;XYZ", "Kód země 'XYZ' na pozici 3 není platným ISO 3166-1 kódem"),
 				("x;12;Dvořák;Petr;1999;1;AK Brno;;", "Soubor s výsledky je poškozen - chyba na řádku 3, pozice 1, znak'x'")

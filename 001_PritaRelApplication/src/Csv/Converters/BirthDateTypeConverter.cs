@@ -30,7 +30,7 @@ namespace PritaRel.Application.Csv.Converters
         public object ConvertFromString(string text, IReaderRow row, MemberMapData memberMapData)
         {
             // Support primarily year value:
-            if (Int32.TryParse(text, out int year))
+            if (Int32.TryParse(text, out int year) && year >= DateTime.MinValue.Year && year <= DateTime.MaxValue.Year)
             {
                 // Convert year to DateTime
                 return new DateTime(year, 1, 1);
