@@ -54,6 +54,7 @@ namespace PritaRel.Application.DataFiles
 
         private readonly FileSystemWatcher _watcher;
         private readonly IList<FileCache> _cache = new List<FileCache>();
+        private readonly object _cacheLock = new object();
 
         public DataFiles()
         {
@@ -86,9 +87,15 @@ namespace PritaRel.Application.DataFiles
                 {
                     string content = await reader.ReadToEndAsync();
 
-                    // Two reads that both miss the cache can each add an entry; lookups return the
-                    // first one that matches.
-                    _cache.Add(new FileCache(dataFileInfo, content));
+                    // Two reads that both miss the cache can each load the file; only the first
+                    // adds an entry.
+                    lock (_cacheLock)
+                    {
+                        if (FindFileCache(dataFileInfo) == null)
+                        {
+                            _cache.Add(new FileCache(dataFileInfo, content));
+                        }
+                    }
 
                     return content;
                 }
@@ -100,16 +107,22 @@ namespace PritaRel.Application.DataFiles
 
         private FileCache FindFileCache(DataFileInfo dataFileInfo)
         {
-            return _cache.FirstOrDefault(x => x.DataFileInfo.Equals(dataFileInfo));
+            lock (_cacheLock)
+            {
+                return _cache.FirstOrDefault(x => x.DataFileInfo.Equals(dataFileInfo));
+            }
         }
 
         private void DiscardFileCache(DataFileInfo dataFileInfo)
         {
-            FileCache fileCache = FindFileCache(dataFileInfo);
-
-            if (fileCache != null)
+            lock (_cacheLock)
             {
-                _cache.Remove(fileCache);
+                FileCache fileCache = FindFileCache(dataFileInfo);
+
+                if (fileCache != null)
+                {
+                    _cache.Remove(fileCache);
+                }
             }
         }
 
