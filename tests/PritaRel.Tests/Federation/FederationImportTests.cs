@@ -49,6 +49,8 @@ namespace PritaRel.Tests.Federation
 			var david = athletes.Single(x => x.ExternalDatabaseId == 2004);
 			Assert.Equal(("ACSAM", 102), (david.Club.Abbreviation, david.ClubNumberHost));
 			Assert.Equal("TJEXA", athletes.Single(x => x.Ean == 9990000000059).Club.Abbreviation);
+			var found = await _f.App.Client.Get($"/api/registrations/athletes?searchText={System.Uri.EscapeDataString(david.LastName)}&onlyRegistered=true&take=10");
+			Assert.True((bool)found["data"].First()["isRegistered"]);
 		}
 
 		[Fact]

@@ -122,6 +122,7 @@ namespace PritaRel.Application.Services.AthleteService
                 ClubTitle = x.ClubTitle,
                 BirthDate = x.BirthDate,
                 Sex = x.Sex,
+                IsRegistered = x.IsRegistered,
                 TransferDeleted = x.TransferDeleted
             });
         }
