@@ -98,13 +98,15 @@ namespace PritaRel.Application.Services.DiplomaService
 		}
 
 		/// <summary>
-		/// Rewrites url(), href and src values as absolute URIs against the template's folder so
+		/// Rewrites local url(), href and src values as absolute URIs against the template's folder so
 		/// the PDF renderer can find images and styles.
 		/// </summary>
 		private string PreprocessRelativePaths(string html, Uri path)
 		{
 			html = Regex.Replace(html, @"url\(\s*[\""\'](.*?)[\""\']\s*\)", match =>
 			{
+				if (IsNonLocalReference(match.Groups[1].Value))
+					return match.Value;
 				// Resolved against the template's URI (on any system); already absolute values
 				// stay as they are.
 				var absoluteFilePath = new Uri(path, match.Groups[1].Value).AbsoluteUri;
@@ -115,16 +117,25 @@ namespace PritaRel.Application.Services.DiplomaService
 			});
 			html = Regex.Replace(html, @"href\s*=\s*[\""\'](.*?)[\""\']", match =>
 			{
+				if (IsNonLocalReference(match.Groups[1].Value))
+					return match.Value;
 				var absoluteFilePath = new Uri(path, match.Groups[1].Value).AbsoluteUri;
 				return match.Value.Replace(match.Groups[1].Value, absoluteFilePath);
 			});
 			html = Regex.Replace(html, @"src\s*=\s*[\""\'](.*?)[\""\']", match =>
 			{
+				if (IsNonLocalReference(match.Groups[1].Value))
+					return match.Value;
 				var absoluteFilePath = new Uri(path, match.Groups[1].Value).AbsoluteUri;
 				return match.Value.Replace(match.Groups[1].Value, absoluteFilePath);
 			});
 
 			return html;
+		}
+
+		private static bool IsNonLocalReference(string value)
+		{
+			return value.StartsWith("#") || (Uri.TryCreate(value, UriKind.Absolute, out var uri) && !uri.IsFile);
 		}
 
 		private string GetResultUnits(Result result)
