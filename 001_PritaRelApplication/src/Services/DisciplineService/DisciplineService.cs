@@ -391,9 +391,10 @@ namespace PritaRel.Application.Services.DisciplineService
         {
             var discipline = await _userEntityRepository.GetAsync<Discipline>(disciplineId, x => x.Include(i => i.DisciplineClass));
 
-            // The duplicate check runs only when discipline, category, phase or phase order
-            // change. Day is not among the compared fields.
-            if (discipline.DisciplineClassId != input.DisciplineClassId
+            // The duplicate check runs only when day, discipline, category, phase or phase order
+            // change.
+            if (discipline.Day != input.Day
+                || discipline.DisciplineClassId != input.DisciplineClassId
                 || discipline.CategoryClassId != input.CategoryClassId
                 || discipline.PhaseClassId != input.PhaseClassId
                 || discipline.PhaseOrder != input.PhaseOrder)
