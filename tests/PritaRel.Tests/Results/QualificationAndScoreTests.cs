@@ -124,13 +124,14 @@ namespace PritaRel.Tests.Results
 					Entry("H", null, ResultType.DidNotStart, trials: Series())),
 				NewDiscipline(raceId, LongJump, Final));
 			var (round, final) = (d[0], d[1]);
+			var definition = new QualificationDefinition { Performance = 7.50m, MaximumAthletes = 4, AdvanceDisciplineId = final.Id };
 			await InScope(async scope =>
 			{
 				var repository = scope.Resolve<IUserEntityRepository>();
 				await repository.CreateAsync(new QualificationSettings
 				{
 					RaceId = raceId, DisciplineClassId = LongJump, CategoryClassId = Men, PhaseClassId = QualificationRound,
-					QualificationDefinitions = new List<QualificationDefinition> { new QualificationDefinition { Performance = 7.50m, MaximumAthletes = 4, AdvanceDisciplineId = final.Id } },
+					QualificationDefinitions = new List<QualificationDefinition> { definition },
 				});
 				await repository.SaveChangesAsync();
 				await scope.Resolve<IQualificationService>().AssignQualificationAsync(round.Id);
@@ -139,6 +140,16 @@ namespace PritaRel.Tests.Results
 			// Two reach the standard, two places remain: C, then D and E whose series are identical.
 			Assert.Equal(new Dictionary<string, string> { ["A"] = "Q", ["B"] = "Q", ["C"] = "q", ["D"] = "q", ["E"] = "q", ["F"] = null, ["G"] = null, ["H"] = null },
 				await MarksAsync(round));
+
+			// A maximum that the standard already fills leaves no place for "q".
+			await InScope(async scope =>
+			{
+				var repository = scope.Resolve<IUserEntityRepository>();
+				(await repository.GetAsync<QualificationDefinition>(definition.Id)).MaximumAthletes = 2;
+				await repository.SaveChangesAsync();
+				await scope.Resolve<IQualificationService>().AssignQualificationAsync(round.Id);
+			});
+			Assert.Equal(new[] { "A", "B" }, (await MarksAsync(round)).Where(x => x.Value != null).Select(x => x.Key).OrderBy(x => x));
 		}
 
 		[Fact]

@@ -161,6 +161,10 @@ namespace PritaRel.Application.Services.QualificationService
 
             foreach (var oresults in grouped)
             {
+                if (firsts >= max)
+                {
+                    break;
+                }
                 // A whole tied group is marked, so the count of "q" can pass max; the loop stops
                 // only after the group that reaches it.
                 oresults.ForEach(x => x.Result.Qualify = new QualifyValueObject("q"));
