@@ -83,7 +83,27 @@ namespace PritaRel.Application.Services.QualificationSettingsService
         public async Task<IEnumerable<TechnicalQualificationSettingsDto>> GetTechnicalQualificationSettingsAsync()
         {
             var settings = await _qualificationSettingsCoreService.GetQualificationSettingsAsync();
-            return _mapper.Map<IEnumerable<TechnicalQualificationSettingsDto>>(settings);
+
+            var applicationSettings = await _applicationSettingsService.GetApplicationSettingsAsync();
+            var hasCamera = applicationSettings.CameraType != Domain.Enums.CameraType.None;
+            var result = new List<TechnicalQualificationSettingsDto>();
+            foreach (var setting in settings)
+            {
+                var disciplineClass = await _userEntityRepository.GetAsync<DisciplineClass>(setting.DisciplineClassId);
+                result.Add(_mapper.Map<QualificationSettings, TechnicalQualificationSettingsDto>(setting, opt =>
+                    opt.AfterMap((source, destination) =>
+                    {
+                        foreach (var definition in source.QualificationDefinitions)
+                        {
+                            if (definition.Performance == null) continue;
+
+                            destination.Definitions.First(x => x.Id == definition.Id).Performance = ResultConverter.ConvertFrom(definition.Performance.Value, disciplineClass, hasCamera);
+                        }
+                    })
+                ));
+            }
+
+            return result;
         }
 
         /// <summary>
