@@ -35,23 +35,26 @@ namespace PritaRel.Application.Services.RegistrationService
                 {
                     // The flat participant fields come from the member with the highest order, so
                     // for a relay they describe its last member.
-                    Participant participant = source.RegistrationParticipants.GetLastByOrder().Participant;
+                    Participant participant = source.RegistrationParticipants.OrderBy(x => x.Order).LastOrDefault()?.Participant;
 
-                    destination.ParticipantId = participant.Id;
-                    destination.Bib = participant.Bib;
-                    destination.FirstName = participant.FirstName;
-                    destination.LastName = participant.LastName;
-                    destination.ClubAbbreviation = participant.ClubAbbreviation;
-                    destination.ClubTitle = participant.ClubTitle;
-                    destination.BirthDate = participant.BirthDate;
-                    destination.Sex = participant.Sex;
-                    destination.Country = participant.Country;
-                    // IsGuest is filled from IsHost, the same pairing used in the member map
-                    // below.
-                    destination.IsGuest = participant.IsHost;
-                    destination.Foreigner = participant.Foreigner;
-                    // An athlete counts as registered when an external database id is present.
-                    destination.IsRegistered = participant.ExternalDatabaseId.HasValue;
+                    if (participant != null)
+                    {
+                        destination.ParticipantId = participant.Id;
+                        destination.Bib = participant.Bib;
+                        destination.FirstName = participant.FirstName;
+                        destination.LastName = participant.LastName;
+                        destination.ClubAbbreviation = participant.ClubAbbreviation;
+                        destination.ClubTitle = participant.ClubTitle;
+                        destination.BirthDate = participant.BirthDate;
+                        destination.Sex = participant.Sex;
+                        destination.Country = participant.Country;
+                        // IsGuest is filled from IsHost, the same pairing used in the member map
+                        // below.
+                        destination.IsGuest = participant.IsHost;
+                        destination.Foreigner = participant.Foreigner;
+                        // An athlete counts as registered when an external database id is present.
+                        destination.IsRegistered = participant.ExternalDatabaseId.HasValue;
+                    }
 
                     // Without a loaded discipline, IsMasterDisciplineMember keeps whatever value
                     // the member map gave it.
