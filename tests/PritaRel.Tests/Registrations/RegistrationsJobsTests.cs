@@ -111,6 +111,7 @@ namespace PritaRel.Tests.Registrations
 
 			Assert.Contains("already exists", await _app.Client.Fails("POST", $"/api/registrations/unregistered?disciplineId={run}",
 				new { FirstName = "Eva", LastName = "Dvorak", Sex = 1, Bib = 7, ClubTitle = "Jiný" }));
+			Assert.DoesNotContain("Jiný", (await _app.Client.Get("/api/registrations/clubs")).Select(x => (string)x["title"]));
 		}
 
 		[Fact]

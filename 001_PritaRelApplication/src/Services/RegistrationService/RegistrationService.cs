@@ -229,6 +229,12 @@ namespace PritaRel.Application.Services.RegistrationService
 
   public async Task<RegistrationDto> CreateUnregisteredAthleteRegistrationAsync(CreateUnregisteredAthleteRegistrationInput input, int disciplineId)
   {
+   // The bib is checked only when one is supplied. A missing bib becomes 0 below.
+   if (input.Bib.HasValue && await _participantService.IsBibExistsAsync(input.Bib.Value))
+   {
+    throw new DomainException($"The BIB '{input.Bib}' already exists in an active race!");
+   }
+
    var clubs = (await _athleteDomainService.GetClubsAsync()).ToArray();
 
    ClubDto targetClub = null;
@@ -263,12 +269,6 @@ namespace PritaRel.Application.Services.RegistrationService
     Sex = input.Sex,
    }, targetClub.Id);
 
-   // The bib is checked only when one is supplied. A missing bib becomes 0 below.
-   if (input.Bib.HasValue && await _participantService.IsBibExistsAsync(input.Bib.Value))
-   {
-    throw new DomainException($"The BIB '{input.Bib}' already exists in an active race!");
-   }
-
    var createRegistration = new CreateRegistrationInput()
    {
     Bib = input.Bib.GetValueOrDefault(),
@@ -276,10 +276,10 @@ namespace PritaRel.Application.Services.RegistrationService
    };
 
    // This goes through the bulk path so that master-discipline registration applies here too.
-   // Exactly one registration is expected back.
+   // The first registration returned is the one in the requested discipline.
    var result = await CreateRegistrationsAsync(new[] { createRegistration }, new[] { disciplineId });
 
-   return result.CreatedRegistrations.Single();
+   return result.CreatedRegistrations.First();
   }
 
   public async Task UpdateRegistrationAsync(RegistrationDto registration)
