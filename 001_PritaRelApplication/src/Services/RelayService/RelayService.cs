@@ -175,7 +175,7 @@ namespace PritaRel.Application.Services.RelayService
         }
         public async Task<IEnumerable<string>> GetUnusedRelayTeamLabelsAsync(int registrationId)
         {
-            var currentRegistrations = await _userEntityRepository.GetRegistrationsAsync(x => x.Discipline.DisciplineClass.DisciplineType == DisciplineType.Relay || x.Discipline.DisciplineClass.DisciplineType == DisciplineType.RelayXxl, x => x.Include(i => i.RegistrationParticipants!).ThenInclude((RegistrationParticipant i) => i.Participant));
+            var currentRegistrations = await _userEntityRepository.GetRegistrationsAsync(x => x.Discipline.DisciplineClass.DisciplineType == DisciplineType.Relay || x.Discipline.DisciplineClass.DisciplineType == DisciplineType.RelayXxl, x => x.Include(i => i.Discipline).Include(i => i.RegistrationParticipants!).ThenInclude((RegistrationParticipant i) => i.Participant));
             var registrationArray = currentRegistrations.ToArray();
             // Only relay and XXL relay registrations were loaded, so a missing ID here also covers
             // an existing registration in a non-relay discipline.
@@ -187,10 +187,9 @@ namespace PritaRel.Application.Services.RelayService
 
             // A label counts as used only among relay registrations with the same discipline
             // class, category class and phase class whose last member by order belongs to the same
-            // club abbreviation as this registration's last member. Both sides dereference the
-            // last member's Participant, so a registration with no members here or in any compared
-            // registration makes this throw.
-            Registration[] usedRegistrations = registrationArray.Where((Registration x) => x.Discipline.DisciplineClassId == registration.Discipline.DisciplineClassId && x.Discipline.CategoryClassId == registration.Discipline.CategoryClassId && x.Discipline.PhaseClassId == registration.Discipline.PhaseClassId && x.RegistrationParticipants!.GetLastByOrder().Participant!.ClubAbbreviation == registration.RegistrationParticipants!.GetLastByOrder().Participant!.ClubAbbreviation).ToArray();
+            // club abbreviation as this registration's last member. Registrations with no members,
+            // here or in the compared set, are not matched and so take no label.
+            Registration[] usedRegistrations = registrationArray.Where((Registration x) => x.Discipline.DisciplineClassId == registration.Discipline.DisciplineClassId && x.Discipline.CategoryClassId == registration.Discipline.CategoryClassId && x.Discipline.PhaseClassId == registration.Discipline.PhaseClassId && x.RegistrationParticipants!.Any() && registration.RegistrationParticipants!.Any() && x.RegistrationParticipants!.GetLastByOrder().Participant!.ClubAbbreviation == registration.RegistrationParticipants!.GetLastByOrder().Participant!.ClubAbbreviation).ToArray();
             // Labels come back in the order of GlobalConstants.RelayTeamLabels, minus those
             // already taken; this registration's own current label is among the taken ones, so it
             // is not offered back.
