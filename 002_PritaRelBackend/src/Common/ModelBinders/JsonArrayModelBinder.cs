@@ -46,8 +46,8 @@ namespace PritaRel.Backend.Common.ModelBinders
 
         private bool IsJsonArray(string value)
         {
-            // Matches only arrays of unquoted letters and digits, e.g. [1,2,3].
-            bool result = Regex.IsMatch(value, @"^\[([A-Za-z0-9]*,?)*\]$");
+            // Matches any value enclosed in square brackets, e.g. [1, 2, 3] or [{"id":1}].
+            bool result = Regex.IsMatch(value, @"^\s*\[[\s\S]*\]\s*$");
 
             return result;
         }
