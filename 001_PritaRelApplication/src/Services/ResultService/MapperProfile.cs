@@ -34,21 +34,25 @@ namespace PritaRel.Application.Services.ResultService
                 {
                     // Athlete details come from the participant with the highest order, so for a
                     // relay they describe the last member rather than the whole team. An empty
-                    // participant list fails here.
+                    // participant list leaves them unset.
                     Participant participant = source.Registration.RegistrationParticipants
-                        .GetLastByOrder()
+                        .OrderBy(x => x.Order)
+                        .LastOrDefault()?
                         .Participant;
 
-                    destination.Bib = participant.Bib;
-                    destination.FirstName = participant.FirstName;
-                    destination.LastName = participant.LastName;
-                    destination.ClubAbbreviation = participant.ClubAbbreviation;
-                    destination.ClubTitle = participant.ClubTitle;
-                    destination.BirthDate = participant.BirthDate;
-                    destination.Ean = participant.Ean;
-                    destination.IsHost = participant.IsHost;
-                    destination.Foreigner = participant.Foreigner;
-                    destination.IsRegistered = participant.ExternalDatabaseId.HasValue;
+                    if (participant != null)
+                    {
+                        destination.Bib = participant.Bib;
+                        destination.FirstName = participant.FirstName;
+                        destination.LastName = participant.LastName;
+                        destination.ClubAbbreviation = participant.ClubAbbreviation;
+                        destination.ClubTitle = participant.ClubTitle;
+                        destination.BirthDate = participant.BirthDate;
+                        destination.Ean = participant.Ean;
+                        destination.IsHost = participant.IsHost;
+                        destination.Foreigner = participant.Foreigner;
+                        destination.IsRegistered = participant.ExternalDatabaseId.HasValue;
+                    }
                     destination.SeasonalBest = source.Registration.SeasonBest;
                     destination.PersonalBest = source.Registration.PersonalBest;
                     // The member sequence is deferred, so each enumeration maps the participants
