@@ -1,5 +1,5 @@
 // Working replacement for the federation results web service that RemoteDataService calls
-// (001_PritaRelApplication/src/WebServices/RemoteDataService.cs): the data it holds in memory, loaded from
+// (PritaRel.Application/src/WebServices/RemoteDataService.cs): the data it holds in memory, loaded from
 // the data file and changed by what is posted to it. Callers lock the store around each use.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Working replacement for the federation results web service that RemoteDataService calls
-// (001_PritaRelApplication/src/WebServices/RemoteDataService.cs): the shapes it serves and receives.
+// (PritaRel.Application/src/WebServices/RemoteDataService.cs): the shapes it serves and receives.
 // They mirror PritaRel.Domain.Models (RemoteData.cs, RaceImport.cs) and PritaRel.Application.WebServices.Models;
 // names are written camelCase and read in any case.
 using System;

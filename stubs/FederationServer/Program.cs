@@ -1,5 +1,5 @@
 // Working replacement for the federation results web service that RemoteDataService calls
-// (001_PritaRelApplication/src/WebServices/RemoteDataService.cs); the real hosts can't be reached from here.
+// (PritaRel.Application/src/WebServices/RemoteDataService.cs); the real hosts can't be reached from here.
 // A small Kestrel program on 127.0.0.1 serving every route RemoteDataService calls at the root of its address,
 // holding its data in memory, loaded from a JSON file named at its start and from what is posted to it.
 // The program finds it through the setting Application:OverrideApiBaseUrl = http://127.0.0.1:PORT/.
