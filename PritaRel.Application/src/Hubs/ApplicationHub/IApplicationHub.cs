@@ -1,31 +1,23 @@
+using System.Threading.Tasks;
 using PritaRel.Application.Events;
-using PritaRel.Domain.Entities.User;
-using System.Collections.Generic;
 
 namespace PritaRel.Application.Hubs.ApplicationHub
 {
     /// <summary>
-    /// Sent to other clients so they can remove the registrations from the source disciplines and
-    /// show them under the target.
+    /// Messages the server sends to connected clients. Progress calls are meant to come between
+    /// BeginProgress and EndProgress.
     /// </summary>
-    public class RegistrationsMovedPayload
+    public interface IApplicationHub
     {
-        public IEnumerable<int> RegistrationIds { get; set; }
+        Task BeginProgress();
 
-        public IEnumerable<int> SourceDisciplineIds { get; set; }
+        Task Progress(ProgressPayload payload);
 
-        public int TargetDisciplineId { get; set; }
-    }
-    
-    /// <summary>
-    /// Same shape as the move payload; copied registrations stay in their source disciplines.
-    /// </summary>
-    public class RegistrationsCopiedPayload
-    {
-        public IEnumerable<int> RegistrationIds { get; set; }
+        Task EndProgress();
+        
+        Task RegistrationsMoved(RegistrationsMovedPayload payload);
 
-        public IEnumerable<int> SourceDisciplineIds { get; set; }
-
-        public int TargetDisciplineId { get; set; }
+        Task RegistrationsCopied(RegistrationsCopiedPayload payload);
+        Task DisciplineTypeChanged(DisciplineTypeChangedNotification payload);
     }
 }
