@@ -94,17 +94,17 @@ namespace PritaRel.Application.Services.StatisticalService
             var result = new List<IEnumerable<Discipline>>();
             foreach (var group in source)
             {
-                var enumerable = group as Discipline[] ?? group.ToArray();
-                if (enumerable.Any(x => x.PhaseClassId == GlobalConstants.PhaseClassFinalId))
+                var groupDisciplines = group as Discipline[] ?? group.ToArray();
+                if (groupDisciplines.Any(x => x.PhaseClassId == GlobalConstants.PhaseClassFinalId))
                 {
-                    var desiredElement = enumerable.Where(x =>
+                    var desiredElement = groupDisciplines.Where(x =>
                         x.PhaseClassId == GlobalConstants.PhaseClassFinalId
                     ).OrderBy(x => x.PhaseOrder).First();
                     result.Add(new[] { desiredElement });
                 }
                 else
                 {
-                    result.Add(enumerable);
+                    result.Add(groupDisciplines);
                 }
             }
 
@@ -120,22 +120,22 @@ namespace PritaRel.Application.Services.StatisticalService
         {
             foreach (var collection in source)
             {
-                var enumerable1 = collection as Result[] ?? collection.ToArray();
+                var groupResults = collection as Result[] ?? collection.ToArray();
                 // The phase of the first result stands for the whole group, since FilterFinalPhase
                 // leaves a final either alone or absent. An empty group is skipped here because it
                 // has no first element.
-                if (!enumerable1.Any() || enumerable1.First().Registration.Discipline.PhaseClassId ==
+                if (!groupResults.Any() || groupResults.First().Registration.Discipline.PhaseClassId ==
                     GlobalConstants.PhaseClassFinalId)
                 {
                     continue;
                 }
 
-                var disciplineType = enumerable1.First().Registration.Discipline.DisciplineClass.DisciplineType;
+                var disciplineType = groupResults.First().Registration.Discipline.DisciplineClass.DisciplineType;
 
                 if (disciplineType == DisciplineType.Run || DisciplineClass.IsDisciplineTypeRelay(disciplineType))
                 {
                     // беговые дисциплины и смешанные эстафеты
-                    ResultsProcessing.FindOrderRun(enumerable1, true).ForEach(x =>
+                    ResultsProcessing.FindOrderRun(groupResults, true).ForEach(x =>
                     {
                         x.Result.Order = x.Order;
                         x.Result.OrderHelp = x.OrderHelp;
@@ -145,7 +145,7 @@ namespace PritaRel.Application.Services.StatisticalService
                 else
                 {
                     // технические дисциплины
-                    ResultsProcessing.FindOrderTechnical(enumerable1, true).ForEach(x =>
+                    ResultsProcessing.FindOrderTechnical(groupResults, true).ForEach(x =>
                     {
                         x.Result.Order = x.Order;
                         x.Result.OrderHelp = x.OrderHelp;
@@ -323,19 +323,19 @@ namespace PritaRel.Application.Services.StatisticalService
                 .Select(results => results.Where(x => x.Order <= 3))
                 .Where(results => results.Any());
 
-            var vinners = orders.Select(results =>
+            var winners = orders.Select(results =>
             {
-                var enumerable = results as Result[] ?? results.ToArray();
+                var resultArray = results as Result[] ?? results.ToArray();
                 var result = new DisciplineVinnersDto
                 {
-                    DisciplineTitle = enumerable.First().Registration.Discipline.DisciplineClass.Description + ", " +
-                        enumerable.First().Registration.Discipline.CategoryClass.Description,
+                    DisciplineTitle = resultArray.First().Registration.Discipline.DisciplineClass.Description + ", " +
+                        resultArray.First().Registration.Discipline.CategoryClass.Description,
                     Results = _mapper.Map<IEnumerable<ResultDto>>(results)
                 };
                 return result;
             });
 
-            return vinners.ToArray();
+            return winners.ToArray();
         }
     }
 }
