@@ -231,13 +231,11 @@ namespace PritaRel.Application.Services.StatisticalService
 
         private ParticipantsCount MakeParticipantsCount(Participant[] participants)
         {
-            var result = new ParticipantsCount
+            return new ParticipantsCount
             {
                 Males = participants.Count(x => x.Sex == Sex.Male),
                 Females = participants.Count(x => x.Sex == Sex.Female)
             };
-
-            return result;
         }
 
 
@@ -251,25 +249,21 @@ namespace PritaRel.Application.Services.StatisticalService
                 .Where(a => a.Result.ResultType != ResultType.DidNotStart)
                 .ToArray();
 
-            var result = new ParticipantsCount
+            return new ParticipantsCount
             {
                 Males = registrations.Count(x => x.RegistrationParticipants.GetLastByOrder().Participant.Sex == Sex.Male),
                 Females = registrations.Count(x => x.RegistrationParticipants.GetLastByOrder().Participant.Sex == Sex.Female)
             };
-
-            return result;
         }
 
         private DisciplinesCount MakeDisciplinesCount(Discipline[] disciplines)
         {
-            var result = new DisciplinesCount
+            return new DisciplinesCount
             {
                 Males = disciplines.Count(x => x.CategoryClass.Sex == Sex.Male),
                 Females = disciplines.Count(x => x.CategoryClass.Sex == Sex.Female),
                 Mixed = disciplines.Count(x => x.CategoryClass.Sex == Sex.Unknown)
             };
-
-            return result;
         }
 
         private IEnumerable<CountByCategory> MakeParticipantsByCategoryCount(Participant[] participants)
@@ -278,7 +272,7 @@ namespace PritaRel.Application.Services.StatisticalService
                 .SelectMany(x => x.RegistrationParticipants)
                 .Where(x => !x.Registration.Discipline.ChildDisciplines.Any() || !x.Registration.Discipline.DisciplineClass.IsCombinedEvent()), x => x.ParticipantId);
 
-            var countParticipantsByCategories = registrationsParticipants
+            return registrationsParticipants
                 .GroupBy(x => x.Registration.Discipline.CategoryClass)
                 .OrderBy(x => x.Key.Id)
                 .ToArray()
@@ -288,8 +282,6 @@ namespace PritaRel.Application.Services.StatisticalService
                     CategoryId = group.Key.Id,
                     Count = group.Count()
                 });
-
-            return countParticipantsByCategories;
         }
 
         private IEnumerable<CountByCategory> MakeStartsByCategoryCount(Discipline[] disciplines)
@@ -300,7 +292,7 @@ namespace PritaRel.Application.Services.StatisticalService
                 .Where(a => a.Result.ResultType != ResultType.DidNotStart)
                 .ToArray();
 
-            var countParticipantsByCategories = registrations
+            return registrations
                 .GroupBy(x => x.Discipline.CategoryClass)
                 .OrderBy(x => x.Key.Id)
                 .ToArray()
@@ -310,8 +302,6 @@ namespace PritaRel.Application.Services.StatisticalService
                     CategoryId = group.Key.Id,
                     Count = group.Count()
                 });
-
-            return countParticipantsByCategories;
         }
 
 
@@ -326,13 +316,12 @@ namespace PritaRel.Application.Services.StatisticalService
             var winners = orders.Select(results =>
             {
                 var resultArray = results as Result[] ?? results.ToArray();
-                var result = new DisciplineVinnersDto
+                return new DisciplineVinnersDto
                 {
                     DisciplineTitle = resultArray.First().Registration.Discipline.DisciplineClass.Description + ", " +
                         resultArray.First().Registration.Discipline.CategoryClass.Description,
                     Results = _mapper.Map<IEnumerable<ResultDto>>(results)
                 };
-                return result;
             });
 
             return winners.ToArray();
