@@ -114,40 +114,40 @@ namespace PritaRel.Application.Services.QualificationService
                 .Where(x => x.BestResult.HasValue && x.ResultType == ResultType.Ok && !x.Registration.OutOfCompetition)
                 .ToArray();
 
-            var beens = AssignTechnicalBigQ(results, performance);
-            OrderedResult[] ors;
+            var standardQualifiedCount = AssignTechnicalBigQ(results, performance);
+            OrderedResult[] orderedResults;
 
             if (isPoleVault)
             {
                 // Only results without a "Q" are ranked, so the performance qualifiers take no
                 // places in the trial order.
-                ors = ResultsProcessing.FindOrderByTrialsPoleVault(
+                orderedResults = ResultsProcessing.FindOrderByTrialsPoleVault(
                     results.Where(x => QualifyValueObject.IsNullOrEmpty(x.Qualify)).ToArray()
                 );
             }
             else
             {
-                ors = ResultsProcessing.FindOrderByTrialsTechnical(
+                orderedResults = ResultsProcessing.FindOrderByTrialsTechnical(
                     results.Where(x => QualifyValueObject.IsNullOrEmpty(x.Qualify)).ToArray()
                 );
             }
 
             // Places left for "q" are the maximum minus the "Q" count, held at zero or above; e.g.
             // maximum 12 with 14 reaching the standard leaves 0.
-            AssignTechnicalSmallQ(ors, (maximumAthletes - beens).Clamp(0, maximumAthletes));
+            AssignTechnicalSmallQ(orderedResults, (maximumAthletes - standardQualifiedCount).Clamp(0, maximumAthletes));
         }
 
         int AssignTechnicalBigQ(ClassicResult[] results, decimal performance)
         {
-            int beens = 0;
+            int standardQualifiedCount = 0;
 
             foreach (var result in results.Where(x => x.BestResult >= performance))
             {
                 result.Qualify = new QualifyValueObject("Q");
-                beens++;
+                standardQualifiedCount++;
             }
 
-            return beens;
+            return standardQualifiedCount;
         }
 
         int AssignTechnicalSmallQ(OrderedResult[] orderedResults,  int max)
@@ -157,27 +157,27 @@ namespace PritaRel.Application.Services.QualificationService
                            group o by o.Order
                            into g
                            select g).ToArray();
-            int firsts = 0;
+            int qualifiedCount = 0;
 
-            foreach (var oresults in grouped)
+            foreach (var tiedResults in grouped)
             {
-                if (firsts >= max)
+                if (qualifiedCount >= max)
                 {
                     break;
                 }
                 // A whole tied group is marked, so the count of "q" can pass max; the loop stops
                 // only after the group that reaches it.
-                oresults.ForEach(x => x.Result.Qualify = new QualifyValueObject("q"));
+                tiedResults.ForEach(x => x.Result.Qualify = new QualifyValueObject("q"));
 
-                firsts += oresults.Count();
+                qualifiedCount += tiedResults.Count();
 
-                if (firsts >= max)
+                if (qualifiedCount >= max)
                 {
                     break;
                 }
             }
 
-            return firsts;
+            return qualifiedCount;
         }
 
         void AssignQualificationRun(int order,  QualificationDefinition[] definitions, ClassicResult[] results)
@@ -193,11 +193,11 @@ namespace PritaRel.Application.Services.QualificationService
 
             foreach (var group in results.GroupBy(x => x.Registration.DisciplineId))
             {
-                var rgroup = ResultsProcessing.FindOrderRun(group.ToArray(), true);
+                var orderedHeat = ResultsProcessing.FindOrderRun(group.ToArray(), true);
 
                 // Places up to order within each heat get a big mark, "QA" when several
                 // definitions exist so it belongs to the first phase.
-                countQ += AssignRunBigQ(rgroup, order, definitions.Length > 1);
+                countQ += AssignRunBigQ(orderedHeat, order, definitions.Length > 1);
             }
 
             // Heat-place qualifiers use up the maximums starting from the first definition.
@@ -209,9 +209,9 @@ namespace PritaRel.Application.Services.QualificationService
             {
                 // Takes the first slot that still has room, so later definitions only receive
                 // places after earlier ones are filled.
-                var i = maximums.FirstOrDefault(x => x > 0);
+                var maximum = maximums.FirstOrDefault(x => x > 0);
 
-                if (i == 0)
+                if (maximum == 0)
                 {
                     break;
                 }
@@ -219,14 +219,14 @@ namespace PritaRel.Application.Services.QualificationService
                 // position of the definition being looped over, and is left out when only one
                 // definition exists.
                 string phase = definitions.Length > 1 ? IndexToPhaseAlpha(Array.FindIndex(maximums, x => x > 0)) : null;
-                countQ = AssignRunSmallQ(absOrderedResults, i, phase);
+                countQ = AssignRunSmallQ(absOrderedResults, maximum, phase);
                 UpdateMaximums(countQ, maximums);
             }
         }
 
         void UpdateMaximums(int countQ, int[] maximums)
         {
-            int i = 0, amissing = countQ;
+            int i = 0, surplus = countQ;
 
             for (; i < maximums.Length; i++)
             {
@@ -234,15 +234,15 @@ namespace PritaRel.Application.Services.QualificationService
                 {
                     // The remaining surplus carries into the next nonzero slot; e.g. maximums
                     // {2,3} with countQ 4 gives 2-4=-2, slot 0 becomes 0, then 3-2=1 leaves {0,1}.
-                    amissing = maximums[i] - amissing;
-                    maximums[i] = amissing >= 0 ? amissing : 0;
+                    surplus = maximums[i] - surplus;
+                    maximums[i] = surplus >= 0 ? surplus : 0;
 
-                    if (amissing >= 0)
+                    if (surplus >= 0)
                     {
                         break;
                     }
 
-                    amissing = Math.Abs(amissing);
+                    surplus = Math.Abs(surplus);
                 }
             }
         }
@@ -280,13 +280,13 @@ namespace PritaRel.Application.Services.QualificationService
                            select g).ToArray();
             int count = 0;
 
-            foreach (var oresults in grouped)
+            foreach (var tiedResults in grouped)
             {
                 // Athletes tied on the same place are always marked together, so the total can
                 // pass max when a tie straddles the cut.
-                oresults.ForEach(x => x.Result.Qualify = new QualifyValueObject("q" + phase));
+                tiedResults.ForEach(x => x.Result.Qualify = new QualifyValueObject("q" + phase));
 
-                count += oresults.Count();
+                count += tiedResults.Count();
 
                 if(count >= max)
                 {
@@ -297,7 +297,7 @@ namespace PritaRel.Application.Services.QualificationService
                     {
                         break;
                     }
-                    oresults.ForEach(x => x.Result.Qualify = new QualifyValueObject(x.Result.Qualify, true));
+                    tiedResults.ForEach(x => x.Result.Qualify = new QualifyValueObject(x.Result.Qualify, true));
                     break;
                 }
             }
@@ -339,8 +339,8 @@ namespace PritaRel.Application.Services.QualificationService
                 {
                     var qualificationDefinition = definitions[group.Key];
 
-                    var rs = group.Value.ToArray();
-                    await _registrationService.CopyRegistrationsToDisciplineAsync(rs.Select(x => x.Id), qualificationDefinition.AdvanceDisciplineId);
+                    var phaseRegistrations = group.Value.ToArray();
+                    await _registrationService.CopyRegistrationsToDisciplineAsync(phaseRegistrations.Select(x => x.Id), qualificationDefinition.AdvanceDisciplineId);
                 }
             }
         }
