@@ -288,12 +288,12 @@ namespace PritaRel.Application.Services.TrialService
         {
             if (result.Registration.Discipline.DisciplineClass.DisciplineType == DisciplineType.LongJump)
             {
-                TrialDto test = FindBestTrial(result);
+                TrialDto bestTrial = FindBestTrial(result);
                 // new decimal(PoleVaultTrialsCount, 0, 0, false, 1) is 20 with scale 1, i.e. 2.0,
                 // so this branch runs only when the best jump's wind is above 2.0 m/s. The value
                 // is tied to the pole vault slot count, so changing that count also moves this
                 // threshold.
-                if (test != null && test.Wind.HasValue && test.Wind.Value > new decimal(PoleVaultTrialsCount, 0, 0, false, 1))
+                if (bestTrial != null && bestTrial.Wind.HasValue && bestTrial.Wind.Value > new decimal(PoleVaultTrialsCount, 0, 0, false, 1))
                 {
                     // A trial with a null Wind is left out here, because the lifted comparison
                     // null <= 2.0 is false. All trials are considered, not just the first six.
@@ -410,21 +410,21 @@ namespace PritaRel.Application.Services.TrialService
 
             // Each TrialsOrder holds that result's marks in Number order. The orderers set Order
             // on these same objects.
-            var parser = discipline.Registrations.Select(x => new TrialsOrder(x.Result.Id, x.Result.Trials.OrderBy(t => t.Number).Select(t => t.Value).ToArray())).ToArray();
+            var trialsOrders = discipline.Registrations.Select(x => new TrialsOrder(x.Result.Id, x.Result.Trials.OrderBy(t => t.Number).Select(t => t.Value).ToArray())).ToArray();
 
-            _logger.LogDebug($"Selected {parser.Length} trialOrders.");
+            _logger.LogDebug($"Selected {trialsOrders.Length} trialOrders.");
 
             if (discipline.DisciplineClass.DisciplineType == DisciplineType.LongJump || discipline.DisciplineClass.DisciplineType == DisciplineType.Throws)
             {
                 _logger.LogDebug("Determining TechnicalTrialsOrder order...");
-                var orderer = new TechnicalTrialsOrder(parser);
+                var orderer = new TechnicalTrialsOrder(trialsOrders);
                 orderer.DetermineOrder();
             }
             else if (discipline.DisciplineClass.DisciplineType == DisciplineType.PoleVault)
             {
                 _logger.LogDebug("Determining PoleVaultTrialsOrder order...");
 
-                var orderer = new PoleVaultTrialsOrder(parser);
+                var orderer = new PoleVaultTrialsOrder(trialsOrders);
                 orderer.DetermineOrder();
             }
 
@@ -432,7 +432,7 @@ namespace PritaRel.Application.Services.TrialService
 
             // Select is lazy, so Order is read when the caller enumerates, after DetermineOrder
             // has run. Other discipline types keep their initial Order.
-            var result = parser.Select(x => new Tuple<int, int>(x.ResultId, x.Order));
+            var result = trialsOrders.Select(x => new Tuple<int, int>(x.ResultId, x.Order));
 
             _logger.LogDebug("End of DetermineTrialsOrderAsync");
             return result;
@@ -452,13 +452,13 @@ namespace PritaRel.Application.Services.TrialService
 
             _logger.LogDebug($"Got discipline {discipline.Id}.");
 
-            foreach (Registration d in discipline.Registrations)
+            foreach (Registration registration in discipline.Registrations)
             {
-                foreach (Trial r in d.Result.Trials)
+                foreach (Trial trial in registration.Result.Trials)
                 {
                     // Every trial in the discipline is rewritten, so at most one is current
                     // afterwards. An unknown resultId or number clears them all.
-                    r.IsCurrent = r.Result.Id == resultId && r.Number == number;
+                    trial.IsCurrent = trial.Result.Id == resultId && trial.Number == number;
                 }
             }
 
