@@ -680,8 +680,7 @@ namespace PritaRel.Application.Services.ResultService
                 //determine valid best trial
                 if (isPoleVault)
                 {
-                    var bestResult = await this._trialService.FindBestPoleVaultTrialAsync(result, heights);
-                    result.BestResult = bestResult;
+                    result.BestResult = await this._trialService.FindBestPoleVaultTrialAsync(result, heights);
                 }
                 else
                 {

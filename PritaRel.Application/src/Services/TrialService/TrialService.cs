@@ -131,7 +131,7 @@ namespace PritaRel.Application.Services.TrialService
             // country becomes "".
             string country = registration.RegistrationParticipants.OrderBy(a => a.Order).Select(a => a.Participant?.Country).FirstOrDefault() ?? "";
 
-            TrialsDto trialsDto = new TrialsDto()
+            return new TrialsDto()
             {
                 ResultId = registration.Result.Id,
                 BestResult = ResultConverter.ConvertFrom(registration.Result.BestResult ?? 0, registration.Discipline.DisciplineClass, registration.Result.WithCamera),
@@ -149,8 +149,6 @@ namespace PritaRel.Application.Services.TrialService
                 Winds = trialsArray.OrderBy(x => x.Number).Select(x => x.Wind),
                 Country = country
             };
-
-            return trialsDto;
         }
 
         public async Task UpdateTrialsAsync(TrialsUpdateDto trials)

@@ -23,9 +23,7 @@ namespace PritaRel.Application.Services.ResultService.TotalScore
             }
 
             // Null scores are skipped by the nullable Sum.
-            var totalScore = groupResults.Sum(x => x.Score);
-
-            registration.Result.BestResult = totalScore;
+            registration.Result.BestResult = groupResults.Sum(x => x.Score);
         }
     }
 }
