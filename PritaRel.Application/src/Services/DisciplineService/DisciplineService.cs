@@ -194,7 +194,7 @@ namespace PritaRel.Application.Services.DisciplineService
             // The mask depends on the configured camera. For CameraType.None the class's
             // MaskWithoutCamera is used, otherwise its Mask.
             var result = disciplines.Select(
-                discipline => (DisciplineDto)_mapper.Map<Discipline, DisciplineDto>(discipline, opt => opt.AfterMap((source, destination) => { destination.Mask = applicationSettings.CameraType == CameraType.None ? source.DisciplineClass.MaskWithoutCamera : source.DisciplineClass.Mask; }))).ToArray();
+                discipline => _mapper.Map<Discipline, DisciplineDto>(discipline, opt => opt.AfterMap((source, destination) => { destination.Mask = applicationSettings.CameraType == CameraType.None ? source.DisciplineClass.MaskWithoutCamera : source.DisciplineClass.Mask; }))).ToArray();
 
             var activeRace = await _activeRaceService.GetActiveRaceAsync();
             var hurdles = (await _userEntityRepository.GetAllAsync<Hurdle>()).ToList();

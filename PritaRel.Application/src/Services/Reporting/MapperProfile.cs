@@ -76,8 +76,8 @@ namespace PritaRel.Application.Services.Reporting
                 .ForMember(x => x.Team, opt => opt.MapFrom(x => x.Registration.Team))
                 .ForMember(x => x.OutOfCompetition, opt => opt.MapFrom(x => x.Registration.OutOfCompetition))
                 .ForMember(x => x.DQRule, opt => opt.MapFrom(x => x.DQRule))
-                .ForMember(x => x.BestResult, opt => opt.MapFrom(result => result.BestResult != null ? ResultConverter.ConvertFrom(result.BestResult.Value, result.Registration.Discipline.DisciplineClass, result.WithCamera) : (string)null))
-                .ForMember(x => x.NetResult, opt => opt.MapFrom(result => result.NetResult != null ? ResultConverter.ConvertFrom(result.NetResult.Value, result.Registration.Discipline.DisciplineClass, result.WithCamera) : (string)null))
+                .ForMember(x => x.BestResult, opt => opt.MapFrom(result => result.BestResult != null ? ResultConverter.ConvertFrom(result.BestResult.Value, result.Registration.Discipline.DisciplineClass, result.WithCamera) : null))
+                .ForMember(x => x.NetResult, opt => opt.MapFrom(result => result.NetResult != null ? ResultConverter.ConvertFrom(result.NetResult.Value, result.Registration.Discipline.DisciplineClass, result.WithCamera) : null))
                 .ForMember(x => x.RelayTeamLabel, opt => opt.MapFrom(x => x.Registration.RelayTeamLabel))
                 .ForMember(x => x.DisciplineClassId, opt => opt.MapFrom(x => x.Registration.Discipline.DisciplineClassId))
                 .ForMember(x => x.DisciplineStart, opt => opt.MapFrom(x => x.Registration.Discipline.Start))
@@ -175,7 +175,7 @@ namespace PritaRel.Application.Services.Reporting
                 .ForMember(x => x.CategoryClassDescription, opt => opt.MapFrom(x => x.Discipline.CategoryClass.Description))
                 .ForMember(x => x.DisciplineStart, opt => opt.MapFrom(x => x.Discipline.Start))
                 .ForMember(x => x.Order, opt => opt.MapFrom(x => x.Result.Order))
-                .ForMember(x => x.BestResult, opt => opt.MapFrom(registration => registration.Result.BestResult != null ? ResultConverter.ConvertFrom(registration.Result.BestResult.Value, registration.Discipline.DisciplineClass, registration.Result.WithCamera) : (string)null))
+                .ForMember(x => x.BestResult, opt => opt.MapFrom(registration => registration.Result.BestResult != null ? ResultConverter.ConvertFrom(registration.Result.BestResult.Value, registration.Discipline.DisciplineClass, registration.Result.WithCamera) : null))
                 .AfterMap((source, destination, context) =>
                 {
                     // Diplomas take the athlete from the participant GetLastByOrder returns, which
