@@ -732,7 +732,7 @@ namespace PritaRel.Application.Services.DisciplineService
             var heightsArray = heights as decimal[] ?? heights.ToArray();
 
             // At least 20 heights are required, and only the first 20 are stored.
-            if (heightsArray.Length < 20)
+            if (heightsArray.Length < GlobalConstants.PoleVaultDisciplineTrialsCount)
             {
                 throw new DomainException("Invalid pole vault heights count!");
             }

@@ -760,7 +760,7 @@ namespace PritaRel.Application.Services.ImportDataService
 						Start = new DateTime(DateTime.MinValue.Year, DateTime.MinValue.Month, DateTime.MinValue.Day, 8, 0, 00),
 						DisciplineClassId = cupDisciplineClassId,
 						CategoryClassId = categoryClassId,
-						PhaseClassId = 0
+						PhaseClassId = GlobalConstants.DefaultPhaseClassId
 					};
 					// The discipline service saves the new discipline at once.
 					cupDisciplines.Add(await _disciplineService.CreateDisciplineAsync(createDisciplineInput));

@@ -274,7 +274,7 @@ namespace PritaRel.Application.Services.TrialService
             if (result.Registration.Discipline.DisciplineClass.DisciplineType == DisciplineType.Throws || result.Registration.Discipline.DisciplineClass.DisciplineType == DisciplineType.LongJump)
             {
                 // Only the first six attempts by Number are considered.
-                Trial[] trials = result.Trials.OrderBy(x => x.Number).Take(6).ToArray();
+                Trial[] trials = result.Trials.OrderBy(x => x.Number).Take(Domain.Common.GlobalConstants.TechnicalDisciplineTrialsCount).ToArray();
 
                 return _mapper.Map<TrialDto>(FindBestTrialFromArray(trials));
             }
