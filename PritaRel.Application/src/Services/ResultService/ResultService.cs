@@ -168,14 +168,14 @@ namespace PritaRel.Application.Services.ResultService
 
             // ToList materialises the DTOs once. The DTOs changed below are then the same
             // instances that get returned.
-            var results2 = results.Select(result => _mapper.Map<Result, ResultDto>(result)).ToList();
+            var resultDtos = results.Select(result => _mapper.Map<Result, ResultDto>(result)).ToList();
 
             // Pairs each entity with its DTO by Id, so the regular-trial values come from the
             // entity the DTO was mapped from.
-            results.Join(results2, x => x.Id, x => x.Id, (result, dto) => new Tuple<Result, ResultDto>(result, dto))
+            results.Join(resultDtos, x => x.Id, x => x.Id, (result, dto) => new Tuple<Result, ResultDto>(result, dto))
                 .ForEach(x => UpdateRegularTrial(x.Item1, x.Item2));
 
-            return DetermineOrderHelpEquality(results2);
+            return DetermineOrderHelpEquality(resultDtos);
         }
 
         public async Task<ResultDto> GetResultByRegistrationIdAsync(int registrationId)
