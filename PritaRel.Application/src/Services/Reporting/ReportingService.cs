@@ -69,7 +69,7 @@ namespace PritaRel.Application.Services.Reporting
         
         public async Task<IEnumerable<ReportRegistrationDto>> GetRegistrationsClubsAsync(int[] clubIds)
         {
-            var clubs = await _userEntityRepository.GetClubAbbreviationsAsync(clubIds);
+            var clubAbbreviations = await _userEntityRepository.GetClubAbbreviationsAsync(clubIds);
 
             // Club filtering happens in memory after loading all registrations; a registration
             // belongs to the club of its first participant by order, so relay teams are matched
@@ -82,7 +82,7 @@ namespace PritaRel.Application.Services.Reporting
                     .Include(i => i.Discipline.PhaseClass)
                     .Include(i => i.RegistrationParticipants)
                     .ThenInclude(i => i.Participant)
-                    )).Where(x => clubs.Contains(x.RegistrationParticipants.GetFirstByOrder().Participant.ClubAbbreviation))
+                    )).Where(x => clubAbbreviations.Contains(x.RegistrationParticipants.GetFirstByOrder().Participant.ClubAbbreviation))
                 : await _userEntityRepository.GetRegistrationsAsync(x => x
                     .Include(i => i.Discipline)
                     .Include(i => i.Discipline.CategoryClass)
@@ -98,10 +98,10 @@ namespace PritaRel.Application.Services.Reporting
             return registrations.SelectMany(registration =>
             {
                 var result = new List<ReportRegistrationDto>();
-                foreach (var x in registration.RegistrationParticipants)
+                foreach (var registrationParticipant in registration.RegistrationParticipants)
                 {
                     var dto = _mapper.Map<ReportRegistrationDto>(registration);
-                    _mapper.Map(x.Participant, dto);
+                    _mapper.Map(registrationParticipant.Participant, dto);
                     result.Add(dto);
                 }
 
@@ -135,13 +135,13 @@ namespace PritaRel.Application.Services.Reporting
             results = results.GroupBy(x => new {x.Registration.Discipline.DisciplineClass, x.Registration.Discipline.CategoryClass})
                 .Select(group =>
                 {
-                    IEnumerable<Result> r;
+                    IEnumerable<Result> orderedResults;
                     // Non-technical disciplines rank by result type first, so valid results come
                     // before the other statuses, then by best result ascending, with the internal
                     // order breaking ties.
                     if (!group.Key.DisciplineClass.DisciplineType.IsTechnicalType())
                     {
-                        r = group.OrderBy(x=>x.ResultType)
+                        orderedResults = group.OrderBy(x=>x.ResultType)
                             .ThenBy(x=>x.BestResult)
                             .ThenBy(x=>x.OrderInternal);
                     }
@@ -150,10 +150,10 @@ namespace PritaRel.Application.Services.Reporting
                         // Technical disciplines are ranked by their trial series rather than a
                         // single best value; only the Result objects are kept from the sorted
                         // pairs.
-                        r = ResultsProcessing.SortAllTechnicalResultsByTrials(group.ToArray()).Select(a => a.Result);
+                        orderedResults = ResultsProcessing.SortAllTechnicalResultsByTrials(group.ToArray()).Select(a => a.Result);
                     }
 
-                    return new {group.Key, Results = r};
+                    return new {group.Key, Results = orderedResults};
                 })
                 .SelectMany(x => x.Results.AsEnumerable());
 
@@ -209,11 +209,11 @@ namespace PritaRel.Application.Services.Reporting
             // Reuses the array when the mapper already produced one, so the flags set below land
             // on the same instances that are returned; a lazy sequence would be rebuilt on each
             // enumeration and the flags would be lost.
-            var r = (results as ReportResultDto[]) ?? results.ToArray();
+            var resultArray = (results as ReportResultDto[]) ?? results.ToArray();
             
             // Groups are keyed by discipline and place, so equal places in different disciplines
             // never count as a tie.
-            r.GroupBy(x => new {x.DisciplineId, x.Order})
+            resultArray.GroupBy(x => new {x.DisciplineId, x.Order})
                 .ForEach(x =>
                 {
                     if (x.Count() > 1)
@@ -228,7 +228,7 @@ namespace PritaRel.Application.Services.Reporting
                     }
                 });
 
-            return r;
+            return resultArray;
         }
     }
 }
