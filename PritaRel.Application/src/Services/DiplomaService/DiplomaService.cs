@@ -140,8 +140,8 @@ namespace PritaRel.Application.Services.DiplomaService
 
 		private string GetResultUnits(Result result)
 		{
-			var discipline = result.Registration.Discipline.DisciplineClass;
-			var disciplineType = discipline.DisciplineType;
+			var disciplineClass = result.Registration.Discipline.DisciplineClass;
+			var disciplineType = disciplineClass.DisciplineType;
 
 			if (disciplineType.IsRunType() || disciplineType.IsRelayType())
 			{
@@ -151,7 +151,7 @@ namespace PritaRel.Application.Services.DiplomaService
 			{
 				// For SVK, technical results not using the ##.## mask are shown in centimetres;
 				// all other countries use metres.
-				if (localizationService.GetCurrentCountryCode() == "SVK" && !discipline.Mask.Equals("##.##"))
+				if (localizationService.GetCurrentCountryCode() == "SVK" && !disciplineClass.Mask.Equals("##.##"))
 					return "cm";
 
 				return "m";

@@ -57,8 +57,8 @@ namespace PritaRel.Application.Services.DiplomaSettingsService
 
             using (var stream = File.Create(Path.Combine(Paths.DiplomasDirectory, $"{name}.json")))
             {
-                var content2 = JsonConvert.SerializeObject(new DiplomaOptions(), Formatting.Indented);
-                var bytes = Encoding.UTF8.GetBytes(content2);
+                var optionsJson = JsonConvert.SerializeObject(new DiplomaOptions(), Formatting.Indented);
+                var bytes = Encoding.UTF8.GetBytes(optionsJson);
                 await stream.WriteAsync(bytes, 0, bytes.Length);
             }
 
