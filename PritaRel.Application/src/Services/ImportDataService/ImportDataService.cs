@@ -436,35 +436,35 @@ namespace PritaRel.Application.Services.ImportDataService
 				// The request sends one entry per discipline and category, carrying the EANs of
 				// the participants registered in it.
 				var response = await _remoteDataService.GetSeasonBestForDisciplines(race.ExternalDatabaseId.Value, disciplinesInput);
-				var aux = 0;
+				var progressIndex = 0;
 				var total = response.Sum((a) => a.Results.Count);
-				foreach (var rm in response)
+				foreach (var disciplineSeasonBests in response)
 				{
 					await Mediator.Publish(new ProgressNotification(new ProgressPayload()
 					{
-						Progress = MathUtils.Percent(aux++, total)
+						Progress = MathUtils.Percent(progressIndex++, total)
 					}));
 
 					// Registrations are matched to a response entry by DisciplineClassId only, so
 					// several categories of the same discipline all read from the same result set.
-					foreach (var registration in registrations.Where((r) => r.Discipline.DisciplineClassId == rm.DisciplineClassId))
+					foreach (var registration in registrations.Where((r) => r.Discipline.DisciplineClassId == disciplineSeasonBests.DisciplineClassId))
 					{
 						// There should be a control to prevent from multiple results. However, it was not the case...
 						var participant = registration.RegistrationParticipants.First().Participant;
-						if (rm.Results.ContainsKey(participant.Ean))
+						if (disciplineSeasonBests.Results.ContainsKey(participant.Ean))
 						{
 							// An empty value from the server leaves the stored personal best as it
 							// was.
-							if (!string.IsNullOrEmpty(rm.Results[participant.Ean].PersonalBest))
+							if (!string.IsNullOrEmpty(disciplineSeasonBests.Results[participant.Ean].PersonalBest))
 							{
-								registration.PersonalBest = rm.Results[participant.Ean].PersonalBest;
+								registration.PersonalBest = disciplineSeasonBests.Results[participant.Ean].PersonalBest;
 							}
 
 							// An empty value from the server leaves the stored season best as it
 							// was.
-							if (!string.IsNullOrEmpty(rm.Results[participant.Ean].SeasonBest))
+							if (!string.IsNullOrEmpty(disciplineSeasonBests.Results[participant.Ean].SeasonBest))
 							{
-								registration.SeasonBest = rm.Results[participant.Ean].SeasonBest;
+								registration.SeasonBest = disciplineSeasonBests.Results[participant.Ean].SeasonBest;
 							}
 						}
 					}
@@ -744,12 +744,12 @@ namespace PritaRel.Application.Services.ImportDataService
 			}
 
 			// Only disciplines of the selected cup's class are loaded, whatever the cup type.
-			var currentRadioCupDisciplines = (await _disciplineService.GetDisciplinesAsync((x) => x.DisciplineClassId == cupDisciplineClassId)).ToArray();
+			var currentCupDisciplines = (await _disciplineService.GetDisciplinesAsync((x) => x.DisciplineClassId == cupDisciplineClassId)).ToArray();
 			var cupDisciplines = new List<DisciplineDto>();
 			foreach (var categoryClassId in registrations.Select((x) => x.CategoryClassId).Distinct())
 			{
 				// Get any existing discipline by category we want to import.
-				var cupDiscipline = currentRadioCupDisciplines.FirstOrDefault((x) => x.CategoryClassId == categoryClassId);
+				var cupDiscipline = currentCupDisciplines.FirstOrDefault((x) => x.CategoryClassId == categoryClassId);
 				if (cupDiscipline is null)
 				{
 					// No discipline found, lets create new one.
@@ -805,7 +805,7 @@ namespace PritaRel.Application.Services.ImportDataService
 			if (hasRelayOrder)
 			{
 				// Index 1: Create tuple
-				var indexOneAux = registrations.Select((x) =>
+				var relayRegistrations = registrations.Select((x) =>
 				{
 					// This Select is deferred, so the relay order is parsed each time the result
 					// is enumerated.
@@ -817,14 +817,14 @@ namespace PritaRel.Application.Services.ImportDataService
 				});
 
 				// Index 2: Group by relay number.
-				var indexTwoAux = indexOneAux.GroupBy((x) => new
+				var relayGroups = relayRegistrations.GroupBy((x) => new
 				{
 					relayClubId = x.Registration.ClubId,
 					relayNumber = x.Relay.Number
 				});
 
 				// Index 3: Generate sorted registrants.
-				return indexTwoAux.Select((x) => new RegistrationImport()
+				return relayGroups.Select((x) => new RegistrationImport()
 				{
 					SeasonBest = x.First().Registration.SeasonBest,
 					PersonalBest = x.First().Registration.PersonalBest,
