@@ -23,9 +23,9 @@ namespace PritaRel.Application.Services.CertifiedDeviceService
 		/// </summary>
 		public async Task<IEnumerable<CertifiedDevice>> GetCameraCertifiedDevicesAsync()
 		{
-			var cameras = await _remoteDataService.GetCertifiedDevicesAsync();
+			var devices = await _remoteDataService.GetCertifiedDevicesAsync();
 			// ValidTo is compared to today's date, so a certificate expiring today still counts.
-			return cameras.Where(x => x.ValidTo >= DateTime.Now.Date && x.DeviceType == CertifiedDeviceType.Camera)
+			return devices.Where(x => x.ValidTo >= DateTime.Now.Date && x.DeviceType == CertifiedDeviceType.Camera)
 				.OrderBy(x => x.Owner);
 		}
 
@@ -34,8 +34,8 @@ namespace PritaRel.Application.Services.CertifiedDeviceService
 		/// </summary>
 		public async Task<IEnumerable<CertifiedDevice>> GetWindspeedCertifiedDevicesAsync()
 		{
-			var windspeedDevices = await _remoteDataService.GetCertifiedDevicesAsync();
-			return windspeedDevices.Where(x => x.ValidTo >= DateTime.Now.Date && x.DeviceType == CertifiedDeviceType.Windspeed)
+			var devices = await _remoteDataService.GetCertifiedDevicesAsync();
+			return devices.Where(x => x.ValidTo >= DateTime.Now.Date && x.DeviceType == CertifiedDeviceType.Windspeed)
 				.OrderBy(x => x.Owner);
 		}
 	}
