@@ -99,13 +99,13 @@ namespace PritaRel.Application.Services
                 var registrations = await _registrationDomainService.GetRegistrationsByDisciplineIdAsync(combinedEventDisciplineId);
                 // Only registration ids are passed on; the copy service reads the registrations
                 // itself.
-                var sourceRegistrations = registrations.Select(x => x.Id).ToArray();
+                var sourceRegistrationIds = registrations.Select(x => x.Id).ToArray();
 
                 // Targets come from the ChildDisciplines of the entity loaded at the start of the
                 // method. Every registration is copied to each of them.
                 foreach (var target in combinedEventDiscipline.ChildDisciplines)
                 {
-                    await _registrationService.CopyRegistrationsToDisciplineAsync(sourceRegistrations, target.Id);
+                    await _registrationService.CopyRegistrationsToDisciplineAsync(sourceRegistrationIds, target.Id);
                 }
             }
 

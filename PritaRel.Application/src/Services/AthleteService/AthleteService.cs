@@ -57,10 +57,10 @@ namespace PritaRel.Application.Services.AthleteService
         public async Task<IEnumerable<ClubDto>> GetUsedClubsAsync()
         {
             var participants = await _participantDomainService.GetParticipantsAsync();
-            var usedClubs = participants.Select(x => x.ClubAbbreviation);
+            var usedClubAbbreviations = participants.Select(x => x.ClubAbbreviation);
             // Only clubs whose abbreviation appears on at least one participant are returned.
             // Duplicate abbreviations do not matter because Contains is used.
-            var clubs = await _athleteDomainService.GetClubsAsync(x => usedClubs.Contains(x.Abbreviation!));
+            var clubs = await _athleteDomainService.GetClubsAsync(x => usedClubAbbreviations.Contains(x.Abbreviation!));
 
             return _mapper.Map<IEnumerable<ClubDto>>(clubs);
         }
