@@ -7,13 +7,13 @@ namespace PritaRel.Application.Services.Utils
 {
     class UtilsService : IUtilsService
     {
-        private IPhotoFinishTracker _photoFinishService;
+        private IPhotoFinishTracker _photoFinishTracker;
 
         public UtilsService(IPhotoFinishTracker photoFinishService)
         {
             // Fails at construction on a null tracker, so the clear call never runs against a
             // missing dependency.
-            _photoFinishService = photoFinishService ?? throw new System.ArgumentNullException(nameof(photoFinishService));
+            _photoFinishTracker = photoFinishService ?? throw new System.ArgumentNullException(nameof(photoFinishService));
         }
 
         /// <summary>
@@ -22,7 +22,7 @@ namespace PritaRel.Application.Services.Utils
         /// </summary>
         public Task ClearPhotoFinishFilder()
         {
-            return _photoFinishService.ClearPhotos();
+            return _photoFinishTracker.ClearPhotos();
         }
 
     }
