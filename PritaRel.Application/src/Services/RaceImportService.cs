@@ -207,9 +207,9 @@ namespace PritaRel.Application.Services
                     // match exists.
                     regularDisciplines
                         .Where(x => x.Discipline.CreatedDiscipline == null)
-                        .ForEach(add =>
+                        .ForEach(regularDiscipline =>
                         {
-                            add.Discipline.CreatedDiscipline = currentDisciplines.First(d => d.DisciplineClassId == add.Discipline.DisciplineClassId && d.CategoryClassId == add.Discipline.CategoryClassId);
+                            regularDiscipline.Discipline.CreatedDiscipline = currentDisciplines.First(d => d.DisciplineClassId == regularDiscipline.Discipline.DisciplineClassId && d.CategoryClassId == regularDiscipline.Discipline.CategoryClassId);
                         });
                 }
                 else

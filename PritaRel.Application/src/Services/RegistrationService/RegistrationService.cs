@@ -655,13 +655,13 @@ namespace PritaRel.Application.Services.RegistrationService
     // Ordering by PhaseOrder keeps index 1 mapped to the first heat after the source, index 2 to
     // the second, and so on.
     targetDisciplines = targetDisciplines.Concat(existingDisciplines).OrderBy(x => x.PhaseOrder).ToArray();
-    var indexClass = MakeDisciplineSplitIndices(disciplinesCount, sourceRegistrations.Length);
+    var splitIndices = MakeDisciplineSplitIndices(disciplinesCount, sourceRegistrations.Length);
 
     var splitRegistrations = new Dictionary<int, List<int>>();
 
-    for (var i = 0; i < indexClass.Length; i++)
+    for (var i = 0; i < splitIndices.Length; i++)
     {
-     var index = indexClass[i];
+     var index = splitIndices[i];
      // Index 0 stands for the source discipline, so these registrations stay where they are.
      if (index == 0) continue; //Starting registration list, registrations not moved
      var regId = sourceRegistrations.ElementAt(i).Id;
