@@ -50,23 +50,23 @@ namespace PritaRel.Application.Camera
         /// </summary>
         private async Task<string> MakeEvtFileAsync(IEnumerable<CameraDisciplineExport> cameraDisciplineExports)
         {
-            var wr = new StringWriter();
+            var writer = new StringWriter();
 
             // Disciplines are ordered by start time, then class sort, then phase order. The
             // schedule file keeps the incoming order instead.
             foreach (var cameraDisciplineExport in cameraDisciplineExports.OrderBy(x => x.Discipline.Start).ThenBy(x => x.Discipline.DisciplineClass.Sort).ThenBy(x => x.Discipline.PhaseOrder))
             {
                 var discipline = cameraDisciplineExport.Discipline;
-                await wr.WriteLineAsync($"{discipline.CameraId},1,{discipline.PhaseOrder},{MakeDisciplineDescriptionText(discipline)}");
+                await writer.WriteLineAsync($"{discipline.CameraId},1,{discipline.PhaseOrder},{MakeDisciplineDescriptionText(discipline)}");
 
                 // Entrants are listed by lane (Track) ascending.
                 foreach (var cameraRegistrationParticipantPair in cameraDisciplineExport.Registrations.OrderBy(x => x.Registration.Track))
                 {
-                    await wr.WriteLineAsync($",{cameraRegistrationParticipantPair.Participant.Bib},{cameraRegistrationParticipantPair.Registration.Track},{cameraRegistrationParticipantPair.Participant.LastName},{cameraRegistrationParticipantPair.Participant.FirstName},{cameraRegistrationParticipantPair.Participant.ClubAbbreviation}");
+                    await writer.WriteLineAsync($",{cameraRegistrationParticipantPair.Participant.Bib},{cameraRegistrationParticipantPair.Registration.Track},{cameraRegistrationParticipantPair.Participant.LastName},{cameraRegistrationParticipantPair.Participant.FirstName},{cameraRegistrationParticipantPair.Participant.ClubAbbreviation}");
                 }
             }
 
-            return wr.ToString();
+            return writer.ToString();
         }
 
         /// <summary>
@@ -75,15 +75,15 @@ namespace PritaRel.Application.Camera
         /// </summary>
         private async Task<string> MakeSchFileAsync(IEnumerable<CameraDisciplineExport> cameraDisciplineExports)
         {
-            var wr = new StringWriter();
+            var writer = new StringWriter();
 
             foreach (var cameraDisciplineExport in cameraDisciplineExports)
             {
                 var discipline = cameraDisciplineExport.Discipline;
-                await wr.WriteLineAsync($"{discipline.CameraId},1,{discipline.PhaseOrder},{MakeDisciplineDescriptionText(discipline)}");
+                await writer.WriteLineAsync($"{discipline.CameraId},1,{discipline.PhaseOrder},{MakeDisciplineDescriptionText(discipline)}");
             }
 
-            return wr.ToString();
+            return writer.ToString();
         }
 
         /// <summary>

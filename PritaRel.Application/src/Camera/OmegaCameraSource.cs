@@ -39,22 +39,22 @@ namespace PritaRel.Application.Camera
             // the number of semicolons in each format string must not change.
             sb.AppendLine("Event Code;Date;Time;Lane/order;Bib No;;;;;;;");
 
-            foreach (var c in cameraDisciplineExports.Where(x => !x.Discipline.IsOfficialResults).OrderBy(x => x.Discipline.Start).ThenBy(x => x.Discipline.PhaseOrder))
+            foreach (var cameraDisciplineExport in cameraDisciplineExports.Where(x => !x.Discipline.IsOfficialResults).OrderBy(x => x.Discipline.Start).ThenBy(x => x.Discipline.PhaseOrder))
             {
                 // The event line takes the camera ID, the start date and time, and then a length
                 // and a description in the ninth and tenth fields.
                 sb.AppendFormat("{0};{1:dd.MM.yyyy};{2:HH:mm};;;;;;{3};{4};;Example Timing s.r.o.",
-                    c.Discipline.CameraId,
-                    c.Discipline.Start,
-                    c.Discipline.Start,
-                    (c.Discipline.DisciplineClass.Id == 50 ? 200 : c.Discipline.DisciplineClass.TrackLength),
-                    MakeDisciplineDescriptionText(c.Discipline));
+                    cameraDisciplineExport.Discipline.CameraId,
+                    cameraDisciplineExport.Discipline.Start,
+                    cameraDisciplineExport.Discipline.Start,
+                    (cameraDisciplineExport.Discipline.DisciplineClass.Id == 50 ? 200 : cameraDisciplineExport.Discipline.DisciplineClass.TrackLength),
+                    MakeDisciplineDescriptionText(cameraDisciplineExport.Discipline));
                 sb.AppendLine();
 
                 // Entrant rows keep the registration order as given, with no sorting by lane.
-                foreach (var participant in c.Registrations)
+                foreach (var cameraRegistrationParticipantPair in cameraDisciplineExport.Registrations)
                 {
-                    sb.AppendFormat(";;;{0};{1};{2};{3};{4}", participant.Registration.Track, participant.Participant.Bib, participant.Participant.LastName, participant.Participant.FirstName, participant.Participant.ClubAbbreviation);
+                    sb.AppendFormat(";;;{0};{1};{2};{3};{4}", cameraRegistrationParticipantPair.Registration.Track, cameraRegistrationParticipantPair.Participant.Bib, cameraRegistrationParticipantPair.Participant.LastName, cameraRegistrationParticipantPair.Participant.FirstName, cameraRegistrationParticipantPair.Participant.ClubAbbreviation);
                     sb.AppendLine();
                 }
             }
@@ -122,7 +122,7 @@ namespace PritaRel.Application.Camera
         /// </summary>
         private async Task<DisciplineWind[]> ReadDisciplineWindsAsync()
         {
-            var a = new List<DisciplineWind>();
+            var disciplineWinds = new List<DisciplineWind>();
             int activeRaceId = (await _activeRaceService.GetActiveRaceAsync()).Id;
             string resultFilePath = $@"Camera\{activeRaceId}\LSTRRSLT.TXT";
             if (_fileSystemService.IsExists(resultFilePath))
@@ -136,7 +136,7 @@ namespace PritaRel.Application.Camera
                     var m = Regex.Match(line, @"^\s*\d+;\s*\d+;\s*(?'CameraId'\d+);\""[\s\d\.]*\"";\""[\s\d\.:]*\"";\""\s*(?'Wind'[^"";]*)\""");
                     if (m.Success)
                     {
-                        a.Add(new DisciplineWind()
+                        disciplineWinds.Add(new DisciplineWind()
                         {
                             CameraId = ParseInt(m.Groups[nameof(DisciplineWind.CameraId)].Value),
                             Wind = ParseWind(m.Groups[nameof(DisciplineWind.Wind)].Value)
@@ -145,7 +145,7 @@ namespace PritaRel.Application.Camera
                 }
             }
 
-            return a.ToArray();
+            return disciplineWinds.ToArray();
         }
 
         /// <summary>
@@ -154,7 +154,7 @@ namespace PritaRel.Application.Camera
         /// </summary>
         private async Task<DisciplineResult[]> ReadDisciplineResultsAsync()
         {
-            var a = new List<DisciplineResult>();
+            var disciplineResults = new List<DisciplineResult>();
             int activeRaceId = (await _activeRaceService.GetActiveRaceAsync()).Id;
             string resultFilePath = $@"Camera\{activeRaceId}\LSTRSLT.TXT";
             if (_fileSystemService.IsExists(resultFilePath))
@@ -168,7 +168,7 @@ namespace PritaRel.Application.Camera
                     var m = Regex.Match(line, @"^\s*\d+\s*;\s*\d+\s*;\s*(?'CameraId'\d+)\s*;\s*\d+\s*;\""\s*(?'Bib'\d*)\s*\"";\s*(?'Track'\d*)\s*;\s*(?'IdStatus'\d+)\s*;\s*(?'Time'\d*)\s*;\""?\s*(?'BestResult'[0-9\:\.]*)\s*\""?;\s*(?'Order'\d*)");
                     if (m.Success)
                     {
-                        a.Add(new DisciplineResult()
+                        disciplineResults.Add(new DisciplineResult()
                         {
                             CameraId = ParseInt(m.Groups[nameof(DisciplineResult.CameraId)].Value),
                             Bib = ParseInt(m.Groups[nameof(DisciplineResult.Bib)].Value),
@@ -181,7 +181,7 @@ namespace PritaRel.Application.Camera
                     }
                 }
             }
-            return a.ToArray();
+            return disciplineResults.ToArray();
         }
 
         private class DisciplineWind

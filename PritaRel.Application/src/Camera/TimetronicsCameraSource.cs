@@ -49,17 +49,17 @@ namespace PritaRel.Application.Camera
 
         private string SerializeRegistrations(IEnumerable<CameraRegistrationParticipantPair> cameraRegistrationParticipantPairs)
         {
-            StringWriter wr = new StringWriter();
+            StringWriter writer = new StringWriter();
             foreach (var cameraRegistrationParticipantPair in cameraRegistrationParticipantPairs)
             {
                 var participant = cameraRegistrationParticipantPair.Participant;
                 var registration = cameraRegistrationParticipantPair.Registration;
                 // The fields are bib, lane, last name and club. The last field repeats the lane as
                 // "[LN n]".
-                wr.WriteLine($"{participant.Bib}\t{registration.Track}\t{participant.LastName}\t{participant.ClubAbbreviation}\t[LN {registration.Track}]");
+                writer.WriteLine($"{participant.Bib}\t{registration.Track}\t{participant.LastName}\t{participant.ClubAbbreviation}\t[LN {registration.Track}]");
             }
 
-            return wr.ToString();
+            return writer.ToString();
         }
 
         /// <summary>
