@@ -40,21 +40,21 @@ namespace PritaRel.Application.Results
                     }
                 }
 
-                var pc = 0;
-                var ys = MoreEnumerable.Index(trial.TrialValues).Where(x => x.Key <= lastHeightIndex).Select(x => x.Value).ToArray();
+                var missCount = 0;
+                var entriesUpToLastHeight = MoreEnumerable.Index(trial.TrialValues).Where(x => x.Key <= lastHeightIndex).Select(x => x.Value).ToArray();
 
-                if (ys.Any())
+                if (entriesUpToLastHeight.Any())
                 {
                     // Concatenates entries up to the last clearance and counts "x" characters,
                     // e.g. "o","xo","xxo" gives 3.
-                    pc = ys.Aggregate((a, b) => a + b).Count(x => x.ToString() == "x");
+                    missCount = entriesUpToLastHeight.Aggregate((a, b) => a + b).Count(x => x.ToString() == "x");
                 }
 
                 // Entry length stands for attempts used at the last cleared height; fewer ranks
                 // higher.
-                var cm = lastHeightIndex >= 0 ? trial.TrialValues[lastHeightIndex].Length : 0;
+                var lastHeightEntryLength = lastHeightIndex >= 0 ? trial.TrialValues[lastHeightIndex].Length : 0;
 
-                trial.TrialVector = new Tuple<int, int, int>(lastHeightIndex, cm, pc);
+                trial.TrialVector = new Tuple<int, int, int>(lastHeightIndex, lastHeightEntryLength, missCount);
             }
 
             // Higher last cleared height wins; ties go to fewer attempts there, then fewer total
