@@ -39,7 +39,7 @@ namespace PritaRel.Application.ScoreTeams
 		public virtual IOrderedEnumerable<Result> OrderResults(DisciplineType disciplineType, bool useOrder, IEnumerable<Result> results)
 		{
 			// Default is descending, where a larger best result ranks first.
-			Func<IEnumerable<Result>, Func<Result, object>, IOrderedEnumerable<Result>> orderingArray = (enumerable, selector) =>
+			Func<IEnumerable<Result>, Func<Result, object>, IOrderedEnumerable<Result>> ordering = (enumerable, selector) =>
 			{
 				return enumerable.OrderByDescending(selector);
 			};
@@ -48,14 +48,14 @@ namespace PritaRel.Application.ScoreTeams
 			// onda odozdo, ako se podrazumeva safa, po plasmanu
 			if (DisciplineClass.IsDisciplineTypeRun(disciplineType) || useOrder)
 			{
-				orderingArray = (enumerable, selector) =>
+				ordering = (enumerable, selector) =>
 				{
 					return enumerable.OrderBy(selector);
 				};
 			}
 
 			// default rating po rezultatu
-			return orderingArray(results, GetOrderingSelector(this.UseOrderPropertyName(useOrder)));
+			return ordering(results, GetOrderingSelector(this.UseOrderPropertyName(useOrder)));
 		}
 	}
 }

@@ -85,9 +85,9 @@ namespace PritaRel.Application.ScoreTeams
 
         public async Task<ScoreConfigurationDto> GetScoreConfigurationAsync(int scoreConfigurationId)
         {
-            ScoreConfiguration scheduledRace = await _userEntityRepository.GetAsync<ScoreConfiguration>(scoreConfigurationId, x => x.Include(i => i.CategoryClass));
+            ScoreConfiguration scoreConfiguration = await _userEntityRepository.GetAsync<ScoreConfiguration>(scoreConfigurationId, x => x.Include(i => i.CategoryClass));
 
-            return _mapper.Map<ScoreConfigurationDto>(scheduledRace);
+            return _mapper.Map<ScoreConfigurationDto>(scoreConfiguration);
         }
 
         public async Task<IEnumerable<ScoreConfigurationDto>> GetScoreConfigurationsAsync()
@@ -96,9 +96,9 @@ namespace PritaRel.Application.ScoreTeams
 
             Race race = await _activeRaceService.GetActiveRaceAsync();
             // Only configurations belonging to the currently active race are listed.
-            var scheduledRaces = await _userEntityRepository.QueryAsync((ScoreConfiguration x) => x.RaceId == race.Id, includes);
+            var scoreConfigurations = await _userEntityRepository.QueryAsync((ScoreConfiguration x) => x.RaceId == race.Id, includes);
 
-            return _mapper.Map<IEnumerable<ScoreConfigurationDto>>(scheduledRaces);
+            return _mapper.Map<IEnumerable<ScoreConfigurationDto>>(scoreConfigurations);
         }
 
         public async Task<IEnumerable<ScoreConfigurationParsedDto>> GetScoreConfigurationsParsedAsync()

@@ -86,9 +86,9 @@ namespace PritaRel.Application.ScoreTeams
             // cleared through this method.
             if (inputCategoryClasses.Any())
             {
-                // Despite its name this list holds the links to keep: existing links whose class
-                // is still requested.
-                var removed = new List<TotalScoreCategoryGroupCategoryClass>(totalScoreCategoryGroup.CategoryClasses
+                // This list starts with the links to keep: existing links whose class is still
+                // requested.
+                var categoryClassLinks = new List<TotalScoreCategoryGroupCategoryClass>(totalScoreCategoryGroup.CategoryClasses
                     .Where(x => inputCategoryClasses.Select(c => c.Id).Contains(x.CategoryClassId)));
 
                 // Adds a link only for requested classes not already linked, so existing link
@@ -97,14 +97,14 @@ namespace PritaRel.Application.ScoreTeams
                 {
                     if (totalScoreCategoryGroup.CategoryClasses.All(x => x.CategoryClassId != categoryClass.Id))
                     {
-                        removed.Add(new TotalScoreCategoryGroupCategoryClass
+                        categoryClassLinks.Add(new TotalScoreCategoryGroupCategoryClass
                         {
                             CategoryClass = categoryClass, TotalScoreCategoryGroup = totalScoreCategoryGroup
                         });
                     }
                 }
 
-                totalScoreCategoryGroup.CategoryClasses = removed;
+                totalScoreCategoryGroup.CategoryClasses = categoryClassLinks;
             }
 
             await _userEntityRepository.SaveChangesAsync();
