@@ -51,11 +51,10 @@ namespace PritaRel.Application.ScoreTeams
             // empty array.
             if (inputCategoryClasses.Any())
             {
-                var tcgcs = inputCategoryClasses.Select(categoryClass => new TotalScoreCategoryGroupCategoryClass
+                totalScoreCategoryGroup.CategoryClasses = inputCategoryClasses.Select(categoryClass => new TotalScoreCategoryGroupCategoryClass
                 {
                     CategoryClass = categoryClass
                 }).ToArray();
-                totalScoreCategoryGroup.CategoryClasses = tcgcs;
             }
 
             await _userEntityRepository.CreateAsync(totalScoreCategoryGroup);

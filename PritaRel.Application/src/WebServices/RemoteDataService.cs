@@ -263,9 +263,8 @@ namespace PritaRel.Application.WebServices
                                _logger.LogInformation("Got result from rest service in {0}", DateTime.UtcNow - start);
                            }))
                 {
-                    var result = await _restService.GetAsync(_baseUrl, resource, parameters,
+                    return await _restService.GetAsync(_baseUrl, resource, parameters,
                         new[] {await MakeLicenseHeaderAsync()});
-                    return result;
                 }
             }
             catch (RemoteServerException e)
@@ -285,9 +284,8 @@ namespace PritaRel.Application.WebServices
                            _logger.LogInformation("Got result from rest service in {0}", DateTime.UtcNow - start);
                        }))
                 {
-                    var result = await _restService.PostAsync(_baseUrl, resource, content, 
+                    return await _restService.PostAsync(_baseUrl, resource, content, 
                         new[] {await MakeLicenseHeaderAsync()});
-                    return result;
                 }
             }
             catch (RemoteServerException e)

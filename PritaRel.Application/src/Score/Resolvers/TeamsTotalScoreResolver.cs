@@ -176,11 +176,9 @@ namespace PritaRel.Application.Score.Resolvers
 			});
 
 			// izravnavanje i samo iz items da se izbace orders
-			IEnumerable<TotalScoreResolverOutput> totalScores = resultsGroupedByCategoryClassGroup
+			return resultsGroupedByCategoryClassGroup
 				.SelectMany(x => x).Select(x => x.Item1.TotalScoreResolverOutput)
 				.ToArray();
-
-			return totalScores;
 		}
 	}
 }
