@@ -107,13 +107,13 @@ namespace PritaRel.Application.Score
             {
                 // Only the first category id is used to find the group, on the rule that all
                 // categories of a standing belong to one group.
-                var categoryClass = scoreOutput.CategoryClassIds.FirstOrDefault();
+                var firstCategoryClassId = scoreOutput.CategoryClassIds.FirstOrDefault();
 
                 var totalScoreTeamGroup = (await _totalScoreCategoryGroupConfigurationService.GetTotalScoreCategoryGroupsAsync())
-                    .FirstOrDefault(g => g.CategoryClasses.Any(c => c.Id == categoryClass));
+                    .FirstOrDefault(g => g.CategoryClasses.Any(c => c.Id == firstCategoryClassId));
                 if (totalScoreTeamGroup is null)
                 {
-                    _logger.LogWarning($"Cannot find any team group for CategoryClassIds {categoryClass}");
+                    _logger.LogWarning($"Cannot find any team group for CategoryClassIds {firstCategoryClassId}");
                 }
                 // When no group matches, the id becomes 0 rather than null, so the standing still
                 // counts as a group standing.

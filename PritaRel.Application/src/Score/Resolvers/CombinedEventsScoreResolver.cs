@@ -119,9 +119,9 @@ namespace PritaRel.Application.Score.Resolvers
         {
             // Under the cs-CZ build culture the result is multiplied by 100 before the formula,
             // e.g. 1.85 becomes 185.
-            var res = _localizationService.GetBuildCultureName() == "cs-CZ" ? 100.0m : 1.0m;
+            var multiplier = _localizationService.GetBuildCultureName() == "cs-CZ" ? 100.0m : 1.0m;
             // The formula is A*(M-B)^C; a result below B gives NaN, which is scored as 0.
-            double n = Math.Pow((double)((bestResult ?? 0.0m) * res - constants.ConstB), (double)constants.ConstC);
+            double n = Math.Pow((double)((bestResult ?? 0.0m) * multiplier - constants.ConstB), (double)constants.ConstC);
             if (double.IsNaN(n))
             {
                 n = 0f;

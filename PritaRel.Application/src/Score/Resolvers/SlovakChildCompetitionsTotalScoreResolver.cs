@@ -70,10 +70,10 @@ namespace PritaRel.Application.Score.Resolvers
             // Orders restart at 1 in each category, following the sort above.
             categoriesGroups.ForEach(x => 
             {
-                var temp = 0;
+                var order = 0;
                 foreach (var t in x)
                 {
-                    t.Item1.Order = ++temp;
+                    t.Item1.Order = ++order;
                 }
             });
 
