@@ -39,13 +39,13 @@ namespace PritaRel.Application.BackgroundJobs
                 // The client is never disposed, and a send that fails after this method returns is
                 // not logged.
                 var udpClient = new UdpClient();
-                var ip = new IPEndPoint(IPAddress.Parse(_applicationOptions.BroadcastAddress), BroadcastPort);
-                var bArr = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new
+                var endPoint = new IPEndPoint(IPAddress.Parse(_applicationOptions.BroadcastAddress), BroadcastPort);
+                var bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new
                 {
                     title = "PritaRel 2",
                     address = GetCurrentAddress()
                 }));
-                return udpClient.SendAsync(bArr, bArr.Length, ip);
+                return udpClient.SendAsync(bytes, bytes.Length, endPoint);
             }
             catch (Exception exception)
             {
@@ -64,9 +64,9 @@ namespace PritaRel.Application.BackgroundJobs
         /// </summary>
         private string GetCurrentAddress()
         {
-            foreach (var IPA in Dns.GetHostAddresses(Dns.GetHostName()))
+            foreach (var ipAddress in Dns.GetHostAddresses(Dns.GetHostName()))
             {
-                if (IPA.AddressFamily == AddressFamily.InterNetwork) return $"{IPA}:{Port}";
+                if (ipAddress.AddressFamily == AddressFamily.InterNetwork) return $"{ipAddress}:{Port}";
             }
 
             return null;

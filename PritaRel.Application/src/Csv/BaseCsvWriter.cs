@@ -20,11 +20,11 @@ namespace PritaRel.Application.Csv
             Encoding = Encoding.UTF8
         };
 
-        protected BaseCsvWriter(ClassMap classMapType = null)
+        protected BaseCsvWriter(ClassMap classMap = null)
         {
-            if (classMapType != null)
+            if (classMap != null)
             {
-                _configuration.RegisterClassMap(classMapType);
+                _configuration.RegisterClassMap(classMap);
             }
         }
 

@@ -26,11 +26,11 @@ namespace PritaRel.Application.FileTracker
             // is reported as new.
             StopTrackingNonExisting();
 
-            IEnumerable<FileInfo> change = EnumerateFiles();
+            IEnumerable<FileInfo> enumeratedFiles = EnumerateFiles();
 
             IList<TrackedFile> changedFiles = new List<TrackedFile>();
 
-            foreach (FileInfo fileInfo in change)
+            foreach (FileInfo fileInfo in enumeratedFiles)
             {
                 TrackedFile trackedFile = Get(fileInfo);
 

@@ -50,11 +50,11 @@ namespace PritaRel.Application.Results
             // Positions skip past ties. Two results sharing position 1 make the next one 3.
             var position = 1;
             var flatResults = new List<OrderedResult>();
-            foreach (var result in groupedResults)
+            foreach (var resultGroup in groupedResults)
             {
                 // This Select is deferred. AddRange runs it, and so writes Result.Order, before
                 // position moves on. Keep the increment after AddRange.
-                var resultsWithSameOrder = result
+                var resultsWithSameOrder = resultGroup
                     .Select(x =>
                     {
                         x.Result.Order = position;
@@ -66,7 +66,7 @@ namespace PritaRel.Application.Results
                     });
 
                 flatResults.AddRange(resultsWithSameOrder);
-                position += result.Count();
+                position += resultGroup.Count();
             }
 
             return flatResults.ToArray();
