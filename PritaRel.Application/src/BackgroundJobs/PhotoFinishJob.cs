@@ -94,7 +94,7 @@ namespace PritaRel.Application.BackgroundJobs
                 {
                     // Only this file is marked for retry; the others still go out in the batch
                     // below.
-                    trackedFile.Payload = "Retry";
+                    trackedFile.Payload = PhotoFinishTracker.RetryState;
 
                     _logger.LogError($"Process photo finish failed! {trackedFile.GetFileName()}\n{e}");
                 }
@@ -109,7 +109,7 @@ namespace PritaRel.Application.BackgroundJobs
             {
                 // The upload is all or nothing, so when it fails every paired file is marked for
                 // retry, including ones whose image failed to load earlier.
-                guidTrackedFiles.ForEach(x => x.Item2.Payload = "Retry");
+                guidTrackedFiles.ForEach(x => x.Item2.Payload = PhotoFinishTracker.RetryState);
 
                 _logger.LogWarning(exception.ToString());
             }
