@@ -24,16 +24,16 @@ namespace PritaRel.DI
 			});
 		}
 
-		public static void RegisterAssembly(ContainerBuilder builder, Assembly targeAssembly)
+		public static void RegisterAssembly(ContainerBuilder builder, Assembly targetAssembly)
 		{
 			// Request handlers are registered only as keyed services under RequestKey, so a plain
 			// resolve of IRequestHandler finds nothing.
-			builder.RegisterAssemblyTypes(targeAssembly)
+			builder.RegisterAssemblyTypes(targetAssembly)
 				.As(t => t.GetTypeInfo().GetInterfaces()
 					.Where(i => i.IsClosedTypeOf(typeof(IRequestHandler<,>)))
 					.Select(i => new KeyedService(RequestKey, i)));
 
-			builder.RegisterAssemblyTypes(targeAssembly)
+			builder.RegisterAssemblyTypes(targetAssembly)
 				.As(t => t.GetTypeInfo().GetInterfaces()
 					.Where(i => i.IsClosedTypeOf(typeof(INotificationHandler<>)))
 					.ToArray());
