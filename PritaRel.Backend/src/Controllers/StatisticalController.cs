@@ -35,8 +35,8 @@ namespace PritaRel.Backend.Controllers
         [ProducesResponseType(typeof(IEnumerable<DisciplineVinnersDto>), 200)]
         public async Task<IActionResult> GetVinnersAsync()
         {
-            var vinners = await _statisticalService.GetVinnersAsync();
-            return Json(vinners);
+            var winners = await _statisticalService.GetVinnersAsync();
+            return Json(winners);
         }
     }
 }
