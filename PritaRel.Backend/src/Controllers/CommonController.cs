@@ -124,11 +124,11 @@ namespace PritaRel.Backend.Controllers
                         });
                     using (var reader = new StreamReader(stream))
                     {
-                        var newVerionText = await reader.ReadToEndAsync();
+                        var newVersionText = await reader.ReadToEndAsync();
                         // The downloaded body must be a bare version string. Version.TryParse
                         // tolerates surrounding whitespace, but any other extra text makes it
                         // fail, and the result is then treated as no update.
-                        var parsed = Version.TryParse(newVerionText, out var newVersion);
+                        var parsed = Version.TryParse(newVersionText, out var newVersion);
                         if (parsed)
                         {
                             // Version.Parse throws if the build's own version string is malformed.
