@@ -98,7 +98,7 @@ namespace PritaRel.Backend.Controllers
             var buildInfo = ApplicationBuildInfo.Get();
 
             // A build whose Target is "NONE" never contacts the update server.
-            if(buildInfo.Target == "NONE")
+            if(buildInfo.Target == ApplicationBuildInfo.NoTarget)
             {
                 return Json(new UpdateInfo
                 {
