@@ -88,10 +88,10 @@ namespace PritaRel.Backend.Controllers
             };
 
             // Get results
-            var results_request = await _resultService.GetResultsFromDisciplinesAsync(disciplineIds, criteria);
+            var results = await _resultService.GetResultsFromDisciplinesAsync(disciplineIds, criteria);
             // Maps each service result to a grid row without sorting; the order used by the grid
             // is applied on the next statement.
-            var orderedResults = results_request.Select(x => _mapper.Map<OrderedGroupResultViewModel>(x)); // Ordering moved later
+            var orderedResults = results.Select(x => _mapper.Map<OrderedGroupResultViewModel>(x)); // Ordering moved later
             // Rows are sorted by internal order, then the helper order, then track, before Kendo
             // paging, so a page always holds a contiguous slice of this sequence rather than an
             // arbitrary one.
