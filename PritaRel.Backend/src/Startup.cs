@@ -86,8 +86,8 @@ namespace PritaRel.Backend
                 services.AddSwaggerGen(c =>
                 {
                     var basePath = PlatformServices.Default.Application.ApplicationBasePath;
-                    var XmlDocPath = Path.Combine(basePath, "api.xml");
-                    c.IncludeXmlComments(XmlDocPath);
+                    var xmlDocPath = Path.Combine(basePath, "api.xml");
+                    c.IncludeXmlComments(xmlDocPath);
                     c.SwaggerDoc("v1", new OpenApiInfo { Version = "v1", Title = "PritaRel API" });
                     c.DescribeAllEnumsAsStrings();
                 });
@@ -99,8 +99,8 @@ namespace PritaRel.Backend
             Manager.Container.ResolveNamed<IEntityContext>("System").Migrate();
             Manager.Container.ResolveNamed<IEntityContext>("User").Migrate();
 
-            var supportsService = Manager.Container.Resolve<IUserRepositoryInitializer>();
-            supportsService.Initialize();
+            var userRepositoryInitializer = Manager.Container.Resolve<IUserRepositoryInitializer>();
+            userRepositoryInitializer.Initialize();
 
             return provider;
         }
@@ -146,11 +146,11 @@ namespace PritaRel.Backend
             app.UseMvc();
 
             var localizationService = app.ApplicationServices.GetService<ILocalizationService>();
-            var cultureInfo = localizationService.GetBuildCultureName();
+            var cultureName = localizationService.GetBuildCultureName();
 
             app.UseStaticFiles(new StaticFileOptions
             {
-                FileProvider = new PhysicalFileProvider(Path.Combine(_env.WebRootPath, cultureInfo.Substring(0, 2)))
+                FileProvider = new PhysicalFileProvider(Path.Combine(_env.WebRootPath, cultureName.Substring(0, 2)))
             });
             
             
