@@ -74,14 +74,14 @@ namespace PritaRel.Backend
         {
             // A source named "PritaRel" is registered per call and released right after, so
             // no handle is kept between entries.
-            var h = RegisterEventSource(null, "PritaRel");
+            var eventSource = RegisterEventSource(null, "PritaRel");
             // A null payload is reported with size zero.
             uint dataSize = (uint) (rawData?.Length ?? 0);
 
             // Exactly one string is passed, so the whole message goes into a single insertion
             // string; raw data is attached only when given.
-            ReportEvent(h, logType, 0, logEventId, IntPtr.Zero, 1, dataSize, new[] {text}, rawData);
-            DeregisterEventSource(h);
+            ReportEvent(eventSource, logType, 0, logEventId, IntPtr.Zero, 1, dataSize, new[] {text}, rawData);
+            DeregisterEventSource(eventSource);
         }
         
         
@@ -93,8 +93,8 @@ namespace PritaRel.Backend
                 // other arguments run the console host.
                 if (args.Contains("--windows-service"))
                 {
-                    var host2 = CreateServiceWebHostBuilder().UseStartup<Startup>().Build();
-                    host2.RunAsService();
+                    var host = CreateServiceWebHostBuilder().UseStartup<Startup>().Build();
+                    host.RunAsService();
                 }
                 else
                 {
