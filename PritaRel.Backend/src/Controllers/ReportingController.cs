@@ -220,8 +220,8 @@ namespace PritaRel.Backend.Controllers
         {
             var applicationSettings = await _applicationSettingsService.GetApplicationSettingsAsync();
 
-            // Any camera type other than the zero value counts as having a camera.
-            return Json(applicationSettings.CameraType != 0);
+            // Any camera type other than None counts as having a camera.
+            return Json(applicationSettings.CameraType != Domain.Enums.CameraType.None);
         }
 
         [HttpGet("~/api/[controller]/pole-vault-heights")]
