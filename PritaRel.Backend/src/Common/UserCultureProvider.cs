@@ -25,9 +25,7 @@ namespace PritaRel.Backend.Common
             // GetService returns null and the next line throws.
             var localizationService = httpContext.RequestServices.GetService<ILocalizationService>();
 
-            Task<ProviderCultureResult> result = Task.FromResult(new ProviderCultureResult(localizationService.GetBuildCultureName()));
-
-            return result;
+            return Task.FromResult(new ProviderCultureResult(localizationService.GetBuildCultureName()));
         }
     }
 }

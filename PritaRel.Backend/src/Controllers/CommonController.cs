@@ -68,8 +68,7 @@ namespace PritaRel.Backend.Controllers
                         return null;
                     using (var reader = new StreamReader(stream))
                     {
-                        var releaseNotesText = await reader.ReadToEndAsync();
-                        return releaseNotesText;
+                        return await reader.ReadToEndAsync();
                     }
                 }
             }

@@ -51,8 +51,7 @@ namespace PritaRel.Infrastructure.Services
         /// <returns><c>true</c> if file exists, <c>false</c> if file not exists.</returns>
         public bool IsExists(string relativePath)
         {
-            string file = MakeAbsolutePath(relativePath);
-            return File.Exists(file);
+            return File.Exists(MakeAbsolutePath(relativePath));
         }
 
         /// <summary>

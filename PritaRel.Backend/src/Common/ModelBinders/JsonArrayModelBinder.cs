@@ -47,9 +47,7 @@ namespace PritaRel.Backend.Common.ModelBinders
         private bool IsJsonArray(string value)
         {
             // Matches any value enclosed in square brackets, e.g. [1, 2, 3] or [{"id":1}].
-            bool result = Regex.IsMatch(value, @"^\s*\[[\s\S]*\]\s*$");
-
-            return result;
+            return Regex.IsMatch(value, @"^\s*\[[\s\S]*\]\s*$");
         }
     }
 }
