@@ -35,9 +35,9 @@ namespace PritaRel.Backend.Controllers
         [ReportingProfilerMethod]
         public async Task<IActionResult> GetDiplomasAsync([FromQuery][ModelBinder(BinderType = typeof(JsonArrayModelBinder<int>))] int[] disciplineIds)
         {
-            var results = await _reportingService.GetDiplomasAsync(disciplineIds);
+            var diplomas = await _reportingService.GetDiplomasAsync(disciplineIds);
 
-            return Json(results);
+            return Json(diplomas);
         }
 
         [HttpGet("overall-phase-results")]
