@@ -139,7 +139,7 @@ namespace PritaRel.DI
 
 			// Without a lifetime the mapper is created anew per resolve, but all share the single
 			// MapperConfiguration.
-			builder.Register(tempContext => tempContext.Resolve<IComponentContext>().Resolve<MapperConfiguration>().CreateMapper())
+			builder.Register(context => context.Resolve<IComponentContext>().Resolve<MapperConfiguration>().CreateMapper())
 				.As<IMapper>();
 		}
 
