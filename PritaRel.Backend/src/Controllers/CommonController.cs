@@ -68,8 +68,7 @@ namespace PritaRel.Backend.Controllers
                         return null;
                     using (var reader = new StreamReader(stream))
                     {
-                        var releaseNotesText = await reader.ReadToEndAsync();
-                        return releaseNotesText;
+                        return await reader.ReadToEndAsync();
                     }
                 }
             }
@@ -98,7 +97,7 @@ namespace PritaRel.Backend.Controllers
             var buildInfo = ApplicationBuildInfo.Get();
 
             // A build whose Target is "NONE" never contacts the update server.
-            if(buildInfo.Target == "NONE")
+            if(buildInfo.Target == ApplicationBuildInfo.NoTarget)
             {
                 return Json(new UpdateInfo
                 {
@@ -124,11 +123,11 @@ namespace PritaRel.Backend.Controllers
                         });
                     using (var reader = new StreamReader(stream))
                     {
-                        var newVerionText = await reader.ReadToEndAsync();
+                        var newVersionText = await reader.ReadToEndAsync();
                         // The downloaded body must be a bare version string. Version.TryParse
                         // tolerates surrounding whitespace, but any other extra text makes it
                         // fail, and the result is then treated as no update.
-                        var parsed = Version.TryParse(newVerionText, out var newVersion);
+                        var parsed = Version.TryParse(newVersionText, out var newVersion);
                         if (parsed)
                         {
                             // Version.Parse throws if the build's own version string is malformed.
