@@ -287,9 +287,9 @@ namespace PritaRel.Domain.Core.Services {
                     // An Order of zero or below leaves the moved member wherever
                     // CreateRelayMemberFastAsync put it.
                     if (input.Order > 0) {
-                        var members0 = targetRegistration.RegistrationParticipants.ToArray();
+                        var targetMembers = targetRegistration.RegistrationParticipants.ToArray();
                         ChangeRelayMemberOrder(
-                            members0, 
+                            targetMembers, 
                             new MoveRelayMemberInput {
                                 RegistrationId = targetRegistrationId,
                                 ParticipantId = input.ParticipantId,
@@ -324,14 +324,14 @@ namespace PritaRel.Domain.Core.Services {
 
             // The member must belong to the registration named in the input. Otherwise the whole
             // operation fails before any order changes.
-            var index1 = Array.FindIndex(members, x => x.RegistrationId == input.RegistrationId && x.ParticipantId == input.ParticipantId);
-            if (index1 < 0) {
+            var memberIndex = Array.FindIndex(members, x => x.RegistrationId == input.RegistrationId && x.ParticipantId == input.ParticipantId);
+            if (memberIndex < 0) {
                 throw new DomainException("Non existing relay member!");
             }
-            // For example, moving the third of four members to Order 1 gives index2 = 0, and the
+            // For example, moving the third of four members to Order 1 gives targetIndex = 0, and the
             // member order A,B,C,D becomes C,A,B,D.
-            var index2 = input.Order - 1;
-            members = members.Move(index1, 1, index2).ToArray();
+            var targetIndex = input.Order - 1;
+            members = members.Move(memberIndex, 1, targetIndex).ToArray();
             members.ForEach((item, index) => item.Order = index + 1);
         }
 
