@@ -105,8 +105,8 @@ namespace PritaRel.Domain.Core.Services {
 			// Trimming first keeps padded input from slipping past the check. A club counts as a
 			// duplicate in the same season if either its title or its abbreviation matches,
 			// ignoring case under the current culture.
-			var existingClub = (await this.GetClubsBySeasonAsync(club.Season)).Any(x => (string.Compare(x.Title, club.Title, StringComparison.CurrentCultureIgnoreCase) == 0 || string.Compare(x.Abbreviation, club.Abbreviation, StringComparison.CurrentCultureIgnoreCase) == 0));
-			if (existingClub == true)
+			var duplicateClubExists = (await this.GetClubsBySeasonAsync(club.Season)).Any(x => (string.Compare(x.Title, club.Title, StringComparison.CurrentCultureIgnoreCase) == 0 || string.Compare(x.Abbreviation, club.Abbreviation, StringComparison.CurrentCultureIgnoreCase) == 0));
+			if (duplicateClubExists == true)
 				throw new DuplicitEntityException("Club with same title (" + club.Title + ") or abbreviation (" + club.Abbreviation + ") already exists in this season!");
 
 			await this._userEntityRepository.CreateAsync<Club>(club);
@@ -150,8 +150,8 @@ namespace PritaRel.Domain.Core.Services {
 			StringUtils.TrimAllMembers(athlete);
 			// An athlete is a duplicate when last name, first name (ignoring case) and birth date
 			// all match within this club's season and number.
-			var existingAthlete = (await this._userEntityRepository.QueryAsync<Athlete>(x => x.ClubId == club.Id && x.ClubSeason == club.Season && x.ClubNumber == club.Number)).Any(x => string.Compare(x.LastName, athlete.LastName, StringComparison.CurrentCultureIgnoreCase) == 0 && string.Compare(x.FirstName, athlete.FirstName, StringComparison.CurrentCultureIgnoreCase) == 0 && x.BirthDate == athlete.BirthDate);
-			if (existingAthlete == true)
+			var duplicateAthleteExists = (await this._userEntityRepository.QueryAsync<Athlete>(x => x.ClubId == club.Id && x.ClubSeason == club.Season && x.ClubNumber == club.Number)).Any(x => string.Compare(x.LastName, athlete.LastName, StringComparison.CurrentCultureIgnoreCase) == 0 && string.Compare(x.FirstName, athlete.FirstName, StringComparison.CurrentCultureIgnoreCase) == 0 && x.BirthDate == athlete.BirthDate);
+			if (duplicateAthleteExists == true)
 				throw new DuplicitEntityException($"Athlete with same name ({athlete.LastName} {athlete.FirstName}) and birth date ({athlete.BirthDate}) already exists in the same club in this season!");
 
 			using (IDisposable transaction = this._userEntityRepository.GetContext().BeginTransaction()) {
