@@ -77,9 +77,9 @@ namespace PritaRel.Domain.Core.Services
                 .Select(g => g.First())
                 .Join(
                     participants,
-                    registration => registration.ParticipantId,
+                    registrationParticipant => registrationParticipant.ParticipantId,
                     participant => participant.Id,
-                    (registration, participant) => participant)
+                    (registrationParticipant, participant) => participant)
                 .ToListAsync();
         }
 

@@ -110,8 +110,8 @@ namespace PritaRel.Domain.Database.Application
                 .SelectMany(x => x.RegistrationParticipants)
                 .GroupBy(x => x.ParticipantId)
                 .Select(g => g.First())
-                .Join(Context.Set<Participant>(), registration => registration.ParticipantId,
-                    participant => participant.Id, (registration, participant) => participant);
+                .Join(Context.Set<Participant>(), registrationParticipant => registrationParticipant.ParticipantId,
+                    participant => participant.Id, (registrationParticipant, participant) => participant);
 
             if (includes != null)
             {
