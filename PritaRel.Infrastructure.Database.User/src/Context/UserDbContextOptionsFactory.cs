@@ -33,7 +33,7 @@ namespace PritaRel.Infrastructure.Database.User.Context
             dbLocalizationName = "-" + dbLocalizationName;
             string dbChangeName = string.Empty;
             // Special case for Czech
-            if (_localizationService != null && _localizationService.GetBuildCultureName() == "cs-CZ" && File.Exists(Path.Combine(dbPath, "User" + dbChangeName + ".sdf")))
+            if (_localizationService != null && _localizationService.GetBuildCultureName() == CultureConstants.CultureNameCs && File.Exists(Path.Combine(dbPath, "User" + dbChangeName + ".sdf")))
             {
                 // Czech builds that already have "User.sdf" keep that file. Otherwise they use
                 // "User-Cs.sdf".
