@@ -83,22 +83,22 @@ namespace PritaRel.Tests.Common
 		public async Task EveryReportDataRouteAnswersForTheActiveRace()
 		{
 			var race = await _app.RaceAsync();
-			var d = race.DisciplineId;
+			var disciplineId = race.DisciplineId;
 			var routes = new[]
 			{
 				"Reporting/activerace", "Reporting/race-type", "Reporting/disciplines", "Reporting/filtered-disciplines?text=60",
-				"Reporting/registrations", $"Reporting/registrations-in-discipline?disciplineId={d}", $"Reporting/registrations-in-disciplines?disciplineIds=[{d}]",
-				$"Reporting/results-in-discipline?disciplineId={d}", $"Reporting/results-in-disciplines?disciplineIds=[{d}]", "Reporting/camera-type",
-				"Reporting/has-camera", $"Reporting/pole-vault-heights?disciplineId={d}", $"Reporting/total-score-status-in-discipline?disciplineId={d}",
-				"Reporting/total-score-status", "reporting-data/registrations-clubs-in-disciplines?clubIds=[]", $"reporting-data/diplomas?disciplineIds=[{d}]",
-				$"reporting-data/overall-phase-results?disciplineIds=[{d}]"
+				"Reporting/registrations", $"Reporting/registrations-in-discipline?disciplineId={disciplineId}", $"Reporting/registrations-in-disciplines?disciplineIds=[{disciplineId}]",
+				$"Reporting/results-in-discipline?disciplineId={disciplineId}", $"Reporting/results-in-disciplines?disciplineIds=[{disciplineId}]", "Reporting/camera-type",
+				"Reporting/has-camera", $"Reporting/pole-vault-heights?disciplineId={disciplineId}", $"Reporting/total-score-status-in-discipline?disciplineId={disciplineId}",
+				"Reporting/total-score-status", "reporting-data/registrations-clubs-in-disciplines?clubIds=[]", $"reporting-data/diplomas?disciplineIds=[{disciplineId}]",
+				$"reporting-data/overall-phase-results?disciplineIds=[{disciplineId}]"
 			};
 			var answers = new Dictionary<string, JToken>();
 			foreach (var route in routes)
 				answers[route.Split('?')[0]] = await _app.Client.CallAsync("GET", "/api/" + route);
 
 			Assert.Equal(race.RaceId, (int)answers["Reporting/activerace"]["id"]);
-			Assert.Equal(d, (int)answers["Reporting/filtered-disciplines"].Single()["id"]);
+			Assert.Equal(disciplineId, (int)answers["Reporting/filtered-disciplines"].Single()["id"]);
 			Assert.Equal("None", (string)answers["Reporting/camera-type"]);
 			foreach (var route in new[] { "Reporting/registrations", "Reporting/registrations-in-discipline", "Reporting/results-in-disciplines", "reporting-data/diplomas" })
 				Assert.True(answers[route].ToString().Contains("Král"), route + ": " + answers[route]);

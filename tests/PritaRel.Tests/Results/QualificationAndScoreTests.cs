@@ -112,7 +112,7 @@ namespace PritaRel.Tests.Results
 			var raceId = await NewActiveRaceAsync();
 			var stale = Entry("F", 7.00m, trials: Series("7.00"));
 			stale.Result.Qualify = new QualifyValueObject("q");
-			var d = await SaveAsync(
+			var disciplines = await SaveAsync(
 				NewDiscipline(raceId, LongJump, QualificationRound,
 					Entry("A", 7.80m, trials: Series("7.80")),
 					Entry("B", 7.55m, trials: Series("7.55")),
@@ -123,7 +123,7 @@ namespace PritaRel.Tests.Results
 					Entry("G", 7.90m, outOfCompetition: true, trials: Series("7.90")),
 					Entry("H", null, ResultType.DidNotStart, trials: Series())),
 				NewDiscipline(raceId, LongJump, Final));
-			var (round, final) = (d[0], d[1]);
+			var (round, final) = (disciplines[0], disciplines[1]);
 			var definition = new QualificationDefinition { Performance = 7.50m, MaximumAthletes = 4, AdvanceDisciplineId = final.Id };
 			await InScope(async scope =>
 			{
@@ -156,7 +156,7 @@ namespace PritaRel.Tests.Results
 		public async Task RunQualification_HeatPlacesGoToFinalA_FastestOthersToFinalB_TieAtTheCutMarked()
 		{
 			var raceId = await NewActiveRaceAsync();
-			var d = await SaveAsync(
+			var disciplines = await SaveAsync(
 				NewDiscipline(raceId, Sprint100, Heats,
 					Entry("H1a", 10500), Entry("H1b", 10600), Entry("H1c", 10700), Entry("H1d", 10900), Entry("H1ooc", 10000, outOfCompetition: true)),
 				NewDiscipline(raceId, Sprint100, Heats,
@@ -171,12 +171,12 @@ namespace PritaRel.Tests.Results
 					RaceId = raceId, DisciplineClassId = Sprint100, CategoryClassId = Men, PhaseClassId = Heats,
 					QualificationDefinitions = new List<QualificationDefinition>
 					{
-						new QualificationDefinition { Order = 2, MaximumAthletes = 4, AdvanceDisciplineId = d[2].Id },
-						new QualificationDefinition { MaximumAthletes = 1, AdvanceDisciplineId = d[3].Id },
+						new QualificationDefinition { Order = 2, MaximumAthletes = 4, AdvanceDisciplineId = disciplines[2].Id },
+						new QualificationDefinition { MaximumAthletes = 1, AdvanceDisciplineId = disciplines[3].Id },
 					},
 				});
 				await repository.SaveChangesAsync();
-				await scope.Resolve<IQualificationService>().AssignQualificationAsync(d[0].Id);
+				await scope.Resolve<IQualificationService>().AssignQualificationAsync(disciplines[0].Id);
 			});
 
 			// Two per heat fill final A; one place is left for final B, and the tie at 10.70 takes both.
@@ -184,15 +184,15 @@ namespace PritaRel.Tests.Results
 			{
 				["H1a"] = "QA", ["H1b"] = "QA", ["H1c"] = "qB*", ["H1d"] = null, ["H1ooc"] = null,
 				["H2a"] = "QA", ["H2b"] = "QA", ["H2c"] = "qB*", ["H2d"] = null, ["H2dq"] = null,
-			}, await MarksAsync(d[0], d[1]));
+			}, await MarksAsync(disciplines[0], disciplines[1]));
 
 			await InScope(async scope =>
 			{
-				await scope.Resolve<IQualificationService>().QualifyAsync(d[0].Id);
-				await scope.Resolve<IQualificationService>().QualifyAsync(d[1].Id);
+				await scope.Resolve<IQualificationService>().QualifyAsync(disciplines[0].Id);
+				await scope.Resolve<IQualificationService>().QualifyAsync(disciplines[1].Id);
 			});
-			Assert.Equal(new[] { "H1a", "H1b", "H2a", "H2b" }, await EntrantsAsync(d[2]));
-			Assert.Equal(new[] { "H1c", "H2c" }, await EntrantsAsync(d[3]));
+			Assert.Equal(new[] { "H1a", "H1b", "H2a", "H2b" }, await EntrantsAsync(disciplines[2]));
+			Assert.Equal(new[] { "H1c", "H2c" }, await EntrantsAsync(disciplines[3]));
 		}
 
 		private static ScoreResolverDisciplineInput Input(int disciplineClassId, DisciplineType type, params decimal[] bests) => new ScoreResolverDisciplineInput
