@@ -31,11 +31,11 @@ namespace PritaRel.Tests.Federation
 	/// </summary>
 	public class FederationServiceTests : IClassFixture<FederationApp>
 	{
-		private readonly FederationApp _f;
+		private readonly FederationApp _fixture;
 
-		public FederationServiceTests(FederationApp f)
+		public FederationServiceTests(FederationApp fixture)
 		{
-			_f = f;
+			_fixture = fixture;
 		}
 
 		/// <summary>
@@ -43,11 +43,11 @@ namespace PritaRel.Tests.Federation
 		/// </summary>
 		private async Task<int> ExportableRace()
 		{
-			var id = await _f.Activate(1001);
-			var race = (JObject)await _f.App.Client.Get($"/api/races/{id}");
+			var id = await _fixture.Activate(1001);
+			var race = (JObject)await _fixture.App.Client.Get($"/api/races/{id}");
 			race["resultsProcessedBy"] = "Results Office";
 			race["resultsProcessedByPhoneNumber"] = "+420 111 222 333";
-			await _f.App.Client.Put("/api/races", race);
+			await _fixture.App.Client.Put("/api/races", race);
 			return id;
 		}
 
@@ -55,13 +55,13 @@ namespace PritaRel.Tests.Federation
 		/// What the federation holds of race 1001: the discipline states (guid, lastSendTime, resultsReceived,
 		/// photoFinishReceived) of what was posted to it.
 		/// </summary>
-		private Task<JToken> State() => _f.Federation.Get("results/state?raceId=1001");
+		private Task<JToken> State() => _fixture.Federation.Get("results/state?raceId=1001");
 
 		[Fact]
 		public async Task LicensedRoutesAnswer401WithoutLicenceAndReachNothing()
 		{
-			await _f.Activate(1001);
-			_f.RestartFederation();
+			await _fixture.Activate(1001);
+			_fixture.RestartFederation();
 			foreach (var (method, url) in new[]
 			{
 				("GET", "data/load-races"), ("GET", "data/load-athletes"), ("GET", "data/load-registrations"), ("GET", "data/load-radio-cup-registrations"),
@@ -69,24 +69,24 @@ namespace PritaRel.Tests.Federation
 				("POST", "data/import-statistic-results"), ("PUT", "common/auto-send-results-enabled?value=true")
 			})
 			{
-				var error = await _f.App.Client.CallAsync(method, "/api/" + url, status: HttpStatusCode.Unauthorized);
+				var error = await _fixture.App.Client.CallAsync(method, "/api/" + url, status: HttpStatusCode.Unauthorized);
 				Assert.Equal("InvalidLicenseError", (string)error["errorCode"]);
 			}
 
 			// An export of the race would have left the states of its disciplines.
 			Assert.Empty(await State());
-			Assert.False((bool)await _f.App.Client.Get("/api/common/auto-send-results-enabled"));
+			Assert.False((bool)await _fixture.App.Client.Get("/api/common/auto-send-results-enabled"));
 		}
 
 		[Fact]
 		public async Task UpdateSeasonBestsTakesTheFederationsNewValues()
 		{
-			var raceId = await _f.Activate(1001);
-			_f.RestartFederation(data => data["seasonBests"].Single(x => (long)x["ean"] == 9990000000011)["seasonBest"] = "10.70");
+			var raceId = await _fixture.Activate(1001);
+			_fixture.RestartFederation(data => data["seasonBests"].Single(x => (long)x["ean"] == 9990000000011)["seasonBest"] = "10.70");
 
-			await _f.App.Client.Get("/api/registrations/update-season-bests");
+			await _fixture.App.Client.Get("/api/registrations/update-season-bests");
 
-			Assert.Equal("10.70/10.61", FederationApp.Bests(await _f.Registrations(raceId), 9990000000011, 3));
+			Assert.Equal("10.70/10.61", FederationApp.Bests(await _fixture.Registrations(raceId), 9990000000011, 3));
 		}
 
 		[Fact]
@@ -94,37 +94,37 @@ namespace PritaRel.Tests.Federation
 		{
 			// A device counts while its validTo is today or later: 11 (camera) and 12 (wind gauge) are certified for
 			// another month, the certificate of 13 (wind gauge) ended yesterday.
-			_f.RestartFederation(data =>
+			_fixture.RestartFederation(data =>
 			{
 				foreach (var (id, days) in new[] { (11, 30), (12, 30), (13, -1) })
 					data["certifiedDevices"].Single(x => (int)x["id"] == id)["validTo"] = DateTime.Today.AddDays(days);
 			});
 
-			Assert.Equal(new[] { 11 }, (await _f.App.Client.Get("/api/data/camera-certified-devices")).Select(x => (int)x["id"]));
-			Assert.Equal(new[] { 12 }, (await _f.App.Client.Get("/api/data/windspeed-certified-devices")).Select(x => (int)x["id"]));
+			Assert.Equal(new[] { 11 }, (await _fixture.App.Client.Get("/api/data/camera-certified-devices")).Select(x => (int)x["id"]));
+			Assert.Equal(new[] { 12 }, (await _fixture.App.Client.Get("/api/data/windspeed-certified-devices")).Select(x => (int)x["id"]));
 		}
 
 		[Fact]
 		public async Task JudgesComeSortedByName()
 		{
-			Assert.Equal(new[] { "Jana Judge", "Karel Starter", "Rudolf Referee" }, (await _f.App.Client.Get("/api/data/judges")).Select(x => (string)x["name"]));
+			Assert.Equal(new[] { "Jana Judge", "Karel Starter", "Rudolf Referee" }, (await _fixture.App.Client.Get("/api/data/judges")).Select(x => (string)x["name"]));
 		}
 
 		[Fact]
 		public async Task RaceStatusJoinsTheFederationsStateWithEveryLocalDiscipline()
 		{
-			var raceId = await _f.Activate(1001);
-			var disciplines = await _f.Db(x => x.GetQueryable<Discipline>(d => d.RaceId == raceId));
+			var raceId = await _fixture.Activate(1001);
+			var disciplines = await _fixture.Db(x => x.GetQueryable<Discipline>(d => d.RaceId == raceId));
 			var sprint = disciplines.Single(x => x.DisciplineClassId == 3);
-			_f.RestartFederation();
+			_fixture.RestartFederation();
 			// A result of the sprint posted to the federation, as a client of it.
-			await _f.Federation.CallAsync("POST", "v2/results", new
+			await _fixture.Federation.CallAsync("POST", "v2/results", new
 			{
 				externalDatabaseId = 1001,
 				disciplines = new[] { new { guid = sprint.Guid, registrations = new[] { new { result = new { resultType = 0, bestResult = "10.50" } } } } }
 			}, HttpStatusCode.NoContent);
 
-			var status = (await _f.App.Client.Get("/api/data/race-status")).ToDictionary(x => (int)x["disciplineId"]);
+			var status = (await _fixture.App.Client.Get("/api/data/race-status")).ToDictionary(x => (int)x["disciplineId"]);
 
 			Assert.Equal(disciplines.Select(x => x.Id).OrderBy(x => x), status.Keys.OrderBy(x => x));
 			Assert.True((bool)status[sprint.Id]["resultsReceived"] && status[sprint.Id]["lastSendTime"].Type == JTokenType.Date);
@@ -136,17 +136,17 @@ namespace PritaRel.Tests.Federation
 		[Fact]
 		public async Task FederationErrorReachesTheCallerAsRemoteDataError()
 		{
-			await _f.Activate(1003);
-			_f.RestartFederation(data => data["races"].Single(x => (int)x["id"] == 1003).Remove());
+			await _fixture.Activate(1003);
+			_fixture.RestartFederation(data => data["races"].Single(x => (int)x["id"] == 1003).Remove());
 			try
 			{
 				// The federation does not know the race: 404, reported as the program's RemoteDataException.
-				var error = await _f.App.Client.CallAsync("GET", "/api/data/race-status", status: HttpStatusCode.BadRequest);
+				var error = await _fixture.App.Client.CallAsync("GET", "/api/data/race-status", status: HttpStatusCode.BadRequest);
 				Assert.Equal(("RemoteDataError", "Failed to get race status from the server!; Unexpected remote error!"), ((string)error["errorCode"], (string)error["message"]));
 			}
 			finally
 			{
-				_f.RestartFederation();
+				_fixture.RestartFederation();
 			}
 		}
 
@@ -155,7 +155,7 @@ namespace PritaRel.Tests.Federation
 		{
 			var raceId = await ExportableRace();
 			// The federation lists no registrations of the race until the program sends them.
-			_f.RestartFederation(data =>
+			_fixture.RestartFederation(data =>
 			{
 				data["registrations"]["1001"] = new JArray();
 				data["unlistedRegistrations"]["1001"] = new JArray();
@@ -165,7 +165,7 @@ namespace PritaRel.Tests.Federation
 
 			// Athletes of the federation's database by their id, with their bibs, in their disciplines and categories;
 			// the relay's members in their running order.
-			var listed = await _f.Federation.Get("registrations?raceId=1001");
+			var listed = await _fixture.Federation.Get("registrations?raceId=1001");
 			Assert.Equal(new[]
 			{
 				(3, 1, 2001, "11"), (3, 1, 2002, "12"), (20, 1, 2001, "11"), (20, 1, 2002, "12"), (20, 1, 2003, "13"), (20, 1, 2004, "14"),
@@ -174,11 +174,11 @@ namespace PritaRel.Tests.Federation
 			Assert.Equal(new[] { 2001, 2002, 2003, 2004 },
 				listed.Where(x => (int)x["disciplineClassId"] == 20).OrderBy(x => (string)x["relayOrder"]).Select(x => (int)x["athleteId"]));
 			// The athlete the federation's database does not have, by name.
-			var guest = (await _f.Federation.Get("unlisted-registrations?raceId=1001")).Single();
+			var guest = (await _fixture.Federation.Get("unlisted-registrations?raceId=1001")).Single();
 			Assert.Equal((3, 1, 15, "Gustav", "Guest", true), ((int)guest["disciplineClassId"], (int)guest["categoryClassId"], (int)guest["bib"],
 				(string)guest["firstName"], (string)guest["lastName"], (bool)guest["outOfCompetition"]));
 			// Every discipline of the race, the high jump without registrations too.
-			var guids = (await _f.Db(x => x.GetQueryable<Discipline>(d => d.RaceId == raceId))).Select(x => x.Guid).OrderBy(x => x);
+			var guids = (await _fixture.Db(x => x.GetQueryable<Discipline>(d => d.RaceId == raceId))).Select(x => x.Guid).OrderBy(x => x);
 			Assert.Equal(guids, (await State()).Select(x => (Guid)x["guid"]).OrderBy(x => x));
 		}
 
@@ -186,16 +186,16 @@ namespace PritaRel.Tests.Federation
 		public async Task ExportResultsSendsTheResultsOfTheRace()
 		{
 			var raceId = await ExportableRace();
-			var sprint = (await _f.Db(x => x.GetQueryable<Discipline>(d => d.RaceId == raceId && d.DisciplineClassId == 3))).Single().Id;
-			var adam = (JObject)(await _f.App.Client.ResultsAsync(sprint)).Single(x => (string)x["lastName"] == "Alpha");
+			var sprint = (await _fixture.Db(x => x.GetQueryable<Discipline>(d => d.RaceId == raceId && d.DisciplineClassId == 3))).Single().Id;
+			var adam = (JObject)(await _fixture.App.Client.ResultsAsync(sprint)).Single(x => (string)x["lastName"] == "Alpha");
 			adam["bestResult"] = "10.79";
-			await _f.App.Client.Put("/api/results/v3", adam);
-			_f.RestartFederation();
+			await _fixture.App.Client.Put("/api/results/v3", adam);
+			_fixture.RestartFederation();
 
 			await Api.Service<IExportDataService>(x => x.ExportResultsAsync());
 
 			// Every discipline of the race sent; a result only in the sprint.
-			var status = await _f.App.Client.Get("/api/data/race-status");
+			var status = await _fixture.App.Client.Get("/api/data/race-status");
 			Assert.All(status, x => Assert.Equal(JTokenType.Date, x["lastSendTime"].Type));
 			Assert.Equal(new[] { sprint }, status.Where(x => (bool)x["resultsReceived"]).Select(x => (int)x["disciplineId"]));
 		}
@@ -204,7 +204,7 @@ namespace PritaRel.Tests.Federation
 		public async Task AutoSendResultsJobSendsLiveResultsOnlyWhenOnAndChanged()
 		{
 			await ExportableRace();
-			_f.RestartFederation();
+			_fixture.RestartFederation();
 			using var scope = PritaRel.DI.Manager.Container.BeginLifetimeScope();
 			var job = scope.Resolve<IEnumerable<IRecurringJob>>().Single(x => x.GetType().Name == "AutoSendResultsJob");
 			var autoSend = scope.Resolve<IAutoSendResultsService>();
@@ -216,7 +216,7 @@ namespace PritaRel.Tests.Federation
 			JToken sent;
 			try
 			{
-				Assert.True((bool)await _f.App.Client.Get("/api/common/auto-send-results-enabled"));
+				Assert.True((bool)await _fixture.App.Client.Get("/api/common/auto-send-results-enabled"));
 				await job.ExecuteAsync(null);
 				sent = await State();
 				await job.ExecuteAsync(null);
@@ -236,18 +236,18 @@ namespace PritaRel.Tests.Federation
 		public async Task PhotoFinishOfADisciplinesCameraIsScaledSentAndShownAsReceived()
 		{
 			await ExportableRace();
-			_f.RestartFederation();
+			_fixture.RestartFederation();
 			// The federation knows the disciplines of a race from what was sent of it: its registrations.
 			await Api.Service<IExportDataService>(x => x.ExportRegistrationsAsync());
 			using var scope = PritaRel.DI.Manager.Container.BeginLifetimeScope();
 			var disciplines = (await scope.Resolve<IDisciplineDomainService>().GetDisciplinesAsync(x => x.CameraId != null)).ToArray();
 			var sprint = disciplines.Single(x => x.DisciplineClassId == 3);
 			// The camera's image of the sprint, named by the discipline's camera id, wider than the scaled image may be.
-			var folder = Path.Combine(_f.App.Directory, "AppData", "PhotoFinish");
+			var folder = Path.Combine(_fixture.App.Directory, "AppData", "PhotoFinish");
 			Directory.CreateDirectory(folder);
 			using (var image = new Image<Rgba32>(100, 20))
 				image.Save(Path.Combine(folder, $"{sprint.CameraId}.png"));
-			async Task<JToken> Status() => (await _f.App.Client.Get("/api/data/race-status")).Single(x => (int)x["disciplineId"] == sprint.Id);
+			async Task<JToken> Status() => (await _fixture.App.Client.Get("/api/data/race-status")).Single(x => (int)x["disciplineId"] == sprint.Id);
 			Assert.False((bool)(await Status())["photoFinishReceived"]);
 
 			// PhotoFinishJob.ExecuteAsync after its checks of the licence scope "pho" (no licence can be had here) and of
@@ -270,9 +270,9 @@ namespace PritaRel.Tests.Federation
 		[Fact]
 		public async Task LicenceAnswersFromTheSystemDatabaseWithoutLicence()
 		{
-			Assert.Equal(JTokenType.Null, (await _f.App.Client.Get("/api/license/current")).Type);
-			Assert.False((bool)await _f.App.Client.Get("/api/license/check"));
-			Assert.False((bool)await _f.App.Client.Get("/api/license/full-check"));
+			Assert.Equal(JTokenType.Null, (await _fixture.App.Client.Get("/api/license/current")).Type);
+			Assert.False((bool)await _fixture.App.Client.Get("/api/license/check"));
+			Assert.False((bool)await _fixture.App.Client.Get("/api/license/full-check"));
 		}
 
 		[Fact]
@@ -280,13 +280,13 @@ namespace PritaRel.Tests.Federation
 		{
 			var form = new MultipartFormDataContent { { new ByteArrayContent("not a licence"u8.ToArray()), "license", "license.dat" } };
 
-			var response = await _f.App.Client.PostAsync("/api/license/register", form);
+			var response = await _fixture.App.Client.PostAsync("/api/license/register", form);
 
 			// Registering needs the hardware id (WMI, Windows only) and the licence server (a placeholder address); neither
 			// answers here, so the error comes back and no licence is stored. Without a file the route refuses at once.
 			Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
-			Assert.Equal(JTokenType.Null, (await _f.App.Client.Get("/api/license/current")).Type);
-			Assert.Equal(HttpStatusCode.BadRequest, (await _f.App.Client.PostAsync("/api/license/register", new MultipartFormDataContent())).StatusCode);
+			Assert.Equal(JTokenType.Null, (await _fixture.App.Client.Get("/api/license/current")).Type);
+			Assert.Equal(HttpStatusCode.BadRequest, (await _fixture.App.Client.PostAsync("/api/license/register", new MultipartFormDataContent())).StatusCode);
 		}
 	}
 }
