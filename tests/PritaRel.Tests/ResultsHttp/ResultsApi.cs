@@ -20,7 +20,7 @@ namespace PritaRel.Tests.ResultsHttp
 		public const int Men = 1, NoPhase = 0, Heat = 2, Final = 4;
 
 		private readonly HttpClient _client;
-		private static int _athlete, _club;
+		private static int _athleteCount, _clubCount;
 
 		public ResultsApi(HttpClient client)
 		{
@@ -47,11 +47,11 @@ namespace PritaRel.Tests.ResultsHttp
 		{
 			return await Api.Service<IAthleteDomainService, Athlete[]>(async service =>
 			{
-				var club = new Club { Abbreviation = "CLB" + ++_club, Title = "Club " + _club };
+				var club = new Club { Abbreviation = "CLB" + ++_clubCount, Title = "Club " + _clubCount };
 				await service.CreateClubsAsync(new[] { club });
 				var athletes = Enumerable.Range(0, count).Select(x => new Athlete
 				{
-					FirstName = "A" + ++_athlete, LastName = "Athlete" + _athlete, BirthDate = new DateTime(2000, 1, 1), Sex = Sex.Male, ExternalDatabaseId = externalId
+					FirstName = "A" + ++_athleteCount, LastName = "Athlete" + _athleteCount, BirthDate = new DateTime(2000, 1, 1), Sex = Sex.Male, ExternalDatabaseId = externalId
 				}).ToArray();
 				await service.CreateAthletesAsync(athletes, club.Id);
 				return athletes;
