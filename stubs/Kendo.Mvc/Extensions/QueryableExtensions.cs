@@ -22,8 +22,7 @@ namespace Kendo.Mvc.Extensions
 
 			foreach (var filter in request.Filters ?? new List<IFilterDescriptor>())
 			{
-				var current = filter;
-				items = items.Where(x => FilterEvaluator.Matches(x, current));
+				items = items.Where(x => FilterEvaluator.Matches(x, filter));
 			}
 
 			var filtered = items.ToList();
