@@ -44,7 +44,7 @@ namespace PritaRel.Application.Services
             _mapper = mapper;
         }
 
-        public async Task ImportRegistreationsAsync(Stream stream, int targetDisciplineId)
+        public async Task ImportRegistrationsAsync(Stream stream, int targetDisciplineId)
         {
             var encoding = GetStreamEncoding(stream, (int)stream.Length);
             var registrationImports = _csvRegistrationReader.Read(stream, encoding);

@@ -114,7 +114,7 @@ namespace PritaRel.Backend.Controllers
             // The upload stream is disposed only after the import has finished reading it.
             using (var stream = file.OpenReadStream())
             {
-                await _importCsvDataService.ImportRegistreationsAsync(stream, disciplineId);
+                await _importCsvDataService.ImportRegistrationsAsync(stream, disciplineId);
             }
             return Ok();
         }

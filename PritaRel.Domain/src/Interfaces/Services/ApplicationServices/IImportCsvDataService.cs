@@ -9,7 +9,7 @@ namespace PritaRel.Domain.Interfaces.Services.ApplicationServices
         /// Reads CSV rows from the caller's stream into the given target discipline; registrations
         /// and results have separate entry points.
         /// </summary>
-        Task ImportRegistreationsAsync(Stream stream, int targetDisciplineId);
+        Task ImportRegistrationsAsync(Stream stream, int targetDisciplineId);
         Task ImportResultsAsync(Stream stream, int targetDisciplineId);
     }
 }
