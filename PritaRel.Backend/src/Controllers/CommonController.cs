@@ -220,8 +220,7 @@ namespace PritaRel.Backend.Controllers
         [HttpPost("clear-photo-finish-folder")]
         public async Task<IActionResult> ClearPhotoFinishFolder()
         {
-            // Delegates to the utils service. The method name is spelled as declared there.
-            await _utilsService.ClearPhotoFinishFilder();
+            await _utilsService.ClearPhotoFinishFolder();
             return Ok();
         }
     }

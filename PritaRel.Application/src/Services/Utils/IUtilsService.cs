@@ -11,6 +11,6 @@ namespace PritaRel.Application.Services.Utils
         /// <summary>
         /// Clears the stored photo finish files.
         /// </summary>
-        Task ClearPhotoFinishFilder();
+        Task ClearPhotoFinishFolder();
     }
 }

@@ -20,7 +20,7 @@ namespace PritaRel.Application.Services.Utils
         /// Returns the tracker's task unawaited; callers must await it to see completion or
         /// failures.
         /// </summary>
-        public Task ClearPhotoFinishFilder()
+        public Task ClearPhotoFinishFolder()
         {
             return _photoFinishTracker.ClearPhotos();
         }
