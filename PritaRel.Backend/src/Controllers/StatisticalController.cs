@@ -35,7 +35,7 @@ namespace PritaRel.Backend.Controllers
         [ProducesResponseType(typeof(IEnumerable<DisciplineVinnersDto>), 200)]
         public async Task<IActionResult> GetVinnersAsync()
         {
-            var winners = await _statisticalService.GetVinnersAsync();
+            var winners = await _statisticalService.GetWinnersAsync();
             return Json(winners);
         }
     }

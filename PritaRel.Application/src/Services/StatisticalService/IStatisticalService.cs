@@ -24,6 +24,6 @@ namespace PritaRel.Application.Services.StatisticalService
         /// <summary>
         /// Vrací přehled o vítězích nejvýznamnějších kategorií.
         /// </summary>
-        Task<IEnumerable<DisciplineVinnersDto>> GetVinnersAsync();
+        Task<IEnumerable<DisciplineVinnersDto>> GetWinnersAsync();
     }
 }

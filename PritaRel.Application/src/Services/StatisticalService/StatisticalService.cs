@@ -305,7 +305,7 @@ namespace PritaRel.Application.Services.StatisticalService
         }
 
 
-        public async Task<IEnumerable<DisciplineVinnersDto>> GetVinnersAsync()
+        public async Task<IEnumerable<DisciplineVinnersDto>> GetWinnersAsync()
         {
             // Winners are places 1 to 3; ties can yield more than three results, and events with
             // no placed result are dropped so First() below always finds an element.
