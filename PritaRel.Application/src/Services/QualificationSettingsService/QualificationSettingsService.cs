@@ -90,17 +90,7 @@ namespace PritaRel.Application.Services.QualificationSettingsService
             foreach (var setting in settings)
             {
                 var disciplineClass = await _userEntityRepository.GetAsync<DisciplineClass>(setting.DisciplineClassId);
-                result.Add(_mapper.Map<QualificationSettings, TechnicalQualificationSettingsDto>(setting, opt =>
-                    opt.AfterMap((source, destination) =>
-                    {
-                        foreach (var definition in source.QualificationDefinitions)
-                        {
-                            if (definition.Performance == null) continue;
-
-                            destination.Definitions.First(x => x.Id == definition.Id).Performance = ResultConverter.ConvertFrom(definition.Performance.Value, disciplineClass, hasCamera);
-                        }
-                    })
-                ));
+                result.Add(MapTechnicalQualificationSettings(setting, disciplineClass, hasCamera));
             }
 
             return result;
@@ -130,6 +120,11 @@ namespace PritaRel.Application.Services.QualificationSettingsService
 
             var applicationSettings = await _applicationSettingsService.GetApplicationSettingsAsync();
             var hasCamera = applicationSettings.CameraType != Domain.Enums.CameraType.None;
+            return MapTechnicalQualificationSettings(setting, disciplineClass, hasCamera);
+        }
+
+        private TechnicalQualificationSettingsDto MapTechnicalQualificationSettings(QualificationSettings setting, DisciplineClass disciplineClass, bool hasCamera)
+        {
             return _mapper.Map<QualificationSettings, TechnicalQualificationSettingsDto>(setting, opt =>
                 opt.AfterMap((source, destination) =>
                 {
