@@ -170,11 +170,6 @@ namespace PritaRel.Application.Services.QualificationService
                 tiedResults.ForEach(x => x.Result.Qualify = new QualifyValueObject("q"));
 
                 qualifiedCount += tiedResults.Count();
-
-                if (qualifiedCount >= max)
-                {
-                    break;
-                }
             }
 
             return qualifiedCount;
