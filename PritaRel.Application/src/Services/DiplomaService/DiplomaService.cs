@@ -103,7 +103,7 @@ namespace PritaRel.Application.Services.DiplomaService
 		/// </summary>
 		private string PreprocessRelativePaths(string html, Uri path)
 		{
-			html = Regex.Replace(html, @"url\(\s*[\""\'](.*?)[\""\']\s*\)", match =>
+			string MakeAbsolute(Match match)
 			{
 				if (IsNonLocalReference(match.Groups[1].Value))
 					return match.Value;
@@ -114,21 +114,11 @@ namespace PritaRel.Application.Services.DiplomaService
 				// Replaces the captured text only inside the matched fragment, leaving the rest of
 				// the page untouched.
 				return match.Value.Replace(match.Groups[1].Value, absoluteFilePath);
-			});
-			html = Regex.Replace(html, @"href\s*=\s*[\""\'](.*?)[\""\']", match =>
-			{
-				if (IsNonLocalReference(match.Groups[1].Value))
-					return match.Value;
-				var absoluteFilePath = new Uri(path, match.Groups[1].Value).AbsoluteUri;
-				return match.Value.Replace(match.Groups[1].Value, absoluteFilePath);
-			});
-			html = Regex.Replace(html, @"src\s*=\s*[\""\'](.*?)[\""\']", match =>
-			{
-				if (IsNonLocalReference(match.Groups[1].Value))
-					return match.Value;
-				var absoluteFilePath = new Uri(path, match.Groups[1].Value).AbsoluteUri;
-				return match.Value.Replace(match.Groups[1].Value, absoluteFilePath);
-			});
+			}
+
+			html = Regex.Replace(html, @"url\(\s*[\""\'](.*?)[\""\']\s*\)", MakeAbsolute);
+			html = Regex.Replace(html, @"href\s*=\s*[\""\'](.*?)[\""\']", MakeAbsolute);
+			html = Regex.Replace(html, @"src\s*=\s*[\""\'](.*?)[\""\']", MakeAbsolute);
 
 			return html;
 		}
