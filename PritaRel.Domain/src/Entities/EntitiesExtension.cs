@@ -19,11 +19,11 @@ namespace PritaRel.Domain.Entities
         }
 
         /// <summary>
-        /// Throws on an empty collection; on equal Order values the last in collection order wins.
+        /// Null on an empty collection; on equal Order values the last in collection order wins.
         /// </summary>
         public static RegistrationParticipant GetLastByOrder(this ICollection<RegistrationParticipant> participantsInRegistration)
         {
-            return participantsInRegistration.OrderBy(x => x.Order).Last();
+            return participantsInRegistration.OrderBy(x => x.Order).LastOrDefault();
         }
 
         /// <summary>

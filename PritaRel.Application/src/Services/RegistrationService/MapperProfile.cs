@@ -35,7 +35,7 @@ namespace PritaRel.Application.Services.RegistrationService
                 {
                     // The flat participant fields come from the member with the highest order, so
                     // for a relay they describe its last member.
-                    Participant participant = source.RegistrationParticipants.OrderBy(x => x.Order).LastOrDefault()?.Participant;
+                    Participant participant = source.RegistrationParticipants.GetLastByOrder()?.Participant;
 
                     if (participant != null)
                     {

@@ -36,8 +36,7 @@ namespace PritaRel.Application.Services.ResultService
                     // relay they describe the last member rather than the whole team. An empty
                     // participant list leaves them unset.
                     Participant participant = source.Registration.RegistrationParticipants
-                        .OrderBy(x => x.Order)
-                        .LastOrDefault()?
+                        .GetLastByOrder()?
                         .Participant;
 
                     if (participant != null)
