@@ -275,11 +275,12 @@ namespace PritaRel.Tests.Registrations
 			Assert.False((bool)await _app.Client.Get("/api/registrations/check-bib?bib=14"));
 
 			var adam = (int)ByName(registrations, "Adam")["participantId"];
-			await _app.Client.Put($"/api/registrations/participant/v2/{adam}", new { Bib = 30, FirstName = "Ivan", LastName = "Adámek", Country = "SVK", ClubAbbreviation = "AAA" });
+			await _app.Client.Put($"/api/registrations/participant/v2/{adam}", new { Bib = 30, FirstName = "Ivan", LastName = "Adámek", Country = "SVK", ClubAbbreviation = "AAA", ClubTitle = "Atletika A" });
 			Assert.Contains("already exists", await _app.Client.Fails("PUT", $"/api/registrations/participant/v2/{adam}",
 				new { Bib = 11, FirstName = "Ivan", LastName = "Adámek", ClubAbbreviation = "AAA" }));
 			registrations = await _app.Registrations(run);
 			Assert.Equal(30, (int)ByName(registrations, "Adámek")["bib"]);
+			Assert.Equal("Atletika A", (string)ByName(registrations, "Adámek")["clubTitle"]);
 			Assert.Equal("Adámek", (string)(await _app.Client.Get($"/api/registrations/athletes?clubId={aaa}&take=10"))["data"].First()["lastName"]);
 
 			// The participant goes with the registrations; the athlete turns female.

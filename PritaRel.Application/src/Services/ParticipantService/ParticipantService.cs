@@ -80,6 +80,8 @@ namespace PritaRel.Application.Services.ParticipantService
                 participant.Bib = updateParticipantInput.Bib.GetValueOrDefault();
             }
 
+            participant.ClubTitle = updateParticipantInput.ClubTitle;
+
             // Both abbreviations must be non-null, or Trim throws. The comparison ignores case and
             // surrounding whitespace.
             var updatedClubAbbreviation = updateParticipantInput.ClubAbbreviation.Trim();
