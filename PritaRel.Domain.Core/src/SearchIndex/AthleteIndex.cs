@@ -92,10 +92,12 @@ namespace PritaRel.Domain.Core.SearchIndex
 
         public override IEnumerable<AthleteSearchResult> Search(string queryText, object parameters = null)
         {
-            Query query = CreateQueryParser(new[] { nameof(Athlete.FirstName), nameof(Athlete.LastName), nameof(Athlete.Ean) }).Parse(PreprocessQueryText(queryText));
             IndexSearcher searcher = AcquireSearcher();
             try
             {
+                // Parsed inside the try, so a text that leaves no query (only spaces or commas) is
+                // logged and gives no results.
+                Query query = CreateQueryParser(new[] { nameof(Athlete.FirstName), nameof(Athlete.LastName), nameof(Athlete.Ean) }).Parse(PreprocessQueryText(queryText));
                 List<AthleteSearchResult> results = new List<AthleteSearchResult>();
                 BooleanFilter filter = null;
                 if(parameters is AthleteIndexSearchParameters athleteParameters)
@@ -158,7 +160,7 @@ namespace PritaRel.Domain.Core.SearchIndex
             string[] queryTexts = queryText.RemoveDiacritics().Split(',').Where(x => !string.IsNullOrEmpty(x.Trim())).ToArray();
             for (int i = 0; i < queryTexts.Length; ++i)
             {
-                queryTexts[i] = queryTexts[i].Trim().Split(' ').Aggregate("", (current, next) => current + (string.IsNullOrEmpty(current) ? next + "*" : " AND " + next + "*")); // each token (word) must be matched by the athlete's record
+                queryTexts[i] = queryTexts[i].Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Aggregate("", (current, next) => current + (string.IsNullOrEmpty(current) ? next + "*" : " AND " + next + "*")); // each token (word) must be matched by the athlete's record
             }
             return queryTexts.Length == 1 ? queryTexts.FirstOrDefault() ?? string.Empty : queryTexts.Aggregate("", (current, next) => current + (string.IsNullOrEmpty(current) ? @"(" + next + ")" : " OR (" + next + ")")); // record may match just one query
         }

@@ -63,6 +63,8 @@ namespace PritaRel.Tests.Registrations
 			Assert.Equal("Nováková", (string)page["data"].Single()["lastName"]);
 			var discarded = await _app.Client.Get($"/api/registrations/athletes?searchText=novak&take=10&discardEans={Q(new[] { (long)jiri["ean"] })}");
 			Assert.Equal("Jana", (string)discarded["data"].Single()["firstName"]);
+			Assert.Equal("Jiří", (string)(await _app.Client.Get("/api/registrations/athletes?searchText=novak%20%20jiri&take=10"))["data"].Single()["firstName"]);
+			Assert.Equal(0, (int)(await _app.Client.Get("/api/registrations/athletes?searchText=%20,%20&take=10"))["total"]);
 			var men = await _app.Client.Get($"/api/registrations/athletes?clubId={club}&sex=1&take=10");
 			Assert.Equal(new[] { "Dvořák", "Novák" }, men["data"].Select(x => (string)x["lastName"]));
 
